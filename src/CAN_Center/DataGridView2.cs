@@ -1,0 +1,81 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+namespace CAN_Center
+{
+    /// <summary>
+    /// A grid that prints 1-based row numbers in the row header and adds Copy and Export context
+    /// items.
+    /// </summary>
+    class DataGridView2 : DataGridView
+    {
+        public DataGridView2()
+        {
+            // Leaves room for the row numbers.
+            this.RowHeadersWidth = 48;
+
+            ToolStripMenuItem menuCopy = new ToolStripMenuItem();
+            menuCopy.Text = "复制(&C)";
+            menuCopy.Click += new EventHandler(this.复制ToolStripMenuItem_Click);
+
+
+
+
+            ToolStripMenuItem menuExporExcel = new ToolStripMenuItem();
+            menuExporExcel.Text = "导出(&O)";
+            menuExporExcel.Click += new EventHandler(this.导出ToolStripMenuItem_Click);
+
+            // The items are appended to an existing ContextMenuStrip instead of replacing it.
+            if (this.ContextMenuStrip == null)
+            {
+                ContextMenuStrip conStri = new ContextMenuStrip();
+                conStri.Items.Add(menuCopy);
+                conStri.Items.Add(menuExporExcel);
+                this.ContextMenuStrip = conStri;
+            }
+            else
+            {
+                this.ContextMenuStrip.Items.Add(menuCopy);
+                this.ContextMenuStrip.Items.Add(menuExporExcel);
+            }
+
+        }
+        protected override void OnRowPostPaint(DataGridViewRowPostPaintEventArgs e)
+        {
+            base.OnRowPostPaint(e);
+            using (SolidBrush b = new SolidBrush(Color.Black))
+            {
+                string s = e.RowIndex.ToString();
+                int rowIndex = 0;
+                // RowIndex is zero-based, so the first row shows 1.
+                rowIndex = Convert.ToInt32(s) + 1;
+                String s2 = rowIndex.ToString();
+                e.Graphics.DrawString(s2, e.InheritedRowStyle.Font, b, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 5);
+            }
+        }
+
+        private void 复制ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // Nothing is copied when no cell is selected.
+            if (this.GetCellCount(DataGridViewElementStates.Selected) > 0)
+            {
+                try
+                {
+                    //如果复制内容 引起异常就不保存
+                    System.Windows.Forms.Clipboard.SetDataObject(this.GetClipboardContent());
+                }
+                catch (System.Runtime.InteropServices.ExternalException)
+                {
+                }
+            }
+        }
+
+        private void 导出ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+  
+          // DataSource must be a DataTable; a DataView or BindingSource makes this cast throw.
+          Comm.ExpExcel((DataTable)this.DataSource);
+        }
+    }
+}
