@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -15,12 +16,12 @@ namespace CAN_Center.Class
     public class SQLite
     {
         /// <summary>
-        /// Every connection string here uses this password, and CreateDb sets it on new files. It
-        /// has to match the key the existing files carry.
+        /// The key of the original files. The SQLite build in use has no encryption codec, so the
+        /// connection strings open the files unkeyed and CreateDb leaves new files unkeyed.
         /// </summary>
         private const string DBPassword = "YOUR_DB_PASSWORD";
-        string connStr = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\dbc.db;Password=" + DBPassword;
-        string connStrData = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\CanData.db;Password=" + DBPassword;
+        string connStr = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\dbc.db";
+        string connStrData = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\CanData.db";
 
         //构造函数
         public SQLite()
@@ -52,10 +53,10 @@ namespace CAN_Center.Class
                                 sql = row["sqlother"].ToString().Trim();
                                 if (sql != "")
                                 {
-                                    this.SaveData(DT1, sql, "CANData");
+                                    this.SaveData(DT1, sql, "CanData");
                                 }
                             }
-                            sql = "update states=1 where talbename='" + row["TableName"].ToString().Trim().Replace("'", "''") + "' and dbname='" + row["DBName"].ToString().Trim().Replace("'", "''") + "'";
+                            sql = "update ZNXC_sqlite_sql set states=1 where TableName='" + row["TableName"].ToString().Trim().Replace("'", "''") + "' and DBName='" + row["DBName"].ToString().Trim().Replace("'", "''") + "'";
                             this.ExecuteSql(sql);
                         }
                     }
@@ -103,11 +104,7 @@ namespace CAN_Center.Class
         public void CreateDb(string name, string pass)
         {
             SQLiteConnection.CreateFile(System.Windows.Forms.Application.StartupPath + @"\" + name + ".db");
-            // The new file has no key yet. It is opened without a password and then keyed with
-            // pass.
-            SQLiteConnection conn = new SQLiteConnection("Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + name + ".db");
-            conn.Open();
-            conn.ChangePassword(pass);
+            // The new file stays unkeyed: the SQLite build in use has no encryption codec.
         }
 
         /////为datagridview绑定数据
@@ -133,12 +130,35 @@ namespace CAN_Center.Class
         {
             try
             {
-                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db;Password=" + DBPassword;
+                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 SQLiteDataAdapter Adp = new SQLiteDataAdapter(sql, conn);
                 DataSet ds = new DataSet();
                 Adp.Fill(ds);
                 return ds;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.ToString());
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Reads from StartupPath\DBname.db with the values of pars as parameters; null on error.
+        /// </summary>
+        public DataTable GetData(string sql, Hashtable pars, string DBname = "dbc")
+        {
+            try
+            {
+                using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db"))
+                {
+                    SQLiteDataAdapter Adp = new SQLiteDataAdapter(sql, conn);
+                    foreach (DictionaryEntry p in pars) Adp.SelectCommand.Parameters.AddWithValue((string)p.Key, p.Value);
+                    DataTable dt = new DataTable();
+                    Adp.Fill(dt);
+                    return dt;
+                }
             }
             catch (Exception ex)
             {
@@ -190,7 +210,7 @@ namespace CAN_Center.Class
         {
             try
             {
-                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db;Password=" + DBPassword;
+                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 conn.Open();
                 DbCommand dbcmd = conn.CreateCommand();
@@ -275,7 +295,7 @@ namespace CAN_Center.Class
             // all give "0", so "0" cannot be told apart from a stored zero.
             try
             {
-                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db;Password=" + DBPassword;
+                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
                 string sqldata = "";
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 SQLiteDataAdapter Adp = new SQLiteDataAdapter(sql, conn);
@@ -352,7 +372,7 @@ namespace CAN_Center.Class
             // the console.
             try
             {
-                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db;Password=" + DBPassword;
+                string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 conn.Open();
 

@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds the program and its tests, then runs the tests with xunit's console runner under Mono and
+# Xvfb (a display is needed for the forms).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+dotnet build src/CAN_Center.csproj
+dotnet build tests/CAN_Center.Tests/CAN_Center.Tests.csproj
+cd tests/CAN_Center.Tests/bin
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" mono xunit.console.exe CAN_Center.Tests.dll -noappdomain -parallel none
