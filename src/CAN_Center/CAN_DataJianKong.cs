@@ -515,7 +515,7 @@ namespace CAN_Center
         /// "0CF00400" and "18F00417" both compare as "F004". An id shorter than 6 characters makes
         /// Substring throw.
         /// </summary>
-        string GetIDName(string id)//获取报文ID对应的名称
+        public static string GetIDName(string id)//获取报文ID对应的名称
         {
             string rtstr = "";
             foreach (DataRow dr in DBC_Data.Rows)

@@ -51,7 +51,8 @@ namespace CAN_Center
                 // RowIndex is zero-based, so the first row shows 1.
                 rowIndex = Convert.ToInt32(s) + 1;
                 String s2 = rowIndex.ToString();
-                e.Graphics.DrawString(s2, e.InheritedRowStyle.Font, b, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 5);
+                // Mono leaves the inherited row font null.
+                e.Graphics.DrawString(s2, e.InheritedRowStyle.Font ?? Font, b, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 5);
             }
         }
 

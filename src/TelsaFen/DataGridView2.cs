@@ -68,7 +68,8 @@ namespace TelsaFen
 
                 // Drawn after the base paint so the number sits on top of the header, 2 px right
                 // and 5 px down from the row's top-left corner.
-                e.Graphics.DrawString(a, e.InheritedRowStyle.Font,
+                // Mono leaves the inherited row font null.
+                e.Graphics.DrawString(a, e.InheritedRowStyle.Font ?? Font,
                     drwBrush, e.RowBounds.Location.X + 2  ,
 
                     e.RowBounds.Location.Y + 5);
