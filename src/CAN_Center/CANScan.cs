@@ -5,6 +5,7 @@ using System.Threading;
 using System.Data.SqlTypes;
 using System.Data;
 using System.Drawing;
+using DoubleBufferListView = TelsaFen.DoubleBufferListView;
 
 namespace CAN_Center
 {
@@ -856,7 +857,7 @@ namespace CAN_Center
             chart.Width = picturePanel1.Width - 18;
 
             if(listView1.SelectedItems.Count>0)
-                ls_SignalID = listView1.SelectedItems[0].Name.Trim();
+                ls_SignalID = listView1.SelectedItems[0].SubItems[0].Name.Trim();
         }
 
         private void UpdataRowData(DataRow drs)
@@ -995,7 +996,7 @@ namespace CAN_Center
         /// </summary>
         private void CANScan_FormClosed(object sender, FormClosedEventArgs e)
         {
-            ((Main)ParentForm).AddDataJieshou -= new Main.AddListViewItem_Jieshou(处理数据);
+            ((Main)MdiParent).AddDataJieshou -= new Main.AddListViewItem_Jieshou(处理数据);
         }
 
         private void button3_Click(object sender, System.EventArgs e)
