@@ -611,7 +611,7 @@ namespace CAN_Center
                 }
 
                 if(drs.ID == 419357440)
-                    if (str.Length >= 20)
+                    if (str.Length > 20)
                         CankaoNiuju = str[20] << 8 | str[19];
 
                 if (drs.ID == 218000622)    //TDC1:车速信号
@@ -619,6 +619,7 @@ namespace CAN_Center
                     // Speed is bytes 7-8, little-endian, at 1/256 km/h per bit. For example,
                     // 0x5000 = 20480, which gives 80 km/h.
                     chesuls = ((str[canindex + 8] << 8) | str[canindex + 7]) / 256.0;  				//车速
+                    ls_chesu = (decimal)chesuls;
                     // Each TDC1 frame is counted as 0.1 s of driving. At 80 km/h it adds 80 / 3600
                     // * 0.1 ≈ 0.00222 km, so the total is in km only if these frames come every
                     // 0.1 s.
@@ -630,7 +631,7 @@ namespace CAN_Center
                 {
                     // Rpm is built from bytes 4 and 5 at 0.125 per step and truncated to int.
                     // Torque is byte 3 minus an offset of 125, so it ranges from -125 to 130.
-                    zhuansuls = (int)((str[canindex + 5] * 255 + str[canindex + 4]) * 0.125);
+                    zhuansuls = (int)((str[canindex + 5] * 256 + str[canindex + 4]) * 0.125);
                     niujuls = str[canindex + 3] - 125;
                 }
                 dr_NewJiexiHou["转速"] = Convert.ToInt32(zhuansuls);
@@ -734,9 +735,9 @@ namespace CAN_Center
 
                 if (drs.ID == 419357952)	//VEP1:发动机运行时间
                 {
-                    hours = (((uint)((str[canindex + 8])) << 24) | ((uint)((str[canindex + 7])) << 16) | ((uint)((str[canindex + 6])) << 8) | ((str[canindex + 5])));
+                    hours = (((uint)((str[canindex + 4])) << 24) | ((uint)((str[canindex + 3])) << 16) | ((uint)((str[canindex + 2])) << 8) | ((str[canindex + 1])));
     }
-                // The raw 32-bit count from bytes 5-8 is scaled by 0.05 when written to the row.
+                // The raw 32-bit count from bytes 1-4 is scaled by 0.05 when written to the row.
                 dr_NewJiexiHou["发动机时间"] = hours * 0.05M;
 
                 if (drs.ID == 419363873 || drs.ID == 419363863)	//DIESEL:油位信号
@@ -795,7 +796,7 @@ namespace CAN_Center
 
                 if (drs.ID == 201326830)	//TSC1:请求转速
                 {
-                    zhuansuls_tsc1 = (int)((str[canindex + 2] * 255 + str[canindex + 3]) * 0.125);
+                    zhuansuls_tsc1 = (int)((str[canindex + 3] * 256 + str[canindex + 2]) * 0.125);
                 }
                 dr_NewJiexiHou["TSC1_EE"] = zhuansuls_tsc1;
             }
