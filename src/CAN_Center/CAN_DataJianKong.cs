@@ -171,7 +171,7 @@ namespace CAN_Center
         /// <summary>
         ///  读取sqlite数据库
         /// </summary>
-        private void ReadDBFormSQLite()
+        internal static void ReadDBFormSQLite()
         {
             try
             {

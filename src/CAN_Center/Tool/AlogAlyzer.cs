@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -63,9 +64,7 @@ namespace CAN_Center.Tool
                     {
                         DataRow dr = lsFileDt.NewRow();
                         dr["文件名"] = fileinfo.Name;
-                        // Integer division happens before formatting, so 1536 bytes shows as
-                        // "1.0k" and anything under 1024 bytes as "0.0k".
-                        dr["大小"] = (fileinfo.Length / 1024).ToString("0.0") + "k";
+                        dr["大小"] = (fileinfo.Length / 1024.0).ToString("0.0") + "k";
                         dr["修改日期"] = fileinfo.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
                         dr["路径"] = fileinfo.FullName;
                         lsFileDt.Rows.Add(dr);
@@ -93,6 +92,7 @@ namespace CAN_Center.Tool
 
             dataGridView21.DataSource = lsFileDt;
             uperr = new UpdatErrinfo(ShowPer);
+            CAN_DataJianKong.ReadDBFormSQLite();
             dataGridView21.Columns["大小"].Width = 120;
             dataGridView21.Columns["修改日期"].Width = 160;
             dataGridView21.Columns["路径"].Width = 300;
@@ -224,8 +224,8 @@ namespace CAN_Center.Tool
         }
 
         /// <summary>
-        /// Files are keyed by name, and Hashtable.Add throws if two rows share a name. Only the
-        /// histograms are cleared before the background read starts.
+        /// Files are keyed by name, and Hashtable.Add throws if two rows share a name. The
+        /// histograms and the per-ID state are cleared before the background read starts.
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
@@ -236,6 +236,7 @@ namespace CAN_Center.Tool
                     dr.Cells["路径"].Value.ToString().Trim());
             }
             CANAlyzeInfo.Clear();
+            CanDataArry.Clear();
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
             // ShowPer.
@@ -306,7 +307,7 @@ namespace CAN_Center.Tool
                                     double lss01 = Math.Round((double)(LStimes - cs.TimeStamp) / 1000, 0);
                                     cs = CanDataArry[id];
                                     cs.tTime = lss01;
-                                    cs.TimeStamp = (uint)LStimes;
+                                    cs.TimeStamp = LStimes;
                                     cs.chn = 1;
                                     cs.TxRx = "Rx";
                                     cs.Cnts++;
@@ -338,7 +339,7 @@ namespace CAN_Center.Tool
                                     // one less than Cnts.
                                     CANIDS cs = new CANIDS();
                                     cs.tTime = 0;
-                                    cs.TimeStamp = (uint)LStimes;
+                                    cs.TimeStamp = LStimes;
                                     cs.chn = 1;
                                     cs.TxRx = "Rx";
                                     cs.Cnts = 1;
@@ -431,13 +432,7 @@ namespace CAN_Center.Tool
                                     // Field 0 is the time in seconds, and multiplying by 1000
                                     // gives milliseconds.
                                     double ddlt = double.Parse(lss01[0])*1000;
-                                    // The first parsed frame of each ASC file only sets lbaseTime
-                                    // and is not counted.
-                                    if (lbaseTime == 0)
-                                    {
-                                        lbaseTime = ddlt;
-                                    }
-                                    else
+                                    if (lbaseTime == 0) lbaseTime = ddlt;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
                                         id = lss01[2].Replace("x", "");
@@ -446,10 +441,10 @@ namespace CAN_Center.Tool
                                             CANIDS cs = CanDataArry[id];
                                             // The interval is in whole milliseconds, so 0.1234 s
                                             // and 0.1334 s give 10.
-                                            double lss02s = Math.Round(ddlt - cs.TimeStamp, 0);
+                                            double lss02s = Math.Round(ddlt - cs.TimeStamp / 1000.0, 0);
                                             cs = CanDataArry[id];
                                             cs.tTime = lss02s;
-                                            cs.TimeStamp =(uint)ddlt;
+                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts++;
@@ -488,7 +483,7 @@ namespace CAN_Center.Tool
                                         {
                                             CANIDS cs = new CANIDS();
                                             cs.tTime =0;
-                                            cs.TimeStamp = (uint)ddlt;
+                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts = 1;
@@ -585,7 +580,7 @@ namespace CAN_Center.Tool
                     lsFileDt.Clear();
                     DataRow dr = lsFileDt.NewRow();
                     dr["文件名"] = fileinfo.Name;
-                    dr["大小"] = (fileinfo.Length / 1024).ToString("0.0") + "k";
+                    dr["大小"] = (fileinfo.Length / 1024.0).ToString("0.0") + "k";
                     dr["修改日期"] = fileinfo.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
                     dr["路径"] = fileinfo.FullName;
                     lsFileDt.Rows.Add(dr);
@@ -640,14 +635,32 @@ namespace CAN_Center.Tool
                 dvIndex.Sort = "周期 asc";
                 newdt = dvIndex.ToTable();
                 chart1.DataSource = newdt;
-                chart1.DataBind();
-                chart1.Series[0].YValueMembers = "占比";
-                chart1.Series[0].XValueMember = "周期";
-                chart1.Series[0].IsValueShownAsLabel = true;
+                chart1.Invalidate();
 
                 DataView dvIndex01 = dtall.DefaultView;
                 dvIndex01.Sort = "周期 asc";
                 dataGridView23.DataSource = dvIndex01;
+            }
+        }
+
+        /// <summary>
+        /// Mono's Chart draws nothing and holds no series, so the bound table is drawn here: a
+        /// column for each 周期 with the height and label of its 占比.
+        /// </summary>
+        private void chart1_Paint(object sender, PaintEventArgs e)
+        {
+            DataTable dt = chart1.DataSource as DataTable;
+            if (dt == null || dt.Rows.Count == 0) return;
+            double max = 0;
+            foreach (DataRow dr in dt.Rows) max = Math.Max(max, (double)dr["占比"]);
+            float w = (chart1.Width - 40f) / dt.Rows.Count, h = chart1.Height - 60f;
+            e.Graphics.DrawLine(Pens.Black, 20, h + 30, chart1.Width - 20, h + 30);
+            for (int i = 0; i < dt.Rows.Count; i++)
+            {
+                float x = 20 + i * w + w / 8, bh = (float)((double)dt.Rows[i]["占比"] / max * h);
+                e.Graphics.FillRectangle(Brushes.SteelBlue, x, h + 30 - bh, w * 3 / 4, bh);
+                e.Graphics.DrawString(dt.Rows[i]["占比"].ToString(), Font, Brushes.Black, x, h + 15 - bh);
+                e.Graphics.DrawString(dt.Rows[i]["周期"] + "ms", Font, Brushes.Black, x, h + 33);
             }
         }
     }
