@@ -76,9 +76,7 @@ namespace CAN_Center.Tool
                     {
                         DataRow drnew = lsFileDt.NewRow();
                         drnew["文件名"] = lsfile.Name;
-                        // Integer division makes the decimal always .0. For example, 1536 bytes
-                        // shows as "1.0k".
-                        drnew["大小"] = (lsfile.Length / 1024).ToString("0.0") + "k";
+                        drnew["大小"] = (lsfile.Length / 1024.0).ToString("0.0") + "k";
                         drnew["修改日期"] = lsfile.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
                         drnew["路径"] = lsfile.FullName;
                         lsFileDt.Rows.Add(drnew);
@@ -218,6 +216,7 @@ namespace CAN_Center.Tool
         /// </summary>
         private void ReadTwData(string FullName)
         {
+            TwDts.Rows.Clear();
             StreamReader sread1 = new StreamReader(FullName);
             string buffer1 = sread1.ReadLine();
             int LengthByte = 0;
@@ -278,9 +277,9 @@ namespace CAN_Center.Tool
 
                     drnew1["ID"] = ss1;
                     if (ss1 == "1CFFC100")
-                        drnew1["Data"] = ss2[6] + " " + ss2[6] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
+                        drnew1["Data"] = ss2[6] + " " + ss2[7] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
                     else
-                        drnew1["Data"] = ss2[6] + " " + ss2[6] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
+                        drnew1["Data"] = ss2[6] + " " + ss2[7] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
                     TwDts.Rows.Add(drnew1);
                 }
             }
@@ -317,10 +316,8 @@ namespace CAN_Center.Tool
                         FileInfo lsfile = new FileInfo(DictionaryEntry.Value.ToString());
                         if (lsfile.Extension.ToUpper() == ".ALOG")
                         {
-                            // Output goes beside the source file, with the .alog or .ALOG text of
-                            // the path replaced by .asc.
-                            string assFilePath = lsfile.FullName.Replace("alog", "asc");
-                            assFilePath = assFilePath.Replace("ALOG", "asc");
+                            // Output goes beside the source file, with its extension changed to .asc.
+                            string assFilePath = Path.ChangeExtension(lsfile.FullName, ".asc");
                             FileStream fileStreamass = new FileStream(assFilePath, FileMode.Create);
                             StreamWriter fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
                             fileStreamWriter.AutoFlush = true;
@@ -396,7 +393,7 @@ namespace CAN_Center.Tool
                                             // Rows with ID 18FD2200 are not written, but the row
                                             // index still advances.
                                             if (li != "18FD2200")
-                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000") + " " + content25[0]++ + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
+                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000") + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
                                             trows++;
                                             // The companion rows are reused cyclically once the
                                             // recording holds more 18FEF101 records than there are
@@ -567,7 +564,7 @@ namespace CAN_Center.Tool
                     lsFileDt.Clear();
                     DataRow drnew = lsFileDt.NewRow();
                     drnew["文件名"] = lsfile.Name;
-                    drnew["大小"] = (lsfile.Length / 1024).ToString("0.0") + "k";
+                    drnew["大小"] = (lsfile.Length / 1024.0).ToString("0.0") + "k";
                     drnew["修改日期"] = lsfile.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
                     drnew["路径"] = lsfile.FullName;
                     lsFileDt.Rows.Add(drnew);
