@@ -430,7 +430,7 @@ namespace CAN_Center
 
         private void 选择分组ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            GroupAdd groupForm = new GroupAdd();
+            CAN_Group.Group_Manager groupForm = new CAN_Group.Group_Manager();
             Comm.TranslateForm(groupForm, Main.languageType);
             groupForm.Show();
 
@@ -438,7 +438,7 @@ namespace CAN_Center
 
         private void 选择分组ToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            GroupAdd groupForm = new GroupAdd();
+            CAN_Group.Group_Manager groupForm = new CAN_Group.Group_Manager();
             Comm.TranslateForm(groupForm, Main.languageType);
             if (groupForm.ShowDialog() == DialogResult.OK)
             {
@@ -475,7 +475,7 @@ namespace CAN_Center
             }
             else 
             { 
-                path = "CANData";
+                path = "CanData";
                 talbename = "DBC_GROUP";
             }
             // Single quotes are doubled so the name stays inside the SQL string literal.

@@ -58,6 +58,7 @@ namespace CAN_Center
             device.DropDownItems.Add("断开", null, (s, e) => Disconnect());
             ToolStripMenuItem screens = new ToolStripMenuItem("监控");
             AddScreen(screens, "CAN数据监控", () => new CAN_DataJianKong());
+            AddScreen(screens, "分组管理", () => new CAN_Group.Group_Manager());
             ToolStripMenuItem tools = new ToolStripMenuItem("工具");
             AddScreen(tools, "日志文件分析", () => new Tool.AlogAlyzer());
             AddScreen(tools, "Alog转Asc", () => new Tool.LFC2GFC());

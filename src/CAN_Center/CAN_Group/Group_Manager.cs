@@ -1,6 +1,9 @@
+using CAN_Center.Class;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using DoubleBufferListView = TelsaFen.DoubleBufferListView;
@@ -8,8 +11,9 @@ using DoubleBufferListView = TelsaFen.DoubleBufferListView;
 namespace CAN_Center.CAN_Group
 {
     /// <summary>
-    /// Lists the stored group files and opens the editor to add or change them. A double-click
-    /// reports the chosen name through CANname.
+    /// Lists the built-in groups (dbc.db) and the user's groups (CanData.db) and opens the editor
+    /// to add or change them. A double-click reports the chosen name through CANname and its
+    /// database through DataDabse.
     /// </summary>
     public class Group_Manager : Form
     {
@@ -31,37 +35,36 @@ namespace CAN_Center.CAN_Group
             InitializeComponent();
         }
         public string CANname { get; set; }
+        public string DataDabse { get; set; }
         private void toolStripButton2_Click(object sender, EventArgs e)
         {
             //打开编辑窗体
             if (listView1.SelectedItems.Count == 0)
                 return;
-            editGroup ed = new editGroup();
-            // The first column holds the file name, which the editor appends to the group folder
-            // path.
+            GroupeditCAN ed = new GroupeditCAN();
+            // The first column holds the group name, which the editor reads from DBC_GROUP.
             ed.Groupname = this.listView1.SelectedItems[0].SubItems[0].Text;
             ed.ShowDialog();
         }
 
         /// <summary>
-        /// Throws DirectoryNotFoundException if the folder is missing. ZNXC.dat is kept out of the
-        /// list.
+        /// The built-in groups come from DBC_GROUP plus the language code in dbc.db, marked with
+        /// the translated 系统自带; the user's come from DBC_GROUP in CanData.db.
         /// </summary>
         private void GroupAdd_Load(object sender, EventArgs e)
         {
             //绘制已经存储的分组信息
-            string[] filename = System.IO.Directory.GetFiles(Application.StartupPath + "\\Group");
-        
-                foreach (string file in filename)
+            listView1.Items.Clear();
+            SQLite sq = new SQLite();
+            DataTable[] groups = { sq.GetData("select distinct versname,@db from DBC_GROUP" + Main.languageType.Substring(0, Main.languageType.IndexOf("-")), new Hashtable { { "@db", Comm.TranslateAlterText("系统自带", Main.languageType) } }),
+                sq.GetData("select distinct versname,@db from DBC_GROUP", new Hashtable { { "@db", "CanData" } }, "CanData") };
+            foreach (DataTable dt in groups)
+                foreach (DataRow row in dt.Rows)
                 {
-                    System.IO.FileInfo fi = new System.IO.FileInfo(file);
-                    if(fi.Name!= "ZNXC.dat")
-                    {
-                    ListViewItem item = new ListViewItem(fi.Name, 0);
-                    item.Name = fi.Name;
-                    item.SubItems.Add(fi.CreationTime.ToString());
+                    ListViewItem item = new ListViewItem(row[0].ToString(), 0);
+                    item.Name = row[0].ToString();
+                    item.SubItems.Add(row[1].ToString());
                     listView1.Items.Add(item);
-                    }
                 }
             
         }
@@ -71,6 +74,7 @@ namespace CAN_Center.CAN_Group
           //打开DBC选择窗体
           GroupeditCAN gr=new GroupeditCAN ();
             gr.ShowDialog();
+            GroupAdd_Load(null, null);
         }
 
         /// <summary>
@@ -84,6 +88,7 @@ namespace CAN_Center.CAN_Group
             {
                 //因为双击无法执行确认
                 CANname = listView1.SelectedItems[0].Text;
+                DataDabse = listView1.SelectedItems[0].SubItems[1].Text;
                 button1.PerformClick();
             }
         }
@@ -94,25 +99,9 @@ namespace CAN_Center.CAN_Group
                 return;
             if(MessageBox.Show(Comm.TranslateAlterText("您确定删除该分组吗？", Main.languageType), "CAN", MessageBoxButtons.YesNo, MessageBoxIcon.Question)== DialogResult.Yes)
             {
-                if (System.IO.File.Exists(Application.StartupPath + "\\group\\" + listView1.SelectedItems[0].Text))
-                {
-                    // The list is rebuilt from disk after a successful delete, using the same
-                    // ZNXC.dat filter as the load.
-                    System.IO.File.Delete(Application.StartupPath + "\\group\\" + listView1.SelectedItems[0].Text);
-                    this.listView1.Items.Clear();
-                    string[] filename = System.IO.Directory.GetFiles(Application.StartupPath + "\\group");
-                    foreach (string file in filename)
-                    {
-                        System.IO.FileInfo fi = new System.IO.FileInfo(file);
-                        if (fi.Name != "ZNXC.dat")
-                        {
-                            ListViewItem item = new ListViewItem(fi.Name, 0);
-                            item.Name = fi.Name;
-                            item.SubItems.Add(fi.CreationTime.ToString());
-                            listView1.Items.Add(item);
-                        }
-                    }
-                }
+                // Only the user's groups (CanData.db) are deleted; the list is then rebuilt.
+                new SQLite().ExecuteSql("delete from DBC_GROUP where versname=@versname", new Hashtable { { "@versname", listView1.SelectedItems[0].Text } }, "CanData");
+                GroupAdd_Load(null, null);
             }
         }
 
@@ -225,7 +214,7 @@ namespace CAN_Center.CAN_Group
             // groupTime
             // 
             groupTime.Name = "groupTime";
-            groupTime.Text = "时间";
+            groupTime.Text = "数据库";
             groupTime.Width = 230;
             // 
             // Group_Manager

@@ -1,4 +1,5 @@
 using CAN_Center.CH340_CAN;
+using CAN_Center.Class;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,8 +13,8 @@ using System.Drawing;
 namespace CAN_Center.CAN_Group
 {
     /// <summary>
-    /// Editor for one signal group. The grid binds to ls_dts, and a group opened for editing is
-    /// read from Select_MessageListData.
+    /// Editor for one signal group. The grid binds to ls_dts; a group is read from and saved to
+    /// the CanData.db table DBC_GROUP.
     /// </summary>
     public class GroupeditCAN : Form
     {
@@ -76,7 +77,7 @@ namespace CAN_Center.CAN_Group
                 for (int i = 0; i < canid.Length; i++)
                 {
                     DataRow dr = ls_dts.NewRow();
-                    dr[0] = dcan.Name;
+                    dr[0] = dcan.Name[i];
                     dr[1] = canid[i];
                     dr[2] = chname[i];
                     ls_dts.Rows.Add(dr);
@@ -148,11 +149,8 @@ namespace CAN_Center.CAN_Group
             if (Groupname!=null)
             {
                 //查看该CAN信号分组是否已经存储，并填写在当前
-                if (File.Exists(Application.StartupPath + "\\group\\" + Groupname))
-                    Select_MessageListData = (Hashtable)Comm.UnSerializeHash(Application.StartupPath + "\\group\\" + Groupname);
-                // When no stored file exists, the hashtable stays empty and the grid shows no
-                // rows.
-                AddinfotoDatatable(Select_MessageListData);
+                foreach (DataRow row in new SQLite().GetData("select Message,CANID,chnname from DBC_GROUP where versname=@versname", new Hashtable { { "@versname", Groupname } }, "CanData").Rows)
+                    ls_dts.Rows.Add(row.ItemArray);
                 tb_groupname.Text = Groupname;
                 tb_groupname.Enabled = false;
             }
@@ -183,8 +181,8 @@ namespace CAN_Center.CAN_Group
 
         private void 删除ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            
-           
+            if (dataGridView21.CurrentRow != null)
+                ((DataRowView)dataGridView21.CurrentRow.DataBoundItem).Delete();
         }
 
        
@@ -199,9 +197,13 @@ namespace CAN_Center.CAN_Group
             {
                 //存储该CAN分组名信息
                Groupname = tb_groupname.Text;
-               // The group name is used directly as an extensionless file name. An existing group
-               // of that name is overwritten.
-               ls_dts.WriteXml(Application.StartupPath + "\\CANGroup\\" + tb_groupname.Text);
+               // An existing group of that name is overwritten. Each row takes its message, scale,
+               // offset, start, length and unit from DBC_1939 by CAN ID and signal name.
+               SQLite sq = new SQLite();
+               sq.ExecuteSql("delete from DBC_GROUP where versname=@versname", new Hashtable { { "@versname", Groupname } }, "CanData");
+               foreach (DataRow row in ls_dts.Rows)
+                   sq.ExecuteSql("insert into DBC_GROUP select @versname,MessageName,ID,Name,@chnname,unit,b,c,start,end from DBC_1939 where ID=@CANID and Name=@Message",
+                       new Hashtable { { "@versname", Groupname }, { "@CANID", row[1] }, { "@Message", row[0] }, { "@chnname", row[2] } }, "CanData");
             }
         }
         /// <summary>
@@ -327,7 +329,7 @@ namespace CAN_Center.CAN_Group
             dataGridView21.BackgroundColor = SystemColors.ButtonFace;
             dataGridView21.BorderStyle = BorderStyle.Fixed3D;
             dataGridView21.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            dataGridView21.ContextMenuStrip = contextMenuStrip1;
+            dataGridView21.ContextMenuStrip.Items.Add(删除ToolStripMenuItem);
             dataGridView21.Location = new Point(6, 57);
             dataGridView21.Name = "dataGridView21";
             dataGridView21.RowHeadersWidth = 48;

@@ -225,6 +225,27 @@ namespace CAN_Center.Class
             }
             
         }
+        /// <summary>
+        /// Runs sql on StartupPath\DBname.db with the values of pars as parameters; errors go to
+        /// the console.
+        /// </summary>
+        public void ExecuteSql(string sqlStr, Hashtable pars, string DBname)
+        {
+            try
+            {
+                using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db"))
+                {
+                    conn.Open();
+                    SQLiteCommand cmd = new SQLiteCommand(sqlStr, conn);
+                    foreach (DictionaryEntry p in pars) cmd.Parameters.AddWithValue((string)p.Key, p.Value);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Sqlite ERR:" + ex.Message);
+            }
+        }
         public void ExecuteSqlData(string sqlStr)
         {
             try
