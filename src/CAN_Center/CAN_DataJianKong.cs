@@ -145,6 +145,11 @@ namespace CAN_Center
                 d.Width = 70;
             }
             tlc_chnsel.SelectedIndex = 0;
+            // The grid's own copy and export items go below the frame menu's.
+            canlist_菜单.Items.AddRange(dataGridView21.ContextMenuStrip.Items);
+            dataGridView21.ContextMenuStrip = canlist_菜单;
+            // Mono sizes a ToolStripTextBox to its text, so an empty one would be 0 wide and take no input.
+            tsl_query.TextBox.MinimumSize = new Size(150, 0);
             dataGridView21.Columns["Data"].Width = 200;
             dataGridView21.Columns["Name"].Width = 120;
             dataGridView21.Columns["CANID"].Width = 90;
@@ -262,6 +267,7 @@ namespace CAN_Center
                                     cans.CANData = tmp.Data;
                                     cans.TxRx = tmp.SendType;
                                     cans.TimeStamp = tmp.TimeStamp;
+                                    cans.J1939Name = GetIDName(tmp.ID.ToString("X8"));
                                     // If timestamps go backwards, the delta is shown as 0 rather
                                     // than as a negative value.
                                     if (tmp.TimeStamp >= lastold_tTimes) cans.tTime = tmp.TimeStamp - lastold_tTimes;
@@ -383,6 +389,7 @@ namespace CAN_Center
                         {
                             if (showChn != recvinfo.chn) continue;
                         }
+                        if (!ShowSendtx && recvinfo.TxRx == "Tx") continue;
                         if (recvinfo.J1939Name == "")
                         {
                             // ID >> 20 keeps the top 12 bits, e.g. 0x18DA00F1 gives 0x18D. Only a
@@ -445,7 +452,8 @@ namespace CAN_Center
                     {
                         // Cells 5 and 4 are Data and Name in the column order added in Load. The
                         // selected row is decoded again on every refresh so its signal values
-                        // follow live data.
+                        // follow live data. A row of another message clears the list first.
+                        if (doubleBufferListView1.Items.Count > 0 && doubleBufferListView1.Items[0].Tag.ToString() != dataGridView21.CurrentRow.Cells[4].Value.ToString()) doubleBufferListView1.Items.Clear();
                         jiexiData(dataGridView21.CurrentRow.Cells[5].Value.ToString(),dataGridView21.CurrentRow.Cells[4].Value.ToString());
                     }
                     #endregion
@@ -463,6 +471,7 @@ namespace CAN_Center
                     for (int i = Temp; i < CAN_data_Q.Count; i++)
                     {
                         CANIDS recvinfo = (CANIDS)CAN_data_Q[i];
+                        if ((showChn != 0 && showChn != recvinfo.chn) || (!ShowSendtx && recvinfo.TxRx == "Tx")) continue;
                         Hexdata = "";
                         foreach (byte c in recvinfo.CANData)
                         {
@@ -782,7 +791,7 @@ namespace CAN_Center
                 // Clearing the flag ends the reader loop on its next pass. The -= works with a new
                 // delegate because delegates compare by target and method.
                 ReadBufferDataOff = false;
-                ((Main)this.ParentForm).AddDataJieshou -= new Main.AddListViewItem_Jieshou(SendDataToList);
+                ((Main)this.MdiParent).AddDataJieshou -= new Main.AddListViewItem_Jieshou(SendDataToList);
             }
             catch (Exception ee)
             {
@@ -889,6 +898,9 @@ namespace CAN_Center
             showALL = !showALL;
             if (showALL)  toolStripButton6.CheckState = CheckState.Checked;
             else toolStripButton6.CheckState = CheckState.Unchecked;
+            // The two modes share the grid, so each starts from an empty one.
+            ListItemKey.Clear();
+            DataGrid.Rows.Clear();
             // Entering list mode clears the history, so it shows only frames that arrive
             // afterwards.
             if (showALL)
@@ -964,17 +976,16 @@ namespace CAN_Center
         #region//复制信息
         private void 复制内容ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (doubleBufferListView1.SelectedItems.Count > 0)
+            if (dataGridView21.CurrentRow != null)
             {
-                if(doubleBufferListView1.SelectedItems.Count>0)
-                System.Windows.Forms.Clipboard.SetDataObject(doubleBufferListView1.SelectedItems[0].SubItems[3].Text + " " + doubleBufferListView1.SelectedItems[0].SubItems[4].Text + " " + doubleBufferListView1.SelectedItems[0].SubItems[5].Text);
+                System.Windows.Forms.Clipboard.SetDataObject(dataGridView21.CurrentRow.Cells[3].Value + " " + dataGridView21.CurrentRow.Cells[4].Value + " " + dataGridView21.CurrentRow.Cells[5].Value);
             }
         }
         #endregion
         #region //显示Tx
         private void toolStripButton9_Click_1(object sender, EventArgs e)
         {
-            
+            ShowSendtx = !ShowSendtx;
             if (ShowSendtx) toolStripButton9.CheckState = CheckState.Checked;
             else toolStripButton9.CheckState = CheckState.Unchecked;
         }
@@ -1014,6 +1025,9 @@ namespace CAN_Center
         private void tlc_chnsel_SelectedIndexChanged(object sender, EventArgs e)
         {
             showChn = tlc_chnsel.SelectedIndex;
+            // Rows of the channels no longer shown would otherwise stay in the grid, unrefreshed.
+            ListItemKey.Clear();
+            DataGrid.Rows.Clear();
         }
 
         private void dataGridView21_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
@@ -1367,10 +1381,12 @@ namespace CAN_Center
             this.dataGridView21.Size = new System.Drawing.Size(889, 813);
             this.dataGridView21.TabIndex = 0;
             this.dataGridView21.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView21_CellClick);
+            this.dataGridView21.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dataGridView21_CellPainting);
             // 
             // doubleBufferListView1
             // 
             this.doubleBufferListView1.BackColor = System.Drawing.SystemColors.ControlLightLight;
+            this.doubleBufferListView1.ContextMenuStrip = this.contextMenuStrip1;
             this.doubleBufferListView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.messagename,
             this.datas,
