@@ -92,6 +92,9 @@ namespace CAN_Center
             zlg.DeviceType = uint.Parse(ins.GetValString("CAN", "DeviceType", "4", path));
             zlg.DeviceInd = uint.Parse(ins.GetValString("CAN", "DeviceInd", "0", path));
             zlg.FrameArrived += HandFrame;
+            // Cleared before the device opens, so that no frame of the new session is lost.
+            CanDataArry.Clear();
+            if (AddDataJieshou != null) AddDataJieshou(new VCI_CAN_OBJ { ID = 0xFFFFFFFE }, new byte[0], 0, "Rx");
             bool opened = false;
             try
             {
@@ -106,8 +109,6 @@ namespace CAN_Center
                 MessageBox.Show(Comm.TranslateAlterText("打开设备失败", languageType), "CAN");
                 return false;
             }
-            CanDataArry.Clear();
-            if (AddDataJieshou != null) AddDataJieshou(new VCI_CAN_OBJ { ID = 0xFFFFFFFE }, new byte[0], 0, "Rx");
             jiankong = zlg;
             Text = "CAN_Center - " + Comm.TranslateAlterText("已连接", languageType);
             return true;

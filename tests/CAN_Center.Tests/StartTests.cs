@@ -30,6 +30,7 @@ namespace CAN_Center.Tests
                     }
                 }
                 Assert.True(opened >= 3);
+                foreach (Form f in main.MdiChildren) f.Close();
             }
         }
     }
