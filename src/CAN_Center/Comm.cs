@@ -80,7 +80,7 @@ namespace CAN_Center
             MessageBox.Show(TranslateAlterText("导出完成", Main.languageType));
         }
 
-        public static void WriteCsv(DataTable dt, string path)
+        static void WriteCsv(DataTable dt, string path)
         {
             StringBuilder sb = new StringBuilder();
             List<string> cells = new List<string>();

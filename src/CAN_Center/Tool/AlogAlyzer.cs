@@ -432,7 +432,6 @@ namespace CAN_Center.Tool
                                     // Field 0 is the time in seconds, and multiplying by 1000
                                     // gives milliseconds.
                                     double ddlt = double.Parse(lss01[0])*1000;
-                                    if (lbaseTime == 0) lbaseTime = ddlt;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
                                         id = lss01[2].Replace("x", "");
