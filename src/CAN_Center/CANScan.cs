@@ -261,6 +261,7 @@ namespace CAN_Center
         /// 本次里程累计
         /// </summary>
         double chesu_all = 0;
+        long chesuStamp = -1;
 
         /// <summary>
         /// 档位过渡画面
@@ -620,10 +621,9 @@ namespace CAN_Center
                     // 0x5000 = 20480, which gives 80 km/h.
                     chesuls = ((str[canindex + 8] << 8) | str[canindex + 7]) / 256.0;  				//车速
                     ls_chesu = (decimal)chesuls;
-                    // Each TDC1 frame is counted as 0.1 s of driving. At 80 km/h it adds 80 / 3600
-                    // * 0.1 ≈ 0.00222 km, so the total is in km only if these frames come every
-                    // 0.1 s.
-                    chesu_all += chesuls / 3600 * 0.1;
+                    // Each TDC1 frame adds its speed over the time since the previous one.
+                    if (chesuStamp >= 0) chesu_all += chesuls / 3600 * ((drs.TimeStamp - chesuStamp) / Main.TimeJingDu);
+                    chesuStamp = drs.TimeStamp;
                 }
                 dr_NewJiexiHou["车速"] = chesuls.ToString("0.0");   //P_EE
 

@@ -1047,8 +1047,9 @@ namespace CAN_Center
 
         private void tsl_query_TextChanged(object sender, EventArgs e)
         {
-            string query = tsl_query.Text.Replace("'", "''");
-            // Single quotes are doubled to keep the RowFilter expression valid. CANID is text with
+            string query = System.Text.RegularExpressions.Regex.Replace(tsl_query.Text.Replace("'", "''"), @"[\[\]*%]", "[$0]");
+            // Single quotes are doubled and LIKE's wildcards bracketed to keep the RowFilter
+            // expression valid and literal. CANID is text with
             // an "x" suffix, so a partial hex string such as "FEF1" matches.
             if (dataGridView21.DataSource!=null)((DataTable)dataGridView21.DataSource).DefaultView.RowFilter = "CANID like '%" + query.Trim() + "%' or Name like '%" + query + "%'";
 

@@ -75,8 +75,8 @@ namespace CAN_Center
         private void 导出ToolStripMenuItem_Click(object sender, EventArgs e)
         {
   
-          // DataSource must be a DataTable; a DataView or BindingSource makes this cast throw.
-          Comm.ExpExcel((DataTable)this.DataSource);
+          // A DataView is exported as it is shown.
+          Comm.ExpExcel(this.DataSource is DataView ? ((DataView)this.DataSource).ToTable() : (DataTable)this.DataSource);
         }
     }
 }

@@ -69,10 +69,27 @@ namespace CAN_Center.Tests
                 Assert.Equal("37.5", Value(scan, "瞬时油耗(百公里)"));
                 Assert.Equal(0.278m, Math.Round(decimal.Parse(Value(scan, "加速度")), 3));
                 Assert.Equal("0.05", Value(scan, "本次油耗累计"));
-                Assert.Equal("0.11", Value(scan, "本次里程累计"));
+                Assert.Equal("0.53", Value(scan, "本次里程累计"));
                 Assert.NotNull(((PictureBox)scan.Controls.Find("picturePanel1", true)[0]).Image);
                 scan.Close();
                 Feed(main, 310000, "18FEF100:0000000000000000");
+            }
+        }
+
+        /// <summary>
+        /// The trip distance follows the time between TCO1 frames: 30 s at 56.5 km/h with TCO1
+        /// every 50 ms is 0.47 km.
+        /// </summary>
+        [Fact]
+        public void TripDistanceFollowsTheTimeBetweenSpeedFrames()
+        {
+            using (Main main = new Main())
+            {
+                CANScan scan = Open(main);
+                Feed(main, 0, "18FEF100:0000000000000000");
+                for (int i = 0; i <= 600; i++) Feed(main, (uint)(500 * i), "0CFE6CEE:0000000000008038");
+                Feed(main, 300000, "18FEF100:0000000000000000 18FEF100:0000000000000000");
+                Assert.Equal("0.47", Value(scan, "本次里程累计"));
             }
         }
 

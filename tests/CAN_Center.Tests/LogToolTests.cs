@@ -89,6 +89,31 @@ namespace CAN_Center.Tests
             return end;
         }
 
+        /// <summary>
+        /// Answers the next save dialog with path and closes the message box after it.
+        /// </summary>
+        static void SaveAs(string path)
+        {
+            Timer t = new Timer { Interval = 200 };
+            t.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (f.Text == "Save As")
+                    {
+                        f.Controls.OfType<ComboBox>().ElementAt(1).Text = path;
+                        f.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                    }
+                    else if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        t.Stop();
+                        f.Close();
+                    }
+                }
+            };
+            t.Start();
+        }
+
         static DataRow Row(DataTable dt, string canid)
         {
             return dt.Rows.Cast<DataRow>().Single(r => (string)r["CANID"] == canid);
@@ -130,7 +155,12 @@ namespace CAN_Center.Tests
                 Control chart = (Control)Get(f, "chart1");
                 DataTable bars = (DataTable)chart.GetType().GetProperty("DataSource").GetValue(chart);
                 Assert.Equal(new[] { "9:1", "10:97.5", "11:1" }, bars.Rows.Cast<DataRow>().Select(r => r["周期"] + ":" + r["占比"]));
-                Assert.Equal(3, ((DataView)((DataGridView)Get(f, "dataGridView23")).DataSource).Count);
+                DataGridView all = (DataGridView)Get(f, "dataGridView23");
+                Assert.Equal(3, ((DataView)all.DataSource).Count);
+                string csv = Path.Combine(dir, "all.csv");
+                SaveAs(csv);
+                Call(all, "导出ToolStripMenuItem_Click", all, EventArgs.Empty);
+                Assert.Equal(4, File.ReadAllLines(csv).Length);
                 using (Bitmap bmp = new Bitmap(chart.Width, chart.Height))
                 {
                     chart.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
@@ -170,7 +200,8 @@ namespace CAN_Center.Tests
 
         /// <summary>
         /// An ASC trace: every frame counts, intervals keep the stamps' fractions of a
-        /// millisecond, and error frames, statistics and short lines are left out.
+        /// millisecond, error frames, statistics and short lines are left out, and the file is
+        /// closed after.
         /// </summary>
         [Fact]
         public void AscFramesAreCountedWithTheirIntervals()
@@ -193,6 +224,7 @@ namespace CAN_Center.Tests
                 DataRow r = Row((DataTable)((DataGridView)Get(f, "dataGridView22")).DataSource, "18FEF100");
                 Assert.Equal(4, r["条数"]);
                 Assert.Equal(6.67, r["平均周期"]);
+                File.WriteAllText(asc, ""); // the trace is closed once read
             }
         }
 

@@ -153,6 +153,8 @@ namespace CAN_Center.Tests
                 Assert.Equal(new[] { "0CF00400x EEC1", "18EA0021x " }, Rows(mon));
                 bar.Items["tsl_query"].Text = "EEC";
                 Assert.Equal(new[] { "0CF00400x EEC1" }, Rows(mon));
+                bar.Items["tsl_query"].Text = "[EEC*";
+                Assert.Empty(Rows(mon));
                 bar.Items["tsl_query"].Text = "";
                 ((ToolStripComboBox)bar.Items["tlc_chnsel"]).SelectedIndex = 0;
                 Redraw(mon);

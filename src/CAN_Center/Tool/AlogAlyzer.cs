@@ -237,6 +237,9 @@ namespace CAN_Center.Tool
             }
             CANAlyzeInfo.Clear();
             CanDataArry.Clear();
+            chart1.DataSource = null;
+            chart1.Invalidate();
+            dataGridView23.DataSource = null;
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
             // ShowPer.
@@ -374,7 +377,6 @@ namespace CAN_Center.Tool
                             {
                                 if (!is_reccive)
                                 {
-                                    fileStream.Close();
                                     break;
                                 }
                                 lscccs = sw.ReadLine();
@@ -492,6 +494,7 @@ namespace CAN_Center.Tool
                                     }
                                 }
                             }
+                            sw.Close();
                         }                        
                     }
                     catch (Exception ex)

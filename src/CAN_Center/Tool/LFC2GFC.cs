@@ -231,7 +231,7 @@ namespace CAN_Center.Tool
                     return;
                 }
                 buffer1 = sread1.ReadLine();
-                if (buffer1 == null) return;
+                if (buffer1 == null) break;
 
                 if (buffer1.Contains("ErrorFrame")) continue;
                 string buffer2 = buffer1.Replace(" ", "");
@@ -283,7 +283,7 @@ namespace CAN_Center.Tool
                     TwDts.Rows.Add(drnew1);
                 }
             }
-
+            sread1.Close();
         }
 
         private void ReadDataFromAlog2Asc()
