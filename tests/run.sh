@@ -5,5 +5,6 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build src/CAN_Center.csproj
 dotnet build tests/CAN_Center.Tests/CAN_Center.Tests.csproj
+dotnet build examples/SystemIcons/SystemIcons.csproj
 cd tests/CAN_Center.Tests/bin
 MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" mono xunit.console.exe CAN_Center.Tests.dll -noappdomain -parallel none
