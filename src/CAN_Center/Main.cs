@@ -4,6 +4,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO.Ports;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace CAN_Center
@@ -56,6 +58,9 @@ namespace CAN_Center
             ToolStripMenuItem device = new ToolStripMenuItem("设备");
             device.DropDownItems.Add("连接", null, (s, e) => Connect());
             device.DropDownItems.Add("断开", null, (s, e) => Disconnect());
+            device.DropDownItems.Add("连接CAN盒", null, (s, e) => ConnectBox());
+            device.DropDownItems.Add("断开CAN盒", null, (s, e) => DisconnectBox());
+            device.DropDownItems.Add("CAN盒信息", null, (s, e) => ShowBoxInfo());
             ToolStripMenuItem screens = new ToolStripMenuItem("监控");
             AddScreen(screens, "CAN数据监控", () => new CAN_DataJianKong());
             AddScreen(screens, "J1939数据记录", () => new CANScan());
@@ -193,9 +198,114 @@ namespace CAN_Center
             return false;
         }
 
+        /// <summary>
+        /// The network CAN box: its command link, the listener for its frames, its channel.
+        /// </summary>
+        YZ_CAN box;
+        Socket boxSocket;
+        SocketListener boxListener;
+        byte boxChn;
+
+        /// <summary>
+        /// Connects the network CAN box of SaveCon.ini ([NetCAN] BoxIP, BoxPort, ListenPort where
+        /// the box sends its frames, Chn, Baud in kbit/s), opens its port on the J1939 pins of the
+        /// OBD socket (6, 14) and starts its transmission.
+        /// </summary>
+        public bool ConnectBox()
+        {
+            DisconnectBox();
+            ini ins = new ini();
+            string path = Application.StartupPath + "\\SaveCon.ini";
+            YZ_CAN.IPaddress = ins.GetValString("NetCAN", "BoxIP", YZ_CAN.IPaddress, path);
+            YZ_CAN.Ports = int.Parse(ins.GetValString("NetCAN", "BoxPort", YZ_CAN.Ports.ToString(), path));
+            boxChn = byte.Parse(ins.GetValString("NetCAN", "Chn", "1", path));
+            Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            try
+            {
+                s.Connect(YZ_CAN.IPaddress, YZ_CAN.Ports);
+            }
+            catch (Exception ex)
+            {
+                logSave.SaveLog("Main，" + ex.Message);
+                s.Close();
+                MessageBox.Show(Comm.TranslateAlterText("打开设备失败", languageType), "CAN");
+                return false;
+            }
+            BlockingCollection<byte[]> replies = new BlockingCollection<byte[]>();
+            YZ_CAN b = new YZ_CAN(ref s, ref replies);
+            Thread t = new Thread(() =>
+            {
+                byte[] buf = new byte[1500];
+                int n;
+                try
+                {
+                    while ((n = s.Receive(buf)) > 0)
+                        foreach (byte[] p in b.ii拆包处理(buf, n)) if (p != null) replies.Add(p);
+                }
+                catch (Exception) { }
+            });
+            t.IsBackground = true;
+            t.Start();
+            CanDataArry.Clear();
+            if (AddDataJieshou != null) AddDataJieshou(new VCI_CAN_OBJ { ID = 0xFFFFFFFE }, new byte[0], 0, "Rx");
+            boxListener = new SocketListener();
+            boxListener.Port = int.Parse(ins.GetValString("NetCAN", "ListenPort", "22488", path));
+            boxListener.FrameArrived += HandFrame;
+            boxListener.AddDataJieshou += (ip, port, time, who, text, msg) => { if (ip == "ERR") logSave.SaveLog("SocketListener，" + text); };
+            SocketListener.IsBeginListen = true;
+            Thread l = new Thread(boxListener.StartListening2);
+            l.IsBackground = true;
+            l.Start();
+            box = b;
+            boxSocket = s;
+            box.SetOpenPort1939(boxChn, 6, 14, uint.Parse(ins.GetValString("NetCAN", "Baud", "250", path)) * 1000);
+            box.SetTx1939(boxChn, true);
+            Text = "CAN_Center - " + Comm.TranslateAlterText("已连接", languageType);
+            return true;
+        }
+
+        public void DisconnectBox()
+        {
+            if (box == null) return;
+            box.SetTx1939(boxChn, false);
+            box.ClosePort(boxChn);
+            boxListener.FrameArrived -= HandFrame;
+            SocketListener.IsBeginListen = false;
+            if (SocketListener.listener != null) SocketListener.listener.Close();
+            boxSocket.Close();
+            box = null;
+            Text = "CAN_Center";
+        }
+
+        /// <summary>
+        /// The box's software version, CPU id, hardware date and PSN.
+        /// </summary>
+        public string[] BoxInfo()
+        {
+            string soft = "", cpu = "", date = "", psn = "";
+            box.ReadVersion(ref soft, ref cpu, ref date, ref psn);
+            return new string[] { soft.Trim(), cpu.Trim(), date.Trim(), psn.Trim() };
+        }
+
+        void ShowBoxInfo()
+        {
+            try
+            {
+                string[] v = BoxInfo();
+                MessageBox.Show("软件版本: " + v[0] + "\nCPU ID: " + v[1] + "\n硬件日期: " + v[2] + "\nPSN: " + v[3]
+                    + "\n本机IP: " + new NetCardhelper().GetALLCardInfo(), Comm.TranslateAlterText("CAN盒信息", languageType));
+            }
+            catch (Exception ex)
+            {
+                logSave.SaveLog("Main，" + ex.Message);
+                MessageBox.Show(Comm.TranslateAlterText("读取失败", languageType), "CAN");
+            }
+        }
+
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             Disconnect();
+            DisconnectBox();
             is_reccive = false;
             base.OnFormClosing(e);
         }

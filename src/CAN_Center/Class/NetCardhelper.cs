@@ -11,12 +11,12 @@ namespace CAN_Center.Class
 
         /// <summary>
         /// Returns the first IPv4 address of an Ethernet adapter whose description contains the
-        /// text below, or the built-in default when none matches. If several adapters match, the
-        /// last one checked wins.
+        /// text below, or SaveCon.ini's [NetCAN] LocalIP (192.168.100.150 by default) when none
+        /// matches. If several adapters match, the last one checked wins.
         /// </summary>
         public string GetALLCardInfo()
         {
-            string ip = "192.168.100.150";
+            string ip = new ini().GetValString("NetCAN", "LocalIP", "192.168.100.150", Application.StartupPath + "\\SaveCon.ini");
             NetworkInterface[] card = NetworkInterface.GetAllNetworkInterfaces();
             foreach (NetworkInterface ni in card)
             {

@@ -196,10 +196,9 @@ namespace CAN_Center.Class
 
 
         /// <summary>
-        /// Each read is parsed on its own. A frame is 20 bytes, starts with 0xFE 0xFD, and is
-        /// looked for only at offsets 0, 20, 40, ... of the read. Example: a 45-byte read checks
-        /// offsets 0, 20 and 40. A frame at 40 would need 60 bytes, so it is skipped and not kept
-        /// for the next read.
+        /// A frame is 20 bytes, starts with 0xFE 0xFD, and is looked for only at offsets 0, 20,
+        /// 40, ... of the bytes in hand. Example: a 45-byte read checks offsets 0 and 20; the 5
+        /// bytes at 40 are kept in front of the buffer and the next read goes on after them.
         /// </summary>
         private void ReadCallback(IAsyncResult ar)
         {
@@ -219,13 +218,17 @@ namespace CAN_Center.Class
                 // this connection's chain ends. An exception ends it the same way.
                 if (bytesRead > 0)
                 {
+                    bytesRead += state.kept;
+                    state.kept = 0;
                     for (uint a0 = 0; a0 < bytesRead; a0 += 20)
                     {
-                        if (state.buffer[a0] == 0xfe && state.buffer[a0 + 1] == 0xfd)
+                        // A lone last byte cannot be checked for 0xFD yet.
+                        if (state.buffer[a0] == 0xfe && (a0 + 1 == bytesRead || state.buffer[a0 + 1] == 0xfd))
                         {
                             if ((a0 + 20) > bytesRead)
                             {
-
+                                state.kept = bytesRead - (int)a0;
+                                Buffer.BlockCopy(state.buffer, (int)a0, state.buffer, 0, state.kept);
                             }
                             else
                             {
@@ -239,7 +242,7 @@ namespace CAN_Center.Class
 
                     // The next receive reuses the same buffer, so each frame is copied out before
                     // this call.
-                    handler.BeginReceive(state.buffer, 0, 1500, SocketFlags.None, new AsyncCallback(ReadCallback), state);
+                    handler.BeginReceive(state.buffer, state.kept, 1500 - state.kept, SocketFlags.None, new AsyncCallback(ReadCallback), state);
                 }
             }
             catch (Exception)

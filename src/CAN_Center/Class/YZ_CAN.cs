@@ -152,6 +152,7 @@ namespace CAN_Center.Class
                 }
                 else
                 {
+                    Array.Resize(ref msgdata, size);
                     JieDuanData(msgdata, ref ii包组, 0);
                 }
 
@@ -174,7 +175,7 @@ namespace CAN_Center.Class
             try
             {
 
-                if (data[0] == 0xFC)
+                if (data[index] == 0xFC)
                 {
 
                     if (index + 2 < data.Length)
@@ -183,8 +184,16 @@ namespace CAN_Center.Class
 
                         byte[] newii包 = new byte[datalen + 3];
 
-                        // If the declared length runs past the buffer this throws. The catch below
-                        // drops the rest, while packets already added stay.
+                        // A packet whose declared length runs past the buffer waits in LastData
+                        // for the rest.
+                        if (index + datalen + 3 > data.Length)
+                        {
+                            for (int i = index; i < data.Length; i++)
+                            {
+                                LastData.Add(data[i]);
+                            }
+                            return;
+                        }
                         Buffer.BlockCopy(data, index, newii包, 0, datalen + 3);
                         ii包组.Add(newii包);
                         index = index + datalen + 3;
@@ -201,7 +210,7 @@ namespace CAN_Center.Class
                         }
                     }
                 }
-                else if (data[0] == 0x55)
+                else if (data[index] == 0x55)
                 {
                     for (int i = index; i < data.Length; i++)
                     {
@@ -439,7 +448,7 @@ namespace CAN_Center.Class
         }
         public void  SetClosePort1939(byte channal)
         {
-            string str = "FC00020A";
+            string str = "FC00030A";
             str += channal.ToString("X2");
             str += "00";
 
@@ -515,7 +524,7 @@ namespace CAN_Center.Class
             }
             data[data.Length - 1] = (byte)(Check & 0xFF);
             this.Send(data);
-            BeginReadSingleFrame(0x01);
+            BeginReadSingleFrame(0x0a);
 
 
         }
