@@ -169,6 +169,9 @@ namespace CAN_Center
             Thread rt = new Thread(ReadBufferData);
             rt.IsBackground = true;
             rt.Start();
+            Thread ft = new Thread(ReflashList);
+            ft.IsBackground = true;
+            ft.Start();
          }
         #endregion       
 
@@ -285,8 +288,8 @@ namespace CAN_Center
                         }
                         
                         // In per-ID mode this thread stores nothing. It only paces redraws of
-                        // Main.CanDataArry to at most one per ReflashTimeMs. A redraw happens only
-                        // when a frame is dequeued, so with no traffic the grid is not refreshed.
+                        // Main.CanDataArry to at most one per ReflashTimeMs while frames come;
+                        // ReflashList redraws with no traffic.
                         if (ShowlistviewTime.ElapsedMilliseconds - pretimeMs >= ReflashTimeMs)//每隔ReflashTimeMs刷新一次列表数据
                         {
                             // Invoke blocks this thread until the UI update finishes, so
