@@ -153,6 +153,10 @@ INSERT INTO ecu_dtc VALUES
 ('18FECA00','发动机ECU',190,0,'发动机超速'),
 ('18FECA00','发动机ECU',91,3,'油门踏板信号电压高于正常值'),
 ('18FECA03','变速箱TCU',523,2,'当前档位信号不可信');
+-- A second engine controller, so that SelectECU has a choice for 18FECA00.
+INSERT INTO ecu_dtc VALUES
+('18FECA00','玉柴YC6K',110,0,'水温过高报警'),
+('18FECA00','玉柴YC6K',190,0,'发动机转速超限');
 
 -- Extra control frames watched by the DM1 screen (TSC1 from the transmission to the engine).
 CREATE TABLE ExcCanlist (CANID text, leibie text, ms text, start integer, len integer, b real, c real);

@@ -6,4 +6,5 @@ cd "$(dirname "$0")/.."
 dotnet build src/CAN_Center.csproj
 dotnet build tests/CAN_Center.Tests/CAN_Center.Tests.csproj
 cd tests/CAN_Center.Tests/bin
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" mono xunit.console.exe CAN_Center.Tests.dll -noappdomain -parallel none
+# libptyioctl.so lets Mono's SerialPort open the serial OBD adapter stand-in's pty (stubs/obd).
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x900x24" env LD_PRELOAD="$PWD/libptyioctl.so" mono xunit.console.exe CAN_Center.Tests.dll -noappdomain -parallel none

@@ -2,8 +2,10 @@ using CAN_Center.Class;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO.Ports;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace CAN_Center
@@ -56,10 +58,13 @@ namespace CAN_Center
             ToolStripMenuItem device = new ToolStripMenuItem("设备");
             device.DropDownItems.Add("连接", null, (s, e) => Connect());
             device.DropDownItems.Add("断开", null, (s, e) => Disconnect());
+            device.DropDownItems.Add("打开串口", null, (s, e) => OpenObd());
+            device.DropDownItems.Add("关闭串口", null, (s, e) => CloseObd());
             ToolStripMenuItem screens = new ToolStripMenuItem("监控");
             AddScreen(screens, "CAN数据监控", () => new CAN_DataJianKong());
             AddScreen(screens, "J1939数据记录", () => new CANScan());
             AddScreen(screens, "分组管理", () => new CAN_Group.Group_Manager());
+            AddScreen(screens, "DM1解析", () => new Jiankong.DM1解析());
             ToolStripMenuItem tools = new ToolStripMenuItem("工具");
             AddScreen(tools, "日志文件分析", () => new Tool.AlogAlyzer());
             AddScreen(tools, "Alog转Asc", () => new Tool.LFC2GFC());
@@ -193,9 +198,109 @@ namespace CAN_Center
             return false;
         }
 
+        /// <summary>
+        /// Opens the serial OBD adapter on the port named in SaveCon.ini ([OBD] Port, Baud) as
+        /// SerilPortRev and reads its replies into the frame flow.
+        /// </summary>
+        public bool OpenObd()
+        {
+            CloseObd();
+            ini ins = new ini();
+            string path = Application.StartupPath + "\\SaveCon.ini";
+            SerialPort port = new SerialPort(ins.GetValString("OBD", "Port", "COM1", path), int.Parse(ins.GetValString("OBD", "Baud", "115200", path)));
+            port.ReadTimeout = 100;
+            try
+            {
+                port.Open();
+            }
+            catch (Exception ex)
+            {
+                logSave.SaveLog("Main，" + ex.Message);
+                MessageBox.Show(Comm.TranslateAlterText("打开串口失败", languageType), "OBD");
+                return false;
+            }
+            obdPacket.Clear();
+            obdClock.Restart();
+            SerilPortRev = port;
+            Thread t = new Thread(() => ReadObd(port));
+            t.IsBackground = true;
+            t.Start();
+            return true;
+        }
+
+        public void CloseObd()
+        {
+            if (SerilPortRev == null) return;
+            SerilPortRev.Close();
+            SerilPortRev = null;
+        }
+
+        void ReadObd(SerialPort port)
+        {
+            byte[] buf = new byte[256];
+            while (port.IsOpen && is_reccive)
+            {
+                try
+                {
+                    int n = port.Read(buf, 0, buf.Length);
+                    // Nothing read without a timeout: the adapter has hung up.
+                    if (n == 0) return;
+                    ObdReceived(buf, n);
+                }
+                catch (TimeoutException)
+                {
+                }
+                catch (Exception ex)
+                {
+                    logSave.SaveLog("Main，" + ex.Message);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The packet being read from the serial OBD adapter, without its 7E markers.
+        /// </summary>
+        List<byte> obdPacket = new List<byte>();
+        Stopwatch obdClock = new Stopwatch();
+
+        /// <summary>
+        /// Bytes read from the serial OBD adapter. A packet runs from one 7E to the next, escaped
+        /// as UDS.getzhuanyi does (7D 01 for 7D, 7D 02 for 7E), in the layout of ZLG_CAN.PcToOBD;
+        /// each one whole and with a good XOR goes into the frame flow as a received frame on the
+        /// packet's channel.
+        /// </summary>
+        public void ObdReceived(byte[] buf, int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                if (buf[i] != 0x7E)
+                {
+                    obdPacket.Add(buf[i]);
+                    continue;
+                }
+                List<byte> p = new List<byte>();
+                for (int k = 0; k < obdPacket.Count; k++)
+                    p.Add(obdPacket[k] == 0x7D && k + 1 < obdPacket.Count ? (byte)(obdPacket[++k] == 1 ? 0x7D : 0x7E) : obdPacket[k]);
+                obdPacket.Clear();
+                if (p.Count != 18) continue;
+                byte check = 0;
+                for (int k = 0; k < 17; k++) check ^= p[k];
+                if (check != p[17]) continue;
+                VCI_CAN_OBJ f = new VCI_CAN_OBJ();
+                f.ID = (uint)(p[4] << 24 | p[5] << 16 | p[6] << 8 | p[7]);
+                f.ExternFlag = (byte)(f.ID > 0x7FF ? 1 : 0);
+                f.DataLen = 8;
+                f.Data = p.GetRange(9, 8).ToArray();
+                f.TimeStamp = (uint)(obdClock.ElapsedTicks * 10000 / Stopwatch.Frequency);
+                HandFrame(f, p.GetRange(9, 8).ToArray(), p[8], "Rx");
+            }
+        }
+
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             Disconnect();
+            CloseObd();
             is_reccive = false;
             base.OnFormClosing(e);
         }

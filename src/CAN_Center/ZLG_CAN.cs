@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace CAN_Center
@@ -12,6 +13,30 @@ namespace CAN_Center
     /// </summary>
     public class ZLG_CAN
     {
+        /// <summary>
+        /// A CAN frame packet of the serial OBD adapter, 20 bytes as marshalled: 7E, command
+        /// (06 20: a CAN frame), the length of ID, channel and data (00 0D), the ID big-endian,
+        /// the channel, 8 data bytes, the XOR of the bytes from the command to the data, 7E.
+        /// UDS.getzhuanyi then escapes the bytes between the markers; the adapter's replies come
+        /// back in the same layout.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct PcToOBD
+        {
+            public byte header7E;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+            public byte[] Cmdid;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+            public byte[] Datalen;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public byte[] CANID;
+            public byte Chn;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] Data;
+            public byte Check;
+            public byte End7E;
+        }
+
         /// <summary>
         /// Adapter type as the DLL numbers it (4: USBCAN-2), index of the device, and which DLL.
         /// </summary>

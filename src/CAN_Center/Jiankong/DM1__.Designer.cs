@@ -105,6 +105,7 @@ namespace CAN_Center.Jiankong
             this.toolStripButton3.Size = new System.Drawing.Size(93, 52);
             this.toolStripButton3.Text = "导出Excel";
             this.toolStripButton3.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
+            this.toolStripButton3.Click += new System.EventHandler(this.toolStripButton3_Click);
             // 
             // dataGridView21
             // 

@@ -439,7 +439,7 @@ namespace CAN_Center.Jiankong
             // is not Main, ends in the catch.
             try
             {
-                ((Main)this.ParentForm).AddDataJieshou -= new Main.AddListViewItem_Jieshou(this.SendDataToList);
+                ((Main)this.MdiParent).AddDataJieshou -= new Main.AddListViewItem_Jieshou(this.SendDataToList);
             }
             catch (Exception ex)
             {
@@ -491,6 +491,11 @@ namespace CAN_Center.Jiankong
             // Table and index are cleared together. Otherwise SPFMIRows would keep detached rows,
             // and later counts would go to rows no longer shown.
             Dm1DT.Clear(); SPFMIRows.Clear();
+        }
+
+        private void toolStripButton3_Click(object sender, EventArgs e)
+        {
+            Comm.ExpExcel(Dm1DT);
         }
 
         private void toolStripButton4_Click(object sender, EventArgs e)
