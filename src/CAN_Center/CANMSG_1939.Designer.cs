@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using csdbc;
 using CAN_Center.Properties;
 using CAN_Center.Class;
 

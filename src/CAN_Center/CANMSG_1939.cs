@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
 using System.Reflection;
-using csdbc;
 using CAN_Center.Properties;
 using CAN_Center.Class;
 using System.Globalization;
@@ -419,6 +418,7 @@ namespace CAN_Center
             dbcValueTable.Rows.Clear();
             ht_datatable.Clear();
 
+            DataTableMX.Rows.Clear();
             DataTableMX.Columns.Clear();//清除绘图列表
             // The "time" column is re-added so the chart's XValueMember still names an existing
             // column.
@@ -456,7 +456,9 @@ namespace CAN_Center
             ht_datatable.Clear();
             ht_DataMx.Clear();
 
+            DGV_keylist.Clear();
             cschart.Series.Clear();
+            DataTableMX.Rows.Clear();
             DataTableMX.Columns.Clear();//清除绘图列表
             DataColumn Column4 = new DataColumn("time");
             DataTableMX.Columns.Add(Column4);
@@ -538,7 +540,7 @@ namespace CAN_Center
             // The worker's loop is ended and the frame handler removed. A new delegate instance
             // removes the handler because delegates compare equal by target and method.
             ReadBufferDataOff = false;
-            ((Main)ParentForm).AddDataJieshou -= new Main.AddListViewItem_Jieshou(SendDataToList);
+            ((Main)MdiParent).AddDataJieshou -= new Main.AddListViewItem_Jieshou(SendDataToList);
         }
 
 
@@ -591,6 +593,9 @@ namespace CAN_Center
                     // Clearing is blocked while running because it rebuilds the DataTableMX
                     // columns that the worker thread writes to.
                     tl_clearList.Enabled = false;
+                    // Frames left queued by a pause before the last stop would come back as rows
+                    // stamped with that old time.
+                    CANDataBuffer = new ConcurrentQueue<CAN_OBJ>();
                     ((Main)ParentForm).AddDataJieshou += new Main.AddListViewItem_Jieshou(SendDataToList);
                     cschart.Height = pictureBox1.Height;
                     cschart.Width = pictureBox1.Width;

@@ -60,6 +60,7 @@ namespace CAN_Center
             AddScreen(screens, "CAN数据监控", () => new CAN_DataJianKong());
             AddScreen(screens, "J1939数据记录", () => new CANScan());
             AddScreen(screens, "分组管理", () => new CAN_Group.Group_Manager());
+            AddScreen(screens, "运行数据监控", () => new CANMSG_1939());
             ToolStripMenuItem tools = new ToolStripMenuItem("工具");
             AddScreen(tools, "日志文件分析", () => new Tool.AlogAlyzer());
             AddScreen(tools, "Alog转Asc", () => new Tool.LFC2GFC());
