@@ -1,0 +1,129 @@
+using CSCharts;
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using Thread = System.Threading.Thread;
+using System.Windows.Forms;
+using Xunit;
+
+namespace CAN_Center.Tests
+{
+    /// <summary>
+    /// The signal-group monitor CANMSG_1939 (运行数据监控) and its chart CSCharts.Chart.
+    /// </summary>
+    public class SignalGroupMonitorTests
+    {
+        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static T F<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        static void Pump(Func<bool> done, int ms = 3000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(5); }
+        }
+
+        /// <summary>
+        /// From Main's menu: the built-in group is picked in the group dialog, start samples one row
+        /// per frame cycle from Main's frame flow with the group's decoded values, a row double-click
+        /// draws its curve, and once closed the screen hears no frames.
+        /// </summary>
+        [Fact]
+        public void BuiltInGroupSamplesLiveFramesAndDrawsACurve()
+        {
+            Main.CanDataArry.Clear();
+            using (Main main = new Main())
+            {
+                main.Show();
+                ToolStripMenuItem menu = (ToolStripMenuItem)main.MainMenuStrip.Items[1];
+                menu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "运行数据监控").PerformClick();
+                CANMSG_1939 mon = main.MdiChildren.OfType<CANMSG_1939>().Single();
+                Timer t = new Timer { Interval = 100 };
+                t.Tick += (s, e) =>
+                {
+                    foreach (Form m in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Name == "MessageBoxForm" && x.Visible).ToList())
+                        m.DialogResult = DialogResult.OK;
+                    Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x is CAN_Group.Group_Manager && x.Modal && x.Visible);
+                    if (f == null) return;
+                    t.Dispose();
+                    F<ListView>(f, "listView1").Items["发动机基本参数"].Selected = true;
+                    f.GetType().GetMethod("listView1_MouseDoubleClick", Any).Invoke(f, new object[] { null, null });
+                };
+                t.Start();
+                F<ToolStripButton>(mon, "toolStripButton6").PerformClick();   // no group yet: opens the picker
+                F<ToolStripButton>(mon, "toolStripButton6").PerformClick();
+                DataTable rows = F<DataTable>(mon, "DataTableMX");
+                for (uint i = 1; i <= 3; i++)
+                {
+                    int rpm = 8000 + 2000 * (int)i;   // 1250, 1500, 1750 rpm
+                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x18FEF100, TimeStamp = 10000 * (i - 1) }, new byte[] { 0, 0x34, 0x32, 0, 0, 0, 0, 0 }, 0, "Rx");
+                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x18FEEE00, TimeStamp = 10000 * (i - 1) }, new byte[] { 125, 0, 0, 0, 0, 0, 0, 0 }, 0, "Rx");
+                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x0CF00400, TimeStamp = 10000 * i }, new byte[] { 0, 0, 165, (byte)rpm, (byte)(rpm >> 8), 0, 0, 0 }, 0, "Rx");
+                    Pump(() => rows.Rows.Count == i);
+                }
+                Assert.Equal(new[] { "1|1250.00", "2|1500.00", "3|1750.00" }, rows.Rows.Cast<DataRow>().Select(r => r["time"] + "|" + r["0CF00400发动机转速"]));
+                mon.GetType().GetMethod("UpdataCANListData", Any).Invoke(mon, null);
+                DataGridView grid = F<DataGridView>(mon, "dgv_showdata");
+                Assert.Equal(new[] { "冷却液温度=85.00", "发动机转速=1750.00", "实际扭矩=40.00", "车速=50.20" },
+                    grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value + "=" + r.Cells["Value"].Value).OrderBy(s => s));
+
+                DataGridViewRow speed = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == "发动机转速");
+                grid.CurrentCell = speed.Cells[0];
+                mon.GetType().GetMethod("dgv_showdata_CellMouseDoubleClick", Any).Invoke(mon, new object[] { grid, new DataGridViewCellMouseEventArgs(0, speed.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
+                F<ToolStripButton>(mon, "toolStripButton5").PerformClick();
+                Bitmap img = (Bitmap)F<PictureBox>(mon, "pictureBox1").Image;
+                Assert.Contains(Enumerable.Range(40, img.Height - 80), y => img.GetPixel(30, y).ToArgb() == Color.Red.ToArgb());
+                mon.Close();
+                Pump(() => false, 100);
+                main.HandFrame(new VCI_CAN_OBJ { ID = 0x0CF00400, TimeStamp = 50000 }, new byte[8], 0, "Rx");
+                Assert.True(mon.CANDataBuffer.IsEmpty);
+            }
+        }
+
+        /// <summary>
+        /// Little-endian bit fields of 1, 2 and 4 bytes, scaled and rounded to one decimal.
+        /// </summary>
+        [Theory]
+        [InlineData(new byte[] { 0xB4 }, 2, 3, 1.0, 0.0, 5.0)]
+        [InlineData(new byte[] { 0x7D }, 0, 8, 1.0, -40.0, 85.0)]
+        [InlineData(new byte[] { 0, 0x34, 0x32 }, 8, 16, 0.00390625, 0.0, 50.2)]
+        [InlineData(new byte[] { 0x20, 0x4E, 0, 0 }, 0, 32, 0.05, 0.0, 1000.0)]
+        public void GetValueFromHexReadsFields(byte[] data, int start, int len, double scale, double offset, double expected)
+        {
+            using (CANMSG_1939 mon = new CANMSG_1939())
+                Assert.Equal(expected, (double)typeof(CANMSG_1939).GetMethod("GetValueFromHex", Any).Invoke(mon, new object[] { data, start, len, scale, offset }));
+        }
+
+        /// <summary>
+        /// The chart shows rows CurrRowIndex - ShowPointCount to CurrRowIndex over 200 px between the
+        /// 20 px margins; a one-row dip lands at its place in that window, or not at all (-1). The
+        /// axis labels lie left of x 50.
+        /// </summary>
+        [Theory]
+        [InlineData(150, 100, 100, 120)]
+        [InlineData(150, 50, 140, 180)]
+        [InlineData(30, 100, 20, 60)]
+        [InlineData(300, 100, 299, 218)]
+        [InlineData(150, 100, 200, -1)]
+        public void ChartDrawsTheWindowEndingAtCurrRowIndex(int curr, int count, int dip, int x)
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("time");
+            dt.Columns.Add("v");
+            for (int i = 0; i < 300; i++) dt.Rows.Add(i, i == dip ? "0" : "10");
+            Chart chart = new Chart { DataSource = dt, XValueMember = "time", CurrRowIndex = curr, ShowPointCount = count, Width = 240, Height = 200 };
+            chart.Series.TryAdd("v", new Chart.Serie { YValueMembers = "v", LegendText = "v", ShowLine = true });
+            Bitmap img = (Bitmap)chart.DrawCharts();
+            var red = from px in Enumerable.Range(50, 190) from y in Enumerable.Range(30, 141)
+                      where img.GetPixel(px, y).ToArgb() == Color.Red.ToArgb() select new { px, y };
+            int low = red.Max(p => p.y);
+            Assert.Equal(x, low == red.Min(p => p.y) ? -1 : red.First(p => p.y == low).px);
+        }
+    }
+}
