@@ -47,8 +47,6 @@ namespace CAN_Center.Tests
                 Timer t = new Timer { Interval = 100 };
                 t.Tick += (s, e) =>
                 {
-                    foreach (Form m in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Name == "MessageBoxForm" && x.Visible).ToList())
-                        m.DialogResult = DialogResult.OK;
                     Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x is CAN_Group.Group_Manager && x.Modal && x.Visible);
                     if (f == null) return;
                     t.Dispose();
@@ -56,32 +54,32 @@ namespace CAN_Center.Tests
                     f.GetType().GetMethod("listView1_MouseDoubleClick", Any).Invoke(f, new object[] { null, null });
                 };
                 t.Start();
-                F<ToolStripButton>(mon, "toolStripButton6").PerformClick();   // no group yet: opens the picker
+                F<ToolStripButton>(mon, "toolStripButton3").PerformClick();
                 F<ToolStripButton>(mon, "toolStripButton6").PerformClick();
                 DataTable rows = F<DataTable>(mon, "DataTableMX");
+                Action<uint, uint, byte[]> feed = (id, ts, d) => main.HandFrame(new VCI_CAN_OBJ { ID = id, TimeStamp = ts }, d, 0, "Rx");
                 for (uint i = 1; i <= 3; i++)
                 {
-                    int rpm = 8000 + 2000 * (int)i;   // 1250, 1500, 1750 rpm
-                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x18FEF100, TimeStamp = 10000 * (i - 1) }, new byte[] { 0, 0x34, 0x32, 0, 0, 0, 0, 0 }, 0, "Rx");
-                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x18FEEE00, TimeStamp = 10000 * (i - 1) }, new byte[] { 125, 0, 0, 0, 0, 0, 0, 0 }, 0, "Rx");
-                    main.HandFrame(new VCI_CAN_OBJ { ID = 0x0CF00400, TimeStamp = 10000 * i }, new byte[] { 0, 0, 165, (byte)rpm, (byte)(rpm >> 8), 0, 0, 0 }, 0, "Rx");
+                    // Only the last frame of a cycle is 0.05 s past the last row, so it alone adds a row.
+                    feed(0x18FEF100, 10000 * (i - 1), new byte[] { 0, 0x34, 0x32, 0, 0, 0, 0, 0 });
+                    feed(0x18FEEE00, 10000 * (i - 1), new byte[] { 125, 0, 0, 0, 0, 0, 0, 0 });
+                    feed(0x0CF00400, 10000 * i, new byte[] { 0, 0, 165, (byte)(0x40 * i), (byte)(0x1F * i), 0, 0, 0 });   // 1000 * i rpm
                     Pump(() => rows.Rows.Count == i);
                 }
-                Assert.Equal(new[] { "1|1250.00", "2|1500.00", "3|1750.00" }, rows.Rows.Cast<DataRow>().Select(r => r["time"] + "|" + r["0CF00400发动机转速"]));
+                Assert.Equal(new[] { "1|1000.00", "2|2000.00", "3|3000.00" }, rows.Rows.Cast<DataRow>().Select(r => r["time"] + "|" + r["0CF00400发动机转速"]));
                 mon.GetType().GetMethod("UpdataCANListData", Any).Invoke(mon, null);
                 DataGridView grid = F<DataGridView>(mon, "dgv_showdata");
-                Assert.Equal(new[] { "冷却液温度=85.00", "发动机转速=1750.00", "实际扭矩=40.00", "车速=50.20" },
+                Assert.Equal(new[] { "冷却液温度=85.00", "发动机转速=3000.00", "实际扭矩=40.00", "车速=50.20" },
                     grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value + "=" + r.Cells["Value"].Value).OrderBy(s => s));
 
-                DataGridViewRow speed = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == "发动机转速");
-                grid.CurrentCell = speed.Cells[0];
-                mon.GetType().GetMethod("dgv_showdata_CellMouseDoubleClick", Any).Invoke(mon, new object[] { grid, new DataGridViewCellMouseEventArgs(0, speed.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == "发动机转速").Cells[0];
+                mon.GetType().GetMethod("dgv_showdata_CellMouseDoubleClick", Any).Invoke(mon, new object[] { grid, new DataGridViewCellMouseEventArgs(0, grid.CurrentRow.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
                 F<ToolStripButton>(mon, "toolStripButton5").PerformClick();
                 Bitmap img = (Bitmap)F<PictureBox>(mon, "pictureBox1").Image;
                 Assert.Contains(Enumerable.Range(40, img.Height - 80), y => img.GetPixel(30, y).ToArgb() == Color.Red.ToArgb());
                 mon.Close();
                 Pump(() => false, 100);
-                main.HandFrame(new VCI_CAN_OBJ { ID = 0x0CF00400, TimeStamp = 50000 }, new byte[8], 0, "Rx");
+                feed(0x0CF00400, 50000, new byte[8]);
                 Assert.True(mon.CANDataBuffer.IsEmpty);
             }
         }
