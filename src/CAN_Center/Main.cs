@@ -3,7 +3,10 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.IO.Ports;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace CAN_Center
@@ -64,6 +67,7 @@ namespace CAN_Center
             AddScreen(tools, "日志文件分析", () => new Tool.AlogAlyzer());
             AddScreen(tools, "Alog转Asc", () => new Tool.LFC2GFC());
             menuStrip1.Items.AddRange(new ToolStripItem[] { device, screens, tools });
+            menuStrip1.Items.Add(FlashMenu());
             Controls.Add(menuStrip1);
             Comm.TranslateForm(this, languageType);
         }
@@ -191,6 +195,116 @@ namespace CAN_Center
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Progress (0-100) of the flash job running, and its state at the window's foot.
+        /// </summary>
+        int flashPer;
+        ToolStripStatusLabel flashState = new ToolStripStatusLabel();
+
+        /// <summary>
+        /// The 刷写 menu: Flash's four jobs; the HEX file's filter picks the Bosch flash type.
+        /// </summary>
+        ToolStripMenuItem FlashMenu()
+        {
+            ToolStripMenuItem menu = new ToolStripMenuItem("刷写");
+            menu.DropDownItems.Add("博世刷写", null, (s, e) =>
+            {
+                OpenFileDialog d = new OpenFileDialog { Filter = "标定数据 (0)|*.hex|程序 (1)|*.hex|程序和标定 (2)|*.hex" };
+                if (d.ShowDialog() == DialogResult.OK) FlashBosch(d.FileName, d.FilterIndex - 1);
+            });
+            menu.DropDownItems.Add("博世上传", null, (s, e) =>
+            {
+                SaveFileDialog d = new SaveFileDialog { Filter = "S19|*.s19" };
+                if (d.ShowDialog() == DialogResult.OK) UploadBosch(d.FileName);
+            });
+            menu.DropDownItems.Add("VCU上传", null, (s, e) => UploadVCU());
+            menu.DropDownItems.Add("CBCU3刷写", null, (s, e) =>
+            {
+                OpenFileDialog d = new OpenFileDialog { Filter = "MHX|*.mhx" };
+                if (d.ShowDialog() == DialogResult.OK) FlashCBCU3(d.FileName);
+            });
+            StatusStrip strip = new StatusStrip();
+            strip.Items.Add(flashState);
+            Controls.Add(strip);
+            return menu;
+        }
+
+        /// <summary>
+        /// Flashes a Bosch ECU from an Intel HEX file: type 0 calibration, 1 program, 2 both.
+        /// </summary>
+        public Task<Enum> FlashBosch(string hexFile, int type)
+        {
+            string[] lines = File.ReadAllLines(hexFile);
+            string times = "";
+            return RunFlash("博世刷写", f => f.WriteECU_Bosch_CodeAndData(lines, ref flashPer, type, ref times));
+        }
+
+        /// <summary>
+        /// Reads the Bosch ECU's calibration area back into an S-record file.
+        /// </summary>
+        public Task<Enum> UploadBosch(string s19File)
+        {
+            return RunFlash("博世上传", f => f.BoschUpload(ref flashPer, 0, s19File));
+        }
+
+        /// <summary>
+        /// Reads the VCU back into vcu.dat beside the exe; the job tells its outcome only by
+        /// writing the file.
+        /// </summary>
+        public Task<Enum> UploadVCU()
+        {
+            string path = Application.StartupPath + "\\vcu.dat";
+            return RunFlash("VCU上传", f =>
+            {
+                DateTime before = File.GetLastWriteTime(path);
+                f.UploadVCUData();
+                return File.GetLastWriteTime(path) != before ? ErrorCode.操作成功 : ErrorCode.请求Upload失败;
+            });
+        }
+
+        /// <summary>
+        /// Flashes a CBCU3 unit from an .mhx S-record file (or the .bin beside it) at the file's
+        /// first address, after its security access.
+        /// </summary>
+        public Task<Enum> FlashCBCU3(string mhxFile)
+        {
+            return RunFlash("CBCU3刷写", f =>
+            {
+                Flash.FilePage[] pages = f.GetFilePage(File.ReadAllLines(mhxFile));
+                Flash.VCUFileInfo file = new Flash.VCUFileInfo { Fn = mhxFile, type = "FLASH", Address = pages[0].Address, Size = (uint)pages.Sum(p => p.Size) };
+                Flash.ResponseError access = f.CBCU3_SecurityAccess(1);
+                if (access != Flash.ResponseError.成功) return access;
+                int block = 0;
+                return f.WriteCBCU3_File(file, ref flashPer, false, ref block);
+            });
+        }
+
+        /// <summary>
+        /// Runs a job off the UI thread on Main.jiankong with SendID, RecvID and chn from
+        /// SaveCon.ini [Flash], showing its progress and then the code it returns.
+        /// </summary>
+        Task<Enum> RunFlash(string name, Func<Flash, Enum> job)
+        {
+            ini ins = new ini();
+            string path = Application.StartupPath + "\\SaveCon.ini";
+            Flash flash = new Flash(this);
+            flash.SendID = ins.GetValString("Flash", "SendID", "18DA00FA", path);
+            flash.RecvID = ins.GetValString("Flash", "RecvID", "18DAFA00", path);
+            flash.chn = uint.Parse(ins.GetValString("Flash", "chn", "1", path));
+            flashPer = 0;
+            Task<Enum> task = Task.Run(() => job(flash));
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                flashState.Text = Comm.TranslateAlterText(name, languageType) + " " + flashPer + "%";
+                if (!task.IsCompleted) return;
+                timer.Dispose();
+                flashState.Text += " " + (task.IsFaulted ? task.Exception.InnerException.Message : Comm.TranslateAlterText(task.Result.ToString(), languageType));
+            };
+            timer.Start();
+            return task;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

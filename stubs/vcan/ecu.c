@@ -10,7 +10,9 @@
  *   at a time (0 = all); STmin is not waited for. 31 (wait) keeps waiting, 32 aborts.
  * - Services: 10 -> 50 xx 00 32 01 F4; 11 -> 51 xx; 3E -> 7E xx (10/11/3E with bit 0x80: no
  *   reply); 27 odd -> 67 xx 12 34 56 78, even -> 67 xx (any key); 14 -> 54; 31 -> 71 xx id id 00;
- *   34 -> 74 20 0F FF, 35 -> 75 20 0F FF (address/size per the addressAndLengthFormat byte);
+ *   34 -> 74 30 00 0F FF, 35 -> 75 30 00 0F FF (address/size per the addressAndLengthFormat
+ *   byte; an 8-byte request that does not fit it is read as 34/35, a 3-byte address and a
+ *   4-byte size, and its 36 then carry no block counter and get 76 alone);
  *   36 -> 76 nn (download: stores the data at the running address; upload: + the next up to
  *   0xFFD bytes); 37 -> 77; 22 -> 62 DID "VCANSTUB123456789"; other -> 7F SID 11
  *   (short requests 7F SID 13, 36 outside a transfer 7F 36 24).
@@ -31,7 +33,8 @@ typedef struct {
     EcuSend *send;
     void *ctx;
     unsigned int resp_id, addr, left;     /* reply ID; transfer address, upload bytes left */
-    int ext, xfer;                        /* xfer: 0 none, 1 download, 2 upload */
+    int ext, xfer, nocnt;                 /* xfer: 0 none, 1 download, 2 upload; nocnt: 36
+                                             without block counter */
     unsigned char rx[TP_MAX], tx[TP_MAX], *mem;
     int rx_len, rx_got, rx_sn;            /* request being collected from FF + CFs */
     int tx_len, tx_pos, tx_sn, tx_wait;   /* reply being sent as FF + CFs */
@@ -77,7 +80,7 @@ static void ecu_reply(Ecu *e, const unsigned char *r, int n) {
 /* 34/35 request: SID dataFormat addressAndLengthFormat address... size... */
 static int ecu_addr_len(const unsigned char *q, int n, unsigned int *addr, unsigned int *len) {
     int na = n > 2 ? q[2] & 15 : 0, nl = n > 2 ? q[2] >> 4 : 0, i;
-    if (na < 1 || na > 4 || nl < 1 || nl > 4 || n < 3 + na + nl) return 0;
+    if (na < 1 || na > 4 || nl < 1 || nl > 4 || n != 3 + na + nl) return 0;
     for (*addr = 0, i = 0; i < na; i++) *addr = *addr << 8 | q[3 + i];
     for (*len = 0, i = 0; i < nl; i++) *len = *len << 8 | q[3 + na + i];
     return 1;
@@ -115,18 +118,21 @@ static void ecu_uds(Ecu *e, const unsigned char *q, int n) {
         r[1] = q[1], r[2] = q[2], r[3] = q[3], r[4] = 0x00, rn = 5;
         break;
     case 0x34: case 0x35:
-        if (!ecu_addr_len(q, n, &e->addr, &e->left)) { nrc = 0x13; break; }
+        e->nocnt = !ecu_addr_len(q, n, &e->addr, &e->left);
+        if (e->nocnt && n != 8) { nrc = 0x13; break; }
+        if (e->nocnt)
+            e->addr = q[1] << 16 | q[2] << 8 | q[3], e->left = (unsigned int)q[4] << 24 | q[5] << 16 | q[6] << 8 | q[7];
         if (!e->mem && (e->mem = malloc(MEM_SIZE)) != NULL) memset(e->mem, 0xFF, MEM_SIZE);
         if (!e->mem) { nrc = 0x22; break; }
         e->xfer = sid == 0x34 ? 1 : 2;
-        r[1] = 0x20, r[2] = MAX_BLOCK >> 8, r[3] = MAX_BLOCK & 0xFF, rn = 4;
+        r[1] = 0x30, r[2] = 0, r[3] = MAX_BLOCK >> 8, r[4] = MAX_BLOCK & 0xFF, rn = 5;
         break;
     case 0x36:
         if (n < 2) { nrc = 0x13; break; }
         if (!e->xfer) { nrc = 0x24; break; }
-        r[1] = q[1], rn = 2;
+        r[1] = q[1], rn = 2 - e->nocnt;
         if (e->xfer == 1) {                       /* download: store at the running address */
-            for (i = 2; i < (unsigned int)n; i++) e->mem[e->addr++ % MEM_SIZE] = q[i];
+            for (i = 2 - e->nocnt; i < (unsigned int)n; i++) e->mem[e->addr++ % MEM_SIZE] = q[i];
         } else {                                  /* upload: the next up-to-0xFFD bytes */
             k = e->left < MAX_BLOCK - 2 ? e->left : MAX_BLOCK - 2;
             for (i = 0; i < k; i++) r[rn++] = e->mem[e->addr++ % MEM_SIZE];

@@ -164,10 +164,6 @@ namespace CAN_Center.Class
             FilePage Filepage = new FilePage();
             Filepage.Address = 0x20000;
             Filepage.Size = 393216;
-            // This later assignment wins. 0x1000 bytes are requested and drive the loop and
-            // progress, while Data stays 393216 bytes and MakeS19File writes all of it,
-            // zero-filled past what was read.
-            Filepage.Size = 0x1000;
             Filepage.Data = new byte[393216];
             uint tal = 0;
             uint index = 0;
@@ -207,8 +203,8 @@ namespace CAN_Center.Class
                 CopyArray(txData, Filepage.Data, 2, (uint)index);
                 index += (uint)(txData.Length - 2);
 
-                // Integer division comes first: index 2048 of 4096 gives 50, scaled to 48, plus 3
-                // is 51.
+                // Integer division comes first: index 196608 of 393216 gives 50, scaled to 48, plus
+                // 3 is 51.
                 per = (int)((uint)index * 100 / tal * 0.97) + 3;
             }
             /// rx: xx7701
@@ -897,6 +893,11 @@ namespace CAN_Center.Class
                 // record type is not checked.
                 foreach (string ls in ls_line)
                 {
+                    if (ls == ":00000001FF")
+                    {
+                        IsStartFF = false;
+                        break;
+                    }
                     if (ls.Substring(0, 13) == ":020000048002")
                     {
                         IsStartFF = true;
@@ -949,8 +950,8 @@ namespace CAN_Center.Class
             /// XLONG_PRM.hex 
             else if (isCode == 0)
             {
-                // Mode 0 starts at segment 8000, adds 0x10000 once 8001 is seen, and stops at the
-                // first record whose start address is above 0x13FFF. Only the start is compared,
+                // Mode 0 starts at segment 8000, adds each later segment's offset from it (0x10000
+                // for 8001), and stops at the first record whose start address is above 0x13FFF. Only the start is compared,
                 // so a record that crosses 0x13FFF is kept whole.
                 int highaddr = 0;
                 int sumAddr = 0;
@@ -982,9 +983,9 @@ namespace CAN_Center.Class
                             break;
                         }
                     }
-                    if (ls.Substring(0, 13) == ":020000048001")
+                    if (ls.Substring(0, 9) == ":02000004")
                     {
-                        highaddr = 0x10000;
+                        highaddr = (Convert.ToInt32(ls.Substring(9, 4), 16) - 0x8000) << 16;
                     }
                 }
                 page.Data = ll.ToArray();
@@ -1271,6 +1272,7 @@ namespace CAN_Center.Class
                 {
                     if (BoschCheckSumCode() != ResponseError.成功)
                     {
+                        result = ErrorCode.校验失败;
                         return result;
                     }
                 }
@@ -1782,7 +1784,7 @@ namespace CAN_Center.Class
             }
             // A .bin file beside the named file takes precedence and sets IsBin, whatever value
             // was passed in. Otherwise the file must exist as named.
-            FileInfo fs = new FileInfo(FileName.Fn.ToLower().Replace(".mhx",".bin"));
+            FileInfo fs = new FileInfo(Path.ChangeExtension(FileName.Fn, ".bin"));
             if(fs.Exists)  ///file有BIN得情况下
             {
                 IsBin = true;
@@ -1820,7 +1822,7 @@ namespace CAN_Center.Class
             else   ///BIN
             {
                 FilePage page = new FilePage();
-                page.Data = File.ReadAllBytes(FileName.Fn.Replace(".MHX", ".BIN"));
+                page.Data = File.ReadAllBytes(fs.FullName);
                 alllength = (uint)page.Data.Length;
                 page.Size = (uint)page.Data.Length;
                 fileP[0] = page;
