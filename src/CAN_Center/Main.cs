@@ -260,7 +260,9 @@ namespace CAN_Center
             {
                 DateTime before = File.GetLastWriteTime(path);
                 f.UploadVCUData();
-                return File.GetLastWriteTime(path) != before ? ErrorCode.操作成功 : ErrorCode.请求Upload失败;
+                if (File.GetLastWriteTime(path) == before) return ErrorCode.请求Upload失败;
+                flashPer = 100;
+                return ErrorCode.操作成功;
             });
         }
 
