@@ -204,7 +204,8 @@ namespace CAN_Center
         ToolStripStatusLabel flashState = new ToolStripStatusLabel();
 
         /// <summary>
-        /// The 刷写 menu: Flash's four jobs; the HEX file's filter picks the Bosch flash type.
+        /// The 刷写 menu: Flash's four jobs (the HEX file's filter picks the Bosch flash type), and
+        /// the status strip that shows their state.
         /// </summary>
         ToolStripMenuItem FlashMenu()
         {
