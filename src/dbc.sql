@@ -167,6 +167,7 @@ INSERT INTO ZNXC_sqlite_sql VALUES
 ('DBC_GROUP','CanData','CREATE TABLE DBC_GROUP (versname text, CANName text, CANID text, Message text, chnname text, unit text, b real, c real, start integer, len integer)','','',0),
 ('chartData','CanData','CREATE TABLE chartData (xx integer, yy integer, cnts integer, projectid text, leibie text)','','',0),
 ('DBC_1939','CanData','CREATE TABLE DBC_1939 (vers text, ID text, MessageName text, Name text, start integer, end integer, b real, c real, unit text, SPN integer, chn text)','select vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn from DBC_1939','INSERT INTO DBC_1939(vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn) values(?,?,?,?,?,?,?,?,?,?,?)',0);
+INSERT INTO ZNXC_sqlite_sql VALUES ('ZNXC_Project','CanData','CREATE TABLE ZNXC_Project (ProjectID text, ProjectName text, FileName text, CreateTime text)','','',0);
 
 -- Driving-data summary items (znxcinfo + 'zh' / 'en'): sql returns column shuju, "XXXXXXXX" = project table (ProjectID).
 CREATE TABLE znxcinfozh (leibie text, indexs integer, mc text, sql text, unit text);

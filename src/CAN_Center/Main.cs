@@ -63,6 +63,14 @@ namespace CAN_Center
             ToolStripMenuItem tools = new ToolStripMenuItem("工具");
             AddScreen(tools, "日志文件分析", () => new Tool.AlogAlyzer());
             AddScreen(tools, "Alog转Asc", () => new Tool.LFC2GFC());
+            // An MDI parent of its own, so not a child of this one; on the whole screen, as it is
+            // laid out larger than one.
+            tools.DropDownItems.Add("智能行车系统", null, (s, e) =>
+            {
+                Form f = new ZNXC.ZNXCMain { StartPosition = FormStartPosition.Manual, Bounds = Screen.PrimaryScreen.WorkingArea, WindowState = FormWindowState.Maximized };
+                Comm.TranslateForm(f, languageType);
+                f.Show();
+            });
             menuStrip1.Items.AddRange(new ToolStripItem[] { device, screens, tools });
             Controls.Add(menuStrip1);
             Comm.TranslateForm(this, languageType);

@@ -502,7 +502,9 @@ namespace CAN_Center.Class
             bool isSuccess;
 
             // lisno comes first as the autoincrement key. revdatetime is text, jd and wd keep 5
-            // decimals, and every other column keeps 2. The method returns true once the statement
+            // decimals, and every other column is real: SQLite stores a whole value in a decimal
+            // column as an integer, and n002/3600 would then divide as integers (75/3600 = 0).
+            // The method returns true once the statement
             // is sent. ExecuteSqlData swallows its own errors, so a failed create still returns
             // true.
             try
@@ -518,7 +520,7 @@ namespace CAN_Center.Class
                     else if (col.ColumnName == "wd")
                         sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,5)";
                     else
-                        sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,2)";
+                        sqlcol = sqlcol + "," + col.ColumnName + " real";
                 }
                 sqlsr = sqlsr + sqlcol + ")";
                 this.ExecuteSqlData(sqlsr);
@@ -541,7 +543,7 @@ namespace CAN_Center.Class
         {
             bool isSuccess;
 
-            // Uses the same mapping, plus 3 decimals for n007 and 6 for n004 and n002. The columns
+            // Uses the same mapping, plus 3 decimals for n007 and real n004 and n002. The columns
             // from lcc on receive the values that TableDataAlyzer derives.
             try
             {
@@ -558,11 +560,11 @@ namespace CAN_Center.Class
                     else if (col.ColumnName == "n007")
                         sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,3)";
                     else if (col.ColumnName == "n004")
-                        sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,6)";
+                        sqlcol = sqlcol + "," + col.ColumnName + " real";
                     else if (col.ColumnName == "n002")
-                        sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,6)";
+                        sqlcol = sqlcol + "," + col.ColumnName + " real";
                     else
-                        sqlcol = sqlcol + "," + col.ColumnName + " decimal(18,2)";
+                        sqlcol = sqlcol + "," + col.ColumnName + " real";
                 }
 
                 sqlcol = sqlcol + ",lcc decimal(18,3)";

@@ -349,7 +349,7 @@ namespace CAN_Center.ZNXC
 
                 // Keeps only rows whose lisno is a multiple of 50, e.g. lisno 1 to 1000 gives 20
                 // points. The curve table below keeps every 10th.
-                sql = "select time,n019,n002,n033 from  " + ProjectTable + " where lisno%50=0 and n001>0";
+                sql = "select revdatetime,n019,n002,n033 from  " + ProjectTable + " where lisno%50=0 and n001>0";
                 HT_Datatable.TryAdd("燃油车速尿素",sQLite.GetData(sql, "CanData").Tables[0]);
 
                 // "zh-CN" reads table datadc and "en-US" reads datadcen.
