@@ -951,8 +951,8 @@ namespace CAN_Center.Class
             else if (isCode == 0)
             {
                 // Mode 0 starts at segment 8000, adds each later segment's offset from it (0x10000
-                // for 8001), and stops at the first record whose start address is above 0x13FFF. Only the start is compared,
-                // so a record that crosses 0x13FFF is kept whole.
+                // for 8001), and stops at the first record whose start address is above 0x13FFF.
+                // Only the start is compared, so a record that crosses 0x13FFF is kept whole.
                 int highaddr = 0;
                 int sumAddr = 0;
                 foreach (string ls in ls_line)

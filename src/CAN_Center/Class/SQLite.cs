@@ -504,9 +504,8 @@ namespace CAN_Center.Class
             // lisno comes first as the autoincrement key. revdatetime is text, jd and wd keep 5
             // decimals, and every other column is real: SQLite stores a whole value in a decimal
             // column as an integer, and n002/3600 would then divide as integers (75/3600 = 0).
-            // The method returns true once the statement
-            // is sent. ExecuteSqlData swallows its own errors, so a failed create still returns
-            // true.
+            // The method returns true once the statement is sent. ExecuteSqlData swallows its own
+            // errors, so a failed create still returns true.
             try
             {
                 string sqlsr = "create table " + Tablename + " (lisno integer PRIMARY KEY autoincrement ";
