@@ -8,9 +8,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
@@ -54,17 +54,6 @@ namespace CAN_Center.Tests
             main.HandFrame(new VCI_CAN_OBJ { ID = id, ExternFlag = 1, DataLen = 8 }, data.Select(b => (byte)b).ToArray(), 1, "Rx");
         }
 
-        static bool Pump(Func<bool> done, int ms)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            return done();
-        }
-
         /// <summary>
         /// A single-frame DM1 adds its one fault and counts repeats; a broadcast DM1 adds each of its
         /// faults with all controllers' texts until a controller is chosen in SelectECU.
@@ -90,18 +79,13 @@ namespace CAN_Center.Tests
                     "发动机 110 0 发动机ECU：冷却液温度过高\r\n玉柴YC6K：水温过高报警 1",
                     "发动机 190 0 发动机ECU：发动机超速\r\n玉柴YC6K：发动机转速超限 1",
                     "发动机 91 3 发动机ECU：油门踏板信号电压高于正常值 1" }, Rows(dm1));
-                System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 100 };
-                t.Tick += (s, e) =>
+                When("SelectECU", sel =>
                 {
-                    SelectECU sel = Application.OpenForms.OfType<SelectECU>().FirstOrDefault(f => f.Visible);
-                    if (sel == null) return;
-                    t.Dispose();
                     CheckedListBox list = sel.Controls.OfType<CheckedListBox>().Single();
                     list.SetItemChecked(list.Items.IndexOf("18FECA00  发动机ECU"), true);
                     list.SetItemChecked(list.Items.IndexOf("18FECA00  玉柴YC6K"), true);
                     sel.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
-                };
-                t.Start();
+                });
                 Bar(dm1).Items["toolStripButton4"].PerformClick();
                 bam();
                 Assert.Equal(new[] { "变速箱 523 2 变速箱TCU：当前档位信号不可信 2",

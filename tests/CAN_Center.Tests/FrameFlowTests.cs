@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 using System.Text;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
     public class FrameFlowTests
     {
-        static byte[] Bytes(params int[] b)
-        {
-            byte[] r = new byte[b.Length];
-            for (int i = 0; i < b.Length; i++) r[i] = (byte)b[i];
-            return r;
-        }
-
         [Fact]
         public void BroadcastIsHandedOnWholeWithThePgnsId()
         {

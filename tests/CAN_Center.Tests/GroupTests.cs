@@ -3,33 +3,14 @@ using CAN_Center.Class;
 using System;
 using System.Collections;
 using System.Data;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
     public class GroupTests
     {
-        static T F<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        /// <summary>
-        /// Runs act on the first modal form of the named type once it shows.
-        /// </summary>
-        static void When(string type, Action<Form> act)
-        {
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (f.GetType().Name == type && f.Modal && f.Visible) { t.Dispose(); act(f); return; }
-            };
-            t.Start();
-        }
-
         static DataTable Stored(string name)
         {
             return new SQLite().GetData("select CANName,CANID,Message,chnname,unit,b,c,start,len from DBC_GROUP where versname=@v order by Message",
@@ -91,7 +72,7 @@ namespace CAN_Center.Tests
                     When("Group_Manager", f =>
                     {
                         F<ListView>(f, "listView1").Items["t-job"].Selected = true;
-                        f.GetType().GetMethod("listView1_MouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, null });
+                        Call(f, "listView1_MouseDoubleClick", null, null);
                     });
                     Assert.Equal(DialogResult.OK, pickForm.ShowDialog());
                     Assert.Equal("t-job", pickForm.CANname);

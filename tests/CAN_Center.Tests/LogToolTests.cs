@@ -6,25 +6,15 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
     public class LogToolTests
     {
         const ulong T0 = 5000000000; // µs, past 2^32 (71.6 min)
-
-        static object Get(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        static object Call(object o, string name, params object[] args)
-        {
-            return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-        }
 
         static string TempDir()
         {
@@ -135,8 +125,8 @@ namespace CAN_Center.Tests
                 AlogAlyzer f = Open<AlogAlyzer>(main, "日志文件分析");
                 Call(f, "LoadFile", dir);
                 Assert.Equal(dir, new ini().GetValString("AMTPfileRoot", "AMTPfileRoot", "", Application.StartupPath + "\\SaveCon.ini"));
-                Assert.Single(((DataTable)Get(f, "lsFileDt")).Rows);
-                DataGridView grid = (DataGridView)Get(f, "dataGridView22");
+                Assert.Single((F<DataTable>(f, "lsFileDt")).Rows);
+                DataGridView grid = F<DataGridView>(f, "dataGridView22");
                 for (int run = 0; run < 2; run++)
                 {
                     Assert.Equal(-2, Run(f));
@@ -152,10 +142,10 @@ namespace CAN_Center.Tests
                 int row = ((DataTable)grid.DataSource).Rows.IndexOf(Row((DataTable)grid.DataSource, "0CF00400"));
                 grid.CurrentCell = grid.Rows[row].Cells[0];
                 Call(f, "dataGridView22_CellClick", grid, new DataGridViewCellEventArgs(0, row));
-                Control chart = (Control)Get(f, "chart1");
+                Control chart = F<Control>(f, "chart1");
                 DataTable bars = (DataTable)chart.GetType().GetProperty("DataSource").GetValue(chart);
                 Assert.Equal(new[] { "9:1", "10:97.5", "11:1" }, bars.Rows.Cast<DataRow>().Select(r => r["周期"] + ":" + r["占比"]));
-                DataGridView all = (DataGridView)Get(f, "dataGridView23");
+                DataGridView all = F<DataGridView>(f, "dataGridView23");
                 Assert.Equal(3, ((DataView)all.DataSource).Count);
                 string csv = Path.Combine(dir, "all.csv");
                 SaveAs(csv);
@@ -185,7 +175,7 @@ namespace CAN_Center.Tests
                 File.WriteAllLines(trace + "0", new[] { "", "   0.0010 1  0CF00300x       Rx   d 8 09 09 09 09 09 09 09 09" });
                 foreach (string t in new[] { trace + "0", trace })
                 {
-                    ((TextBox)Get(f, "textBox1")).Text = t;
+                    (F<TextBox>(f, "textBox1")).Text = t;
                     Assert.Equal(-2, Run(f));
                 }
             }
@@ -218,10 +208,10 @@ namespace CAN_Center.Tests
             using (Main main = new Main())
             {
                 AlogAlyzer f = Open<AlogAlyzer>(main, "日志文件分析");
-                DataTable files = (DataTable)Get(f, "lsFileDt");
+                DataTable files = F<DataTable>(f, "lsFileDt");
                 files.Rows.Add("t.asc", "", "", asc);
                 Assert.Equal(-2, Run(f));
-                DataRow r = Row((DataTable)((DataGridView)Get(f, "dataGridView22")).DataSource, "18FEF100");
+                DataRow r = Row((DataTable)(F<DataGridView>(f, "dataGridView22")).DataSource, "18FEF100");
                 Assert.Equal(4, r["条数"]);
                 Assert.Equal(6.67, r["平均周期"]);
                 File.WriteAllText(asc, ""); // the trace is closed once read

@@ -1,13 +1,12 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
@@ -44,17 +43,6 @@ namespace CAN_Center.Tests
             Pump(() => CAN_DataJianKong.CANDataBuffer.IsEmpty, 2000);
             Pump(() => false, 50);
             Call(mon, typeof(CAN_DataJianKong), "UpdataCANListToListViewData");
-        }
-
-        static bool Pump(Func<bool> done, int ms)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            return done();
         }
 
         static void Feed(Main main, uint id, int chn, string txRx, params byte[] data)

@@ -8,24 +8,12 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
     public class NetBoxTests
     {
-        static byte[] Bytes(params int[] b)
-        {
-            byte[] r = new byte[b.Length];
-            for (int i = 0; i < b.Length; i++) r[i] = (byte)b[i];
-            return r;
-        }
-
-        static void WaitFor(System.Func<bool> done)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < 5000) Thread.Sleep(20);
-        }
-
         /// <summary>
         /// The box stand-in (at the address and ports of SaveCon.ini) replays a trace: Main shows
         /// the box's version values, counts the frames of the opened channel and stops on disconnect.
@@ -53,7 +41,7 @@ namespace CAN_Center.Tests
                 {
                     Assert.True(main.ConnectBox());
                     Assert.Equal(new[] { "NETBOX V1.0.3", "3F0041000E51353B", "20261201", "NBX202612001" }, main.BoxInfo());
-                    WaitFor(() => Main.CanDataArry.ContainsKey("18FEF1001") && Main.CanDataArry["18FEF1001"].Cnts >= 3);
+                    Pump(() => Main.CanDataArry.ContainsKey("18FEF1001") && Main.CanDataArry["18FEF1001"].Cnts >= 3, 5000);
                     CANIDS c = Main.CanDataArry["0CF004001"];
                     Assert.True(c.Cnts >= 3);
                     Assert.Equal(Bytes(0xF0, 0x7D, 0x7D, 0x40, 0x1F, 0, 0xF0, 0x7D), c.CANData);
@@ -134,13 +122,13 @@ namespace CAN_Center.Tests
             Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                WaitFor(() => { try { s.Connect(IPAddress.Loopback, port); return true; } catch (SocketException) { return false; } });
+                Pump(() => { try { s.Connect(IPAddress.Loopback, port); return true; } catch (SocketException) { return false; } }, 5000);
                 byte[] two = Bytes(0xFE, 0xFD, 2, 0x83, 0x18, 0xFE, 0xF1, 0x00, 1, 2, 3, 0, 0, 0, 0, 0, 0, 0, 0x27, 0x10,
                     0xFE, 0xFD, 1, 0x02, 0, 0, 0x01, 0x23, 0xAA, 0xBB, 0, 0, 0, 0, 0, 0, 0, 0, 0x4E, 0x20);
                 s.Send(two, 27, SocketFlags.None);
                 Thread.Sleep(200);
                 s.Send(two, 27, 13, SocketFlags.None);
-                WaitFor(() => { lock (got) return got.Count == 2; });
+                Pump(() => { lock (got) return got.Count == 2; }, 5000);
                 VCI_CAN_OBJ a = (VCI_CAN_OBJ)got[0][0], b = (VCI_CAN_OBJ)got[1][0];
                 Assert.Equal(new object[] { 0x18FEF100u, (byte)1, 10000u, 2 }, new object[] { a.ID, a.ExternFlag, a.TimeStamp, got[0][2] });
                 Assert.Equal(Bytes(1, 2, 3), got[0][1]);

@@ -1,13 +1,11 @@
 using CSCharts;
 using System;
 using System.Data;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using Thread = System.Threading.Thread;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
@@ -16,19 +14,6 @@ namespace CAN_Center.Tests
     /// </summary>
     public class SignalGroupMonitorTests
     {
-        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
-
-        static T F<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, Any).GetValue(o);
-        }
-
-        static void Pump(Func<bool> done, int ms = 3000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(5); }
-        }
-
         /// <summary>
         /// From Main's menu: the built-in group is picked in the group dialog, start samples one row
         /// per frame cycle from Main's frame flow with the group's decoded values, a row double-click
@@ -44,16 +29,11 @@ namespace CAN_Center.Tests
                 ToolStripMenuItem menu = (ToolStripMenuItem)main.MainMenuStrip.Items[1];
                 menu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "运行数据监控").PerformClick();
                 CANMSG_1939 mon = main.MdiChildren.OfType<CANMSG_1939>().Single();
-                Timer t = new Timer { Interval = 100 };
-                t.Tick += (s, e) =>
+                When("Group_Manager", f =>
                 {
-                    Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x is CAN_Group.Group_Manager && x.Modal && x.Visible);
-                    if (f == null) return;
-                    t.Dispose();
                     F<ListView>(f, "listView1").Items["发动机基本参数"].Selected = true;
-                    f.GetType().GetMethod("listView1_MouseDoubleClick", Any).Invoke(f, new object[] { null, null });
-                };
-                t.Start();
+                    Call(f, "listView1_MouseDoubleClick", null, null);
+                });
                 F<ToolStripButton>(mon, "toolStripButton3").PerformClick();
                 F<ToolStripButton>(mon, "toolStripButton6").PerformClick();
                 DataTable rows = F<DataTable>(mon, "DataTableMX");
@@ -67,13 +47,13 @@ namespace CAN_Center.Tests
                     Pump(() => rows.Rows.Count == i);
                 }
                 Assert.Equal(new[] { "1|1000.00", "2|2000.00", "3|3000.00" }, rows.Rows.Cast<DataRow>().Select(r => r["time"] + "|" + r["0CF00400发动机转速"]));
-                mon.GetType().GetMethod("UpdataCANListData", Any).Invoke(mon, null);
+                Call(mon, "UpdataCANListData");
                 DataGridView grid = F<DataGridView>(mon, "dgv_showdata");
                 Assert.Equal(new[] { "冷却液温度=85.00", "发动机转速=3000.00", "实际扭矩=40.00", "车速=50.20" },
                     grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value + "=" + r.Cells["Value"].Value).OrderBy(s => s));
 
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == "发动机转速").Cells[0];
-                mon.GetType().GetMethod("dgv_showdata_CellMouseDoubleClick", Any).Invoke(mon, new object[] { grid, new DataGridViewCellMouseEventArgs(0, grid.CurrentRow.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) });
+                Call(mon, "dgv_showdata_CellMouseDoubleClick", grid, new DataGridViewCellMouseEventArgs(0, grid.CurrentRow.Index, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
                 F<ToolStripButton>(mon, "toolStripButton5").PerformClick();
                 Bitmap img = (Bitmap)F<PictureBox>(mon, "pictureBox1").Image;
                 Assert.Contains(Enumerable.Range(40, img.Height - 80), y => img.GetPixel(30, y).ToArgb() == Color.Red.ToArgb());
@@ -95,7 +75,7 @@ namespace CAN_Center.Tests
         public void GetValueFromHexReadsFields(byte[] data, int start, int len, double scale, double offset, double expected)
         {
             using (CANMSG_1939 mon = new CANMSG_1939())
-                Assert.Equal(expected, (double)typeof(CANMSG_1939).GetMethod("GetValueFromHex", Any).Invoke(mon, new object[] { data, start, len, scale, offset }));
+                Assert.Equal(expected, (double)Call(mon, "GetValueFromHex", data, start, len, scale, offset));
         }
 
         /// <summary>

@@ -6,39 +6,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static CAN_Center.Tests.Ui;
 
 namespace CAN_Center.Tests
 {
     public class ZNXCTests
     {
         const long T0 = 5000000000; // µs
-
-        static T F<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        static object Call(object o, string name, params object[] args)
-        {
-            return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-        }
-
-        /// <summary>
-        /// Runs act on the first modal form of the named type once it shows.
-        /// </summary>
-        static void When(string type, Action<Form> act)
-        {
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (f.GetType().Name == type && f.Modal && f.Visible) { t.Dispose(); act(f); return; }
-            };
-            t.Start();
-        }
 
         /// <summary>
         /// An .alog: a 16-byte header, then a 26-byte record for each (µs, id, 8 data bytes, error code).
