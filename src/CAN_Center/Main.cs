@@ -414,7 +414,7 @@ namespace CAN_Center
                 f.DataLen = 8;
                 f.Data = p.GetRange(9, 8).ToArray();
                 f.TimeStamp = (uint)(obdClock.ElapsedTicks * 10000 / Stopwatch.Frequency);
-                HandFrame(f, p.GetRange(9, 8).ToArray(), p[8], "Rx");
+                HandFrame(f, f.Data, p[8], "Rx");
             }
         }
 
