@@ -54,10 +54,13 @@ namespace CAN_Center.Tests
             }
         }
 
+        /// <summary>
+        /// 256 bytes are a block of 253 and a last block of 3, which goes out as a single frame.
+        /// </summary>
         [Fact]
         public void BoschFlashPutsTheHexIntoTheEcuAndTheReadBackHoldsIt()
         {
-            byte[] cal = Bytes(300, 1);
+            byte[] cal = Bytes(256, 1);
             string hex = Temp("cal.hex"), s19 = Path.ChangeExtension(hex, ".s19");
             File.WriteAllLines(hex, new[] { Ihex(4, 0, 0x80, 0x02), Ihex(0, 0, cal.Take(200).ToArray()), Ihex(0, 200, cal.Skip(200).ToArray()), ":00000001FF" });
             Connected(main =>
@@ -67,18 +70,19 @@ namespace CAN_Center.Tests
             });
             // The whole calibration area: the file's bytes, then erased memory.
             byte[] mem = Flash.GetHexBlock(File.ReadAllLines(s19), 0x60000, "0x20000");
-            Assert.Equal(cal, mem.Take(300));
-            Assert.True(mem.Skip(300).All(b => b == 0xFF));
+            Assert.Equal(cal, mem.Take(256));
+            Assert.True(mem.Skip(256).All(b => b == 0xFF));
         }
 
         /// <summary>
         /// The VCU read-back gives what the CBCU3 flash wrote at 0xC0000: the .mhx's data, then
-        /// that of the .bin beside it.
+        /// that of the .bin beside it. The .bin's 4098 bytes are a block of 4094 and a rest of 4,
+        /// which goes out as a single frame.
         /// </summary>
         [Fact]
         public void Cbcu3FlashWritesTheMhxOrTheBinBesideItAndVcuReadBackHoldsIt()
         {
-            byte[] data = Bytes(5000, 3), bin = Bytes(5000, 5);
+            byte[] data = Bytes(5000, 3), bin = Bytes(4098, 5);
             string mhx = Temp("app.mhx"), vcu = Application.StartupPath + "/vcu.dat";
             File.WriteAllLines(mhx, Srec(0xC0000, data));
             Connected(main =>
@@ -89,7 +93,7 @@ namespace CAN_Center.Tests
                 File.WriteAllBytes(Path.ChangeExtension(mhx, ".bin"), bin);
                 Assert.Equal(ErrorCode.操作成功, main.FlashCBCU3(mhx).Result);
                 Assert.Equal(ErrorCode.操作成功, main.UploadVCU().Result);
-                Assert.Equal(bin, File.ReadAllBytes(vcu).Take(5000));
+                Assert.Equal(bin, File.ReadAllBytes(vcu).Take(4098));
             });
         }
 

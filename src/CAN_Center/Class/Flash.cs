@@ -1228,6 +1228,9 @@ namespace CAN_Center.Class
                     txData1[3] = (byte)(index + 1);
 
                     CopyArray(page.Data, txData1, tongIndex, (uint)4);
+                    // A message of 7 bytes or fewer goes out as a single frame: length, 0x36,
+                    // counter, data.
+                    if (datasize + 2 < 8) txData1 = txData1.Skip(1).ToArray();
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
                     index++;
                     /// rx: 0673 01 00
@@ -1894,6 +1897,8 @@ namespace CAN_Center.Class
                     txData1[2] = (0x36);
 
                     CopyArray(page.Data, txData1, PackageCount * ls_len, (uint)3);
+                    // A rest of 6 bytes or fewer goes out as a single frame: length, 0x36, data.
+                    if (PackageLen + 1 < 8) txData1 = txData1.Skip(1).ToArray();
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
                     byte[] ReturnByte1 = Main.jiankong.BeginReadSingleFrame(RecvID, 1, chn);
                     if (ReturnByte1[0] == 0x7F)
