@@ -341,7 +341,8 @@ namespace CAN_Center
                 return false;
             }
             obdPacket.Clear();
-            obdClock.Restart();
+            // The clock runs on across reopens: the adapter's IDs keep their stamps in CanDataArry.
+            obdClock.Start();
             SerilPortRev = port;
             Thread t = new Thread(() => ReadObd(port));
             t.IsBackground = true;

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static CAN_Center.Tests.Ui;
@@ -147,7 +148,8 @@ namespace CAN_Center.Tests
 
         /// <summary>
         /// A frame UDS sends with 7D and 7E in its ID and data goes out escaped, and the same bytes
-        /// coming back from the adapter reach the frame flow as that frame.
+        /// coming back from the adapter reach the frame flow as that frame; after the adapter is
+        /// closed and reopened the frame's cycle stays positive.
         /// </summary>
         [Fact]
         public void SerialPacketsRoundTripWithEscapes()
@@ -176,10 +178,16 @@ namespace CAN_Center.Tests
                     Assert.Equal(25, sent.Length);
                     Assert.Equal(0x7E, sent[0]);
                     Assert.DoesNotContain((byte)0x7E, sent.Skip(1).Take(23));
+                    Thread.Sleep(300);
                     write(master, sent, sent.Length);
                     CANIDS c = null;
                     Assert.True(Pump(() => Main.CanDataArry.TryGetValue("187E7D002", out c), 2000));
                     Assert.Equal(data, c.CANData);
+                    Item(main, "设备", "关闭串口").PerformClick();
+                    Item(main, "设备", "打开串口").PerformClick();
+                    write(master, sent, sent.Length);
+                    Assert.True(Pump(() => c.Cnts == 2, 2000));
+                    Assert.True(c.tTime > 0);
                     main.CloseObd();
                 }
             }
