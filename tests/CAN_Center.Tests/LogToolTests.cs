@@ -191,7 +191,7 @@ namespace CAN_Center.Tests
         /// <summary>
         /// An ASC trace: every frame counts, intervals keep the stamps' fractions of a
         /// millisecond, error frames, statistics and short lines are left out, and the file is
-        /// closed after.
+        /// closed after, also when a malformed line ends it in an error.
         /// </summary>
         [Fact]
         public void AscFramesAreCountedWithTheirIntervals()
@@ -211,9 +211,14 @@ namespace CAN_Center.Tests
                 DataTable files = F<DataTable>(f, "lsFileDt");
                 files.Rows.Add("t.asc", "", "", asc);
                 Assert.Equal(-2, Run(f));
-                DataRow r = Row((DataTable)(F<DataGridView>(f, "dataGridView22")).DataSource, "18FEF100");
+                DataGridView grid = F<DataGridView>(f, "dataGridView22");
+                object shown = grid.DataSource;
+                DataRow r = Row((DataTable)shown, "18FEF100");
                 Assert.Equal(4, r["条数"]);
                 Assert.Equal(6.67, r["平均周期"]);
+                File.WriteAllLines(asc, new[] { "", "   0.0106 1  18FEF100x       Rx   d 8x 00 00 00 00 00 00 00 00" });
+                Assert.Equal(-1, Run(f));
+                Assert.True(Pump(() => grid.DataSource != shown)); // the analysis goes on to its end
                 File.WriteAllText(asc, ""); // the trace is closed once read
             }
         }

@@ -269,6 +269,7 @@ namespace CAN_Center.Tool
                 double lsi = 0;
                 foreach (DictionaryEntry dr in filelist)
                 {
+                    StreamReader sw = null;
                     try
                     {
                         OfflineIndex = 16;
@@ -367,7 +368,7 @@ namespace CAN_Center.Tool
                         else if (fileinfo.Extension.ToUpper() == ".ASC")
                         {
                             double lbaseTime = 0;
-                            StreamReader sw = new StreamReader(fileinfo.FullName);
+                            sw = new StreamReader(fileinfo.FullName);
                             // The first ASC line is read and discarded before the loop.
                             string lscccs = sw.ReadLine();
                             int cnt09 = 0;
@@ -499,6 +500,8 @@ namespace CAN_Center.Tool
                     }
                     catch (Exception ex)
                     {
+                        // The ASC trace is closed on the error path too.
+                        if (sw != null) sw.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         Invoke(uperr, new object[] { -1 });
                     }
