@@ -178,7 +178,7 @@ namespace CAN_Center.Tests
                     Assert.Equal(25, sent.Length);
                     Assert.Equal(0x7E, sent[0]);
                     Assert.DoesNotContain((byte)0x7E, sent.Skip(1).Take(23));
-                    Thread.Sleep(300);
+                    Thread.Sleep(300); // a clock restarted on reopen would stamp the next frame earlier
                     write(master, sent, sent.Length);
                     CANIDS c = null;
                     Assert.True(Pump(() => Main.CanDataArry.TryGetValue("187E7D002", out c), 2000));
