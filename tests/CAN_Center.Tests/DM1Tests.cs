@@ -57,7 +57,8 @@ namespace CAN_Center.Tests
 
         /// <summary>
         /// A single-frame DM1 adds its one fault and counts repeats; a broadcast DM1 adds each of its
-        /// faults with all controllers' texts until a controller is chosen in SelectECU.
+        /// faults with all controllers' texts until a controller is chosen in SelectECU; SPN 1 FMI 23
+        /// and SPN 12 FMI 3 are two faults.
         /// </summary>
         [Fact]
         public void ListsOneAndSeveralFaultsWithTextsAndCountsNarrowedByTheChosenController()
@@ -93,6 +94,9 @@ namespace CAN_Center.Tests
                     "发动机 110 0 玉柴YC6K：水温过高报警 2", "发动机 190 0 玉柴YC6K：发动机转速超限 2", "发动机 91 3  2" }, Rows(dm1));
                 Bar(dm1).Items["toolStripButton1"].PerformClick();
                 Assert.Empty(Rows(dm1));
+                Feed(main, 0x18FECA03, 0x04, 0xFF, 0x01, 0x00, 0x17, 0x01, 0xFF, 0xFF);
+                Feed(main, 0x18FECA03, 0x04, 0xFF, 0x0C, 0x00, 0x03, 0x01, 0xFF, 0xFF);
+                Assert.Equal(new[] { "变速箱 1 23  1", "变速箱 12 3  1" }, Rows(dm1));
                 dm1.Close();
             }
         }

@@ -174,10 +174,10 @@ namespace CAN_Center.Jiankong
                 {
                     continue;
                 }
-                // Rows are keyed by address, SPN and FMI, so a repeated fault raises its count
-                // instead of adding a row. GetTsc1_speed keeps its rows in the same index under
-                // the address plus "0000".
-                string SPFMIS = CANIDSTR + SPN + n5.ToString() ;
+                // Rows are keyed by address, SPN, a dash and FMI, so a repeated fault raises its
+                // count instead of adding a row, and SPN 1 FMI 23 stays apart from SPN 12 FMI 3.
+                // GetTsc1_speed keeps its rows in the same index under the address plus "0000".
+                string SPFMIS = CANIDSTR + SPN + "-" + n5.ToString() ;
                 if (SPFMIRows.ContainsKey(SPFMIS))
                 {
                     DataRow dataRow = (DataRow)SPFMIRows[SPFMIS];
