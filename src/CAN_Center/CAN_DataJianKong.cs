@@ -24,7 +24,10 @@ namespace CAN_Center
         private ConcurrentDictionary<uint, CANIDS> ls_datatable = new ConcurrentDictionary<uint, CANIDS>();//已存在的报文名称
         public static bool isRecod = true;
         Hashtable Select_MessageListData = new Hashtable();
-        ArrayList CAN_data_Q = new ArrayList();
+        /// <summary>
+        /// The reader thread appends to it while the UI thread reads and clears it.
+        /// </summary>
+        ArrayList CAN_data_Q = ArrayList.Synchronized(new ArrayList());
         /// <summary>
         /// These tables and CANDataBuffer are static, so every instance of this form shares them.
         /// </summary>
@@ -260,7 +263,7 @@ namespace CAN_Center
                                 {
                                     this.Invoke(updateCAN);
                                     ls_tTimes = tmp.TimeStamp;
-                                    return;
+                                    continue;
                                 }
                                 else
                                 {
@@ -613,6 +616,7 @@ namespace CAN_Center
                             // c −40 shows "60.00".
                             string vv = (data * decb + decc).ToString("0.00");
 
+                            isexist = false;
                             foreach (ListViewItem canSigdata in doubleBufferListView1.Items)
                             {
                                 if (canSigdata != null)
@@ -663,11 +667,12 @@ namespace CAN_Center
                         byte ewei = Convert.ToByte(GetBit(bt[2]).Substring(3, 5), 2);
                         ushort tmpp = (ushort)(bt[1] << 8 | bt[0]);
                         spnn = ((fwei << 16) | tmpp).ToString();
+                        isexist = false;
                         foreach (ListViewItem canSigdata in doubleBufferListView1.Items)
                         {
                             if (canSigdata != null)
                             {
-                                if (canSigdata.Name.Trim() == spnn.ToString() + ewei.ToString())
+                                if (canSigdata.Name.Trim() == spnn.ToString() + "-" + ewei.ToString())
                                 {
                                     canSigdata.SubItems[1].Text = spnn.ToString();
                                     canSigdata.SubItems[3].Text = ewei.ToString();
@@ -679,10 +684,10 @@ namespace CAN_Center
                         {
                             ListViewItem lvItemDetail = new ListViewItem("SPN + FMI", 0);
                             lvItemDetail.Tag = CANName;
-                            // The key is the SPN digits followed by the FMI digits, e.g. "12323"
-                            // for SPN 1232 with FMI 3. A repeat of the same code then updates the
-                            // existing item.
-                            lvItemDetail.Name = spnn.ToString() + ewei.ToString();
+                            // The key is the SPN digits, a dash and the FMI digits, e.g. "1232-3"
+                            // for SPN 1232 with FMI 3, so SPN 1 with FMI 23 and SPN 12 with FMI 3
+                            // stay apart. A repeat of the same code then updates the existing item.
+                            lvItemDetail.Name = spnn.ToString() + "-" + ewei.ToString();
                             lvItemDetail.SubItems.Add(spnn.ToString());
                             lvItemDetail.SubItems.Add("");
                             lvItemDetail.SubItems.Add(ewei.ToString());
@@ -1046,6 +1051,7 @@ namespace CAN_Center
             };
             var headerBound = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, dgv.RowHeadersWidth, e.RowBounds.Height);
             e.Graphics.DrawString(rowIndex, this.Font, SystemBrushes.ControlText, headerBound, centerFormat);
+            centerFormat.Dispose();
         }
 
         private void tsl_query_TextChanged(object sender, EventArgs e)

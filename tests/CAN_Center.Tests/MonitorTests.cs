@@ -114,7 +114,7 @@ namespace CAN_Center.Tests
 
         /// <summary>
         /// The channel filter, the Tx toggle and the search each narrow the table; list mode names its
-        /// frames and the per-ID table comes back after it.
+        /// frames, also after an ID FFFFFFFF, and the per-ID table comes back after it.
         /// </summary>
         [Fact]
         public void ChannelTxSearchAndListModeNarrowTheTable()
@@ -147,17 +147,19 @@ namespace CAN_Center.Tests
                 ((ToolStripComboBox)bar.Items["tlc_chnsel"]).SelectedIndex = 0;
                 Redraw(mon);
                 bar.Items["toolStripButton6"].PerformClick();
+                Feed(main, 0xFFFFFFFF, 1, "Rx", 0);
                 Assert.True(Pump(() => { feed(); Redraw(mon); return Rows(mon).Distinct().SequenceEqual(new[] { "0CF00400x EEC1", "18EA0021x ", "18FEEE00x ET1" }); }, 3000));
                 bar.Items["toolStripButton6"].PerformClick();
                 Redraw(mon);
-                Assert.Equal(new[] { "0CF00400x EEC1", "18EA0021x ", "18FEEE00x ET1" }, Rows(mon));
+                Assert.Equal(new[] { "0CF00400x EEC1", "18EA0021x ", "18FEEE00x ET1", "FFFFFFFFx " }, Rows(mon));
                 mon.Close();
             }
         }
 
         /// <summary>
-        /// A DM1 joined from a broadcast decodes every DTC, SPN high bits included; moving to another
-        /// row replaces the signals; 收藏该信号 saves the chosen signal to messagelist.dat.
+        /// A DM1 joined from a broadcast decodes every DTC, SPN high bits included, and the refresh
+        /// adds codes it reports later; moving to another row replaces the signals; 收藏该信号 saves
+        /// the chosen signal to messagelist.dat.
         /// </summary>
         [Fact]
         public void DecodesDm1CodesAndSavesAFavourite()
@@ -174,8 +176,14 @@ namespace CAN_Center.Tests
                 Redraw(mon);
                 string[] dm1 = Decode(mon, "18FECA00x");
                 Assert.Contains("AmberWarningLampStatus=1.00", dm1);
-                Assert.Contains("1100=110", dm1);
-                Assert.Contains("52019231=520192", dm1);
+                Assert.Contains("110-0=110", dm1);
+                Assert.Contains("520192-31=520192", dm1);
+                Feed(main, 0x18FECA00, 1, "Rx", 0x04, 0xFF, 0x0C, 0x00, 0x03, 0x01, 0xFF, 0xFF);
+                Decode(mon, "18FECA00x", false);
+                Feed(main, 0x18FECA00, 1, "Rx", 0x04, 0xFF, 0x01, 0x00, 0x17, 0x01, 0xFF, 0xFF);
+                dm1 = Decode(mon, "18FECA00x", false);
+                Assert.Contains("12-3=12", dm1);
+                Assert.Contains("1-23=1", dm1);
                 string[] et1 = Decode(mon, "18FEEE00x", false);
                 Assert.Contains("EngCoolantTemp=88.00", et1);
                 Assert.DoesNotContain(et1, s => s.StartsWith("Amber"));
