@@ -39,6 +39,7 @@ namespace CAN_Center
         double ls_tTimes = 0;//时间显示缓冲
         bool ISZanTing = false;//暂停显示
         bool ReadBufferDataOff = false;//线程运行标识
+        Thread send_thr;//当前的读取线程
         DataTable dbcValueTable = new DataTable();
 
         ConcurrentDictionary<string, DataRow> ListItemKey = new ConcurrentDictionary<string, DataRow>();//排序控件的Key值，方便查找相应的控件
@@ -129,8 +130,9 @@ namespace CAN_Center
 
         private void ReadBufferData()
         {
-            // The loop ends once ReadBufferDataOff is cleared by Stop or by closing the form.
-            while (ReadBufferDataOff)
+            // The loop ends once ReadBufferDataOff is cleared by Stop or by closing the form, or
+            // once a later start has begun its own worker.
+            while (ReadBufferDataOff && Thread.CurrentThread == send_thr)
             {
                 // While paused, frames stay in CANDataBuffer and are processed once the pause
                 // ends.
@@ -329,9 +331,9 @@ namespace CAN_Center
             // scaled as raw * bS + cs and rounded to one decimal.
             int st_Byte = startS / 8;//从第几个字节开始
             int First_bit = startS % 8;//第一个字节从第几个比特开始
-            // The byte count depends only on the length, not on where the field starts. Only
-            // counts of 1, 2 and 4 are decoded, and any other count returns 0.
-            double AandLen = Math.Ceiling((double)lenS / 8);// 取长度所占的字节数
+            // The byte count covers the field from its first bit, so start 4 with length 6 spans
+            // 2 bytes. Only counts of 1, 2 and 4 are decoded, and any other count returns 0.
+            double AandLen = Math.Ceiling((double)(First_bit + lenS) / 8);// 取长度所占的字节数
             double rValue = 0;
             if (AandLen == 1)
             {
@@ -590,9 +592,10 @@ namespace CAN_Center
                         ReadBufferDataOff = false;
                         toolStripButton3.PerformClick();
                         return; }
-                    // Clearing is blocked while running because it rebuilds the DataTableMX
-                    // columns that the worker thread writes to.
+                    // Clearing and loading a group are blocked while running because they rebuild
+                    // the DataTableMX columns that the worker thread writes to.
                     tl_clearList.Enabled = false;
+                    toolStripButton3.Enabled = false;
                     // Frames left queued by a pause before the last stop would come back as rows
                     // stamped with that old time.
                     CANDataBuffer = new ConcurrentQueue<CAN_OBJ>();
@@ -607,9 +610,9 @@ namespace CAN_Center
                     tls_zanting.Checked = false;
                     tls_left.Enabled = false;
                     tls_rightt.Enabled = false;
-                    // Each start runs a new worker thread. The one from a previous start has
-                    // already left its loop because Stop cleared ReadBufferDataOff.
-                    Thread send_thr = new Thread(new ThreadStart(ReadBufferData));
+                    // Each start runs a new worker thread. The one from a previous start leaves its
+                    // loop because Stop cleared ReadBufferDataOff or send_thr names the new one.
+                    send_thr = new Thread(new ThreadStart(ReadBufferData));
                     send_thr.IsBackground = true;
                     send_thr.Start();
                 }
@@ -626,6 +629,7 @@ namespace CAN_Center
                     toolStripButton6.Text = Comm.TranslateAlterText("开始", Main.languageType); 
                     toolStripButton6.Image = Resources.OK;
                     tl_clearList.Enabled = true;
+                    toolStripButton3.Enabled = true;
                 }
             }
             catch (Exception ex) { Main.logSave.SaveLog("CANMSG_1939，" + ex.Message); }
@@ -846,6 +850,7 @@ namespace CAN_Center
             };
             Rectangle headerBounds = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, dv.RowHeadersWidth, e.RowBounds.Height);
             e.Graphics.DrawString(rowNumber, this.Font, SystemBrushes.ControlText, headerBounds, centerFormat);
+            centerFormat.Dispose();
         }
     }
 }

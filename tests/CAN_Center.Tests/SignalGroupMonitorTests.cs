@@ -17,7 +17,8 @@ namespace CAN_Center.Tests
         /// <summary>
         /// From Main's menu: the built-in group is picked in the group dialog, start samples one row
         /// per frame cycle from Main's frame flow with the group's decoded values, a row double-click
-        /// draws its curve, and once closed the screen hears no frames.
+        /// draws its curve, a group cannot be loaded while it runs, and once closed the screen hears
+        /// no frames.
         /// </summary>
         [Fact]
         public void BuiltInGroupSamplesLiveFramesAndDrawsACurve()
@@ -36,6 +37,7 @@ namespace CAN_Center.Tests
                 });
                 F<ToolStripButton>(mon, "toolStripButton3").PerformClick();
                 F<ToolStripButton>(mon, "toolStripButton6").PerformClick();
+                Assert.False(F<ToolStripButton>(mon, "toolStripButton3").Enabled);
                 DataTable rows = F<DataTable>(mon, "DataTableMX");
                 Action<uint, uint, byte[]> feed = (id, ts, d) => main.HandFrame(new VCI_CAN_OBJ { ID = id, TimeStamp = ts }, d, 0, "Rx");
                 for (uint i = 1; i <= 3; i++)
@@ -57,6 +59,8 @@ namespace CAN_Center.Tests
                 F<ToolStripButton>(mon, "toolStripButton5").PerformClick();
                 Bitmap img = (Bitmap)F<PictureBox>(mon, "pictureBox1").Image;
                 Assert.Contains(Enumerable.Range(40, img.Height - 80), y => img.GetPixel(30, y).ToArgb() == Color.Red.ToArgb());
+                F<ToolStripButton>(mon, "toolStripButton6").PerformClick();
+                Assert.True(F<ToolStripButton>(mon, "toolStripButton3").Enabled);
                 mon.Close();
                 Pump(() => false, 100);
                 feed(0x0CF00400, 50000, new byte[8]);
@@ -65,9 +69,11 @@ namespace CAN_Center.Tests
         }
 
         /// <summary>
-        /// Little-endian bit fields of 1, 2 and 4 bytes, scaled and rounded to one decimal.
+        /// Little-endian bit fields of 1, 2 and 4 bytes, scaled and rounded to one decimal; a field
+        /// crossing a byte boundary takes both bytes.
         /// </summary>
         [Theory]
+        [InlineData(new byte[] { 0x50, 0x03 }, 4, 6, 1.0, 0.0, 53.0)]
         [InlineData(new byte[] { 0xB4 }, 2, 3, 1.0, 0.0, 5.0)]
         [InlineData(new byte[] { 0x7D }, 0, 8, 1.0, -40.0, 85.0)]
         [InlineData(new byte[] { 0, 0x34, 0x32 }, 8, 16, 0.00390625, 0.0, 50.2)]
