@@ -484,10 +484,10 @@ namespace CAN_Center
                     str[i] = strCAN[i + bm];
                 }
 
-                // The first frame with one of these five IDs becomes the row-closing frame, and it
-                // is never changed after that. The bit fields decoded at 537-542 are read from
-                // whichever of them was chosen.
-                if (csbwlx == 0)
+                // The first frame with one of these five IDs becomes the row-closing frame. A
+                // retarder frame (the last two) holds that role only until a CCVS frame (the first
+                // three) arrives, since the CCVS bit fields below are read from the closing frame.
+                if (csbwlx == 0 || (csbwlx == 418381840 || csbwlx == 418381839) && (drs.ID >> 8) == 0x18FEF1)
                 {
                     if (drs.ID == 419361024)
                         csbwlx = 419361024;

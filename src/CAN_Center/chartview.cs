@@ -181,11 +181,11 @@ namespace CAN_Center
                        
 
                         //纵轴坐标
-                        if (MaxY > Y轴网格数) k = Y轴网格数;
-                        else k = MaxY;
-                        // k is the number of grid bands, MaxY capped at Y轴网格数: Max 4 gives 4
-                        // bands, Max 30 gives 10. MaxY must be at least 1 for the step to be
-                        // positive.
+                        if (MaxY - MinY > Y轴网格数) k = Y轴网格数;
+                        else k = MaxY - MinY;
+                        // k is the number of grid bands, the range Max - Min capped at Y轴网格数:
+                        // Max 4 with Min 0 gives 4 bands, Max 30 gives 10, and Max -5 with Min -20
+                        // gives 10. Max must be above Min for the step to be positive.
                         Y间距 = Convert.ToDouble(Y - m_py) / k;
 
 
@@ -257,12 +257,9 @@ namespace CAN_Center
 
                     }
                     double ySZ = 0;
-                    // A negative MinY lifts the zero line -MinY*Y2Data above Y. With MinY zero or
-                    // above, value 0 sits on Y.
-                    if (MinY < 0)
-                        ySZ = Y - Y1Data;
-                    else
-                        ySZ = Y;
+                    // ySZ is the pixel of value 0, -MinY*Y2Data above Y, so MinY sits on Y as on
+                    // the axis labels.
+                    ySZ = Y - Y1Data;
 
                     int i = 0;
                     当前x = X;
@@ -325,6 +322,7 @@ namespace CAN_Center
             }
 
 
+            g.Dispose();
             return b;
                 
 
@@ -392,6 +390,7 @@ namespace CAN_Center
 
                     }
 
+                    g.Dispose();
                     return b;
 
 
@@ -422,11 +421,11 @@ namespace CAN_Center
         public Bitmap DrawChart(int width,int height,String charttil,String Columnname,Color currcolor,string Unit)
         {
             int ychartcount = 0;
-            if (MaxY>Y轴网格数)
+            if (MaxY - MinY>Y轴网格数)
             
                 ychartcount = Y轴网格数;
             else
-                ychartcount = MaxY;
+                ychartcount = MaxY - MinY;
 
 
 
@@ -449,10 +448,8 @@ namespace CAN_Center
             // 5 * 50 = 250 points fit across the plot, in five divisions of 能够显示的点数.
             double 横轴点数 =  X轴网格数*能够显示的点数;                   //横向显示的数据点数量
             
-            // The integer division happens before the conversion: Max 15, Min 0 and ychartcount 10
-            // give a step of 1, not 1.5. The range must be at least ychartcount, or the step is 0
-            // and the label loops never advance.
-            float X轴数值间距 =(float)Convert.ToDouble((MaxY - MinY)/ychartcount);    //等分之后的数据值格值
+            // Max 15, Min 0 and ychartcount 10 give a step of 1.5.
+            float X轴数值间距 =(float)(Convert.ToDouble(MaxY - MinY)/ychartcount);    //等分之后的数据值格值
             double Y2Data = Convert.ToDouble(height) / (MaxY - MinY);   //横向数值变化幅度，
 
             // MinY maps to height and MaxY to 0. Example: height 150, Min 0, Max 10 gives 15 px
@@ -554,11 +551,16 @@ namespace CAN_Center
                 int ss = 0;
 
                 当前x = lineN;
-                // No "-" check is made here, so every earlier row must hold a number in
-                // Columnname. Example: width 600 and x间距 2.24 put the newest row at x 600 and a
-                // row 100 time units older at 376.
+                // As in DrawCharts, tracing stops at the first "-" (missing sample) met going back.
+                // Example: width 600 and x间距 2.24 put the newest row at x 600 and a row 100 time
+                // units older at 376.
                 while (当前x >= m_xpy && ss < 最后一个点序号)       //最后一个点序号即当前指针
                 {
+                    if (Data.Rows[最后一个点序号 - ss - 1][Columnname].ToString() == "-" ||
+                        Data.Rows[最后一个点序号 - ss][Columnname].ToString() == "-")
+                    {
+                        break;
+                    }
 
                     前一数据点 = Convert.ToDouble(Data.Rows[最后一个点序号 - ss - 1][Columnname]);
                     当前数据点 = Convert.ToDouble(Data.Rows[最后一个点序号 - ss][Columnname]);
@@ -606,9 +608,11 @@ namespace CAN_Center
             else
             {
                 // Every row up to the pointer is placed at its 时间. Segments starting left of m_xpy
-                // are skipped.
+                // or touching a "-" (missing sample) are skipped.
                 for (int ss = 1; ss <= 最后一个点序号; ss++)
                 {
+                    if (Data.Rows[ss - 1][Columnname].ToString() == "-" || Data.Rows[ss][Columnname].ToString() == "-")
+                        continue;
                     前一数据点 = Convert.ToDouble(Data.Rows[ss - 1][Columnname]);
                     当前数据点 = Convert.ToDouble(Data.Rows[ss][Columnname]);
                     //y1是轴坐标，起始像素点，Y2横向数值平均的像素对应点数
@@ -644,6 +648,7 @@ namespace CAN_Center
 
 
 
+            g.Dispose();
             return b;
         }
 
@@ -697,6 +702,7 @@ namespace CAN_Center
                             drd["color"] = GetRandomColor(信号数量).ToArgb();
                             drd["Max"] = 10;
                             drd["Min"] = 0;
+                            drd["style"] = 1;
                             Data_MaxMin.Rows.Add(drd);
                         }
  
@@ -735,22 +741,23 @@ namespace CAN_Center
                         k0++;
 
                        // The legend reads Data by Signal, while the lines below use signalID, so
-                       // both must name a Data column.
+                       // both must name a Data column. A missing sample ("-") leaves the range.
+                       if (Data.Rows[最后一个点序号][dr["Signal"].ToString().Trim()].ToString() == "-") continue;
                        yxinhao = Convert.ToDouble(Data.Rows[最后一个点序号][dr["Signal"].ToString().Trim()]);
                         maxx = Convert.ToInt32(dr["Max"].ToString());
                         minx = Convert.ToInt32(dr["Min"].ToString());
                         // Ranges only ever widen, and the change is written back into Data_MaxMin.
                         // A newest value of 15 over Max 10 sets Max 18; a value of 5 under Min 10
-                        // sets Min 4.
+                        // sets Min 4, and -10 under Min 0 sets Min -12.
                         if (maxx<yxinhao )
                         {
-                            dr["Max"]= Convert.ToInt32(yxinhao*1.2);
+                            dr["Max"]= Convert.ToInt32(yxinhao < 0 ? yxinhao * 0.8 : yxinhao*1.2);
 
                         }
 
                         if (minx > yxinhao)
                         {
-                            dr["Min"] = Convert.ToInt32(yxinhao * 0.8);
+                            dr["Min"] = Convert.ToInt32(yxinhao < 0 ? yxinhao * 1.2 : yxinhao * 0.8);
 
                         }
 
@@ -788,8 +795,8 @@ namespace CAN_Center
 
 
                             //纵轴坐标
-                            if (MaxY > Y轴网格数) k = Y轴网格数;
-                            else k = MaxY;
+                            if (MaxY - MinY > Y轴网格数) k = Y轴网格数;
+                            else k = MaxY - MinY;
                             Y间距 = Convert.ToDouble(Y - m_py) / k;
 
 
@@ -852,10 +859,7 @@ namespace CAN_Center
 
                         }
                         double ySZ = 0;
-                        if (MinY < 0)
-                            ySZ = Y - Y1Data;
-                        else
-                            ySZ = Y;
+                        ySZ = Y - Y1Data;
 
                         int i = 0;
                         double 当前x;
@@ -909,6 +913,7 @@ namespace CAN_Center
             }
 
 
+            g.Dispose();
             return b0;
 
 

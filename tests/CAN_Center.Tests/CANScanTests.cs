@@ -1,5 +1,8 @@
 using System;
+using System.Data;
+using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -95,9 +98,11 @@ namespace CAN_Center.Tests
 
         /// <summary>
         /// J1939 16-bit values are low byte first at 256 per high-byte step; total engine hours
-        /// are bytes 1-4; an EC1 too short for the reference torque (bytes 20-21) is passed over.
+        /// are bytes 1-4; an EC1 too short for the reference torque (bytes 20-21) is passed over;
+        /// CCVS's brake switch is read from CCVS even when a retarder frame comes first.
         /// </summary>
         [Theory]
+        [InlineData("18F00010:FF7D7DFFFFFFFFFF", "制动", "0")]
         [InlineData("0CF00400:F07DAFE02E00007D", "转速", "1500")]
         [InlineData("0C0000EE:01E02E0000000000", "TSC1_EE", "1500")]
         [InlineData("18FEE500:204E0000FFFFFFFF", "发动机时间", "1000")]
@@ -111,6 +116,47 @@ namespace CAN_Center.Tests
                 Feed(main, 1000, "18FEF100:0000000000000000 18FEF100:0000000000000000");
                 Assert.Equal(expected, Value(scan, signal));
             }
+        }
+
+        /// <summary>
+        /// CANScan's chart: a line lies on its axis labels' scale (Min at the foot) and inside the
+        /// range widened to the newest value, its pixels in x 100-199 within y top..bottom (0 0:
+        /// not checked); each draw ends on narrow or negative ranges, filled rows and "-" gaps.
+        /// </summary>
+        [Theory]
+        [InlineData("DrawCharts", 10, 20, "15", 96, 104)]
+        [InlineData("DrawCharts", -20, -5, "-10", 76, 84)]
+        [InlineData("DrawChartsV2", 10, 20, "15", 96, 104)]
+        [InlineData("DrawChartsV2", 0, 20, "-10", 140, 158)]
+        [InlineData("DrawChartsV2", 0, 20, "-", 0, 0)]
+        [InlineData("DrawChartsV2", null, null, "5", 0, 0)]
+        [InlineData("DrawAllChart", 15, 20, "15", 0, 0)]
+        [InlineData("DrawAllChart", -20, -5, "-10", 0, 0)]
+        [InlineData("DrawAllChart", 0, 20, "-", 0, 0)]
+        public void ChartLinesFollowTheirAxesAndEveryDrawEnds(string draw, int? min, int? max, string newest, int top, int bottom)
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("时间", typeof(double));
+            dt.Columns.Add("日期");
+            dt.Columns.Add("v");
+            for (int i = 0; i < 60; i++) dt.Rows.Add(i, "2024-01-01 10:00:00", i == 59 || newest != "-" ? newest : "5");
+            chartview chart = new chartview { Data = dt, Width = 240, Height = 200, 最后一个点序号 = 59 };
+            if (min != null) chart.Data_MaxMin.Rows.Add("v", "v", max, min, "", 1, null, Color.Blue.ToArgb());
+            Task<Bitmap> t = Task.Run(() =>
+            {
+                if (draw == "DrawCharts") return chart.DrawCharts("v");
+                if (draw == "DrawChartsV2") return chart.DrawChartsV2("v");
+                chart.DrawAllChart(0, 1);
+                foreach (DataRow r in dt.Rows) r["时间"] = (double)r["时间"] * 10;   // past 250: the scrolling layout
+                return chart.DrawAllChart(0, 1);
+            });
+            Assert.True(t.Wait(10000));
+            if (top == 0) return;
+            int[] ys = (from x in Enumerable.Range(100, 100) from y in Enumerable.Range(20, 180)
+                        where t.Result.GetPixel(x, y).ToArgb() == Color.Blue.ToArgb() select y).ToArray();
+            Assert.NotEmpty(ys);
+            Assert.InRange(ys.Min(), top, bottom);
+            Assert.InRange(ys.Max(), top, bottom);
         }
     }
 }
