@@ -164,5 +164,25 @@ namespace CAN_Center.Tests
                 a.HT_Datatable["转速车速"].Rows.Cast<DataRow>().Select(r => r["yy"] + ":" + r["1200"] + "," + r["1250"] + "," + r["合计"]));
             new SQLite().ExecuteSql("drop table " + id, new Hashtable(), "CanData");
         }
+
+        /// <summary>
+        /// Samples without the columns the join takes (n007 ...) cannot go into the project
+        /// table, and the two copies of them stay.
+        /// </summary>
+        [Fact]
+        public void AFailedJoinKeepsTheSampleCopies()
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("n001", typeof(double));
+            dt.Rows.Add(900.0);
+            dt.Rows.Add(1200.0);
+            string id = "P" + Guid.NewGuid().ToString("N");
+            using (ZNXCAlog d = new ZNXCAlog()) Call(d, "BuildProject", dt, id);
+            foreach (string t in new[] { id + "_1", id + "_1_2", id })
+            {
+                if (t != id) Assert.Equal(2, new SQLite().GetData("select * from " + t, new Hashtable(), "CanData").Rows.Count);
+                new SQLite().ExecuteSql("drop table " + t, new Hashtable(), "CanData");
+            }
+        }
     }
 }

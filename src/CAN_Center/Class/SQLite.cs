@@ -246,7 +246,10 @@ namespace CAN_Center.Class
                 Console.WriteLine("Sqlite ERR:" + ex.Message);
             }
         }
-        public void ExecuteSqlData(string sqlStr)
+        /// <summary>
+        /// Errors are only written to the console; the result says whether the statement ran.
+        /// </summary>
+        public bool ExecuteSqlData(string sqlStr)
         {
             try
             {
@@ -256,10 +259,12 @@ namespace CAN_Center.Class
                 dbcmd.CommandText = sqlStr;
                 dbcmd.CommandType = CommandType.Text;
                 dbcmd.ExecuteNonQuery();
+                return true;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Sqlite ERR:" + ex.Message);
+                return false;
             }
 
         }
@@ -613,8 +618,10 @@ namespace CAN_Center.Class
                 string strSQL = "select " + colname.Substring(1) + ",a.n007-b.n007,a.n008-b.n008,a.n010-b.n010,a.n021-b.n021,a.n040-b.n040,a.n004/3600*0.1,a.n002/3600*0.1";
                 strSQL = strSQL + " from " + Tablename + " a," + Tablename + "_2 b where a.lisno-1=b.lisno";
                 sql += strSQL;
-                this.ExecuteSqlData(sql);
-                // Both source tables are dropped here, so their rows remain only in NewTb.
+                // Both source tables are dropped only once the insert has run, so their rows
+                // remain in NewTb; a failed insert keeps them and returns false.
+                if (!this.ExecuteSqlData(sql))
+                    return false;
                 this.ExecuteSqlData("drop table " + Tablename);
                 this.ExecuteSqlData("drop table " + Tablename + "_2");
 
