@@ -134,6 +134,9 @@ namespace CAN_Center.Tests
                 Assert.Equal(Bytes(1, 2, 3), got[0][1]);
                 Assert.Equal(new object[] { 0x123u, (byte)0, 20000u, 1 }, new object[] { b.ID, b.ExternFlag, b.TimeStamp, got[1][2] });
                 Assert.Equal(Bytes(0xAA, 0xBB), got[1][1]);
+                s.Shutdown(SocketShutdown.Send); // a box that ends its stream sees the listener close its end too
+                s.ReceiveTimeout = 2000;
+                Assert.Equal(0, s.Receive(new byte[1]));
             }
             finally
             {

@@ -215,7 +215,8 @@ namespace CAN_Center.Class
                 bytesRead = handler.EndReceive(ar);
 
                 // Zero bytes means the peer closed the connection. No receive is posted again, so
-                // this connection's chain ends. An exception ends it the same way.
+                // this connection's chain ends and its socket is closed. An exception ends it the
+                // same way.
                 if (bytesRead > 0)
                 {
                     bytesRead += state.kept;
@@ -244,9 +245,12 @@ namespace CAN_Center.Class
                     // this call.
                     handler.BeginReceive(state.buffer, state.kept, 1500 - state.kept, SocketFlags.None, new AsyncCallback(ReadCallback), state);
                 }
+                else
+                    handler.Close();
             }
             catch (Exception)
             {
+                handler.Close();
             }
         }
 
