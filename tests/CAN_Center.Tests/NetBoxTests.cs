@@ -105,6 +105,9 @@ namespace CAN_Center.Tests
             // A stray byte after a packet is not taken for the start of the next.
             Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F, 0), 6));
             Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F), 5));
+            // A reply in the bootloader's 55 AA framing goes on whole, and the next is split again.
+            Assert.Equal(Bytes(0x55, 0xAA, 1, 0x21), Assert.Single(box.ii拆包处理(Bytes(0x55, 0xAA, 1, 0x21), 4)));
+            Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F), 5));
         }
 
         [Fact]

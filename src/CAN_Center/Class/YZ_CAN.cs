@@ -212,10 +212,14 @@ namespace CAN_Center.Class
                 }
                 else if (data[index] == 0x55)
                 {
+                    // A reply in the bootloader's 55 framing carries no length, so the rest of the
+                    // read goes on as one packet.
+                    List<byte> newii包 = new List<byte>();
                     for (int i = index; i < data.Length; i++)
                     {
-                        LastData.Add(data[i]);
+                        newii包.Add(data[i]);
                     }
+                    ii包组.Add(newii包.ToArray());
                 }
             }
             catch (Exception)
