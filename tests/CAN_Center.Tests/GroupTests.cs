@@ -118,5 +118,30 @@ namespace CAN_Center.Tests
             Assert.Equal(new object[] { "EEC1", "0CF00400", "EngSpeed", "转速", "rpm", 0.125, 0.0, 24L, 16L }, dt.Rows[1].ItemArray);
             new SQLite().ExecuteSql("delete from DBC_GROUP where versname=@v", new Hashtable { { "@v", name } }, "CanData");
         }
+
+        /// <summary>
+        /// A signal that dbc.db gains after CanData.db was made is saved into a group with its values.
+        /// </summary>
+        [Fact]
+        public void ASignalNewInDbcIsSavedIntoAGroup()
+        {
+            new SQLite().ExecuteSql("insert into DBC_1939(vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn) values('默认版本','18FFAA00','T1','TSig',8,8,0.5,-10,'x',0,'')", new Hashtable(), "dbc");
+            try
+            {
+                using (GroupeditCAN ed = new GroupeditCAN())
+                {
+                    ed.Show();
+                    F<TextBox>(ed, "tb_groupname").Text = "t-new";
+                    F<DataTable>(ed, "ls_dts").Rows.Add("TSig", "18FFAA00", "新");
+                    F<Button>(ed, "save").PerformClick();
+                }
+                Assert.Equal(new object[] { "T1", "18FFAA00", "TSig", "新", "x", 0.5, -10.0, 8L, 8L }, Stored("t-new").Rows[0].ItemArray);
+            }
+            finally
+            {
+                new SQLite().ExecuteSql("delete from DBC_1939 where Name='TSig'", new Hashtable(), "dbc");
+                new SQLite().ExecuteSql("delete from DBC_GROUP where versname='t-new'", new Hashtable(), "CanData");
+            }
+        }
     }
 }

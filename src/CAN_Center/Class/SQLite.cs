@@ -61,7 +61,7 @@ namespace CAN_Center.Class
                         }
                     }
                 }
-                if (!TableExites("DBC_1939", "CanData"))
+                if (TableExites("DBC_1939", "CanData"))
                 {
                     this.ExecuteSql("delete FROM DBC_1939", "CanData");
                     DataTable DT1 = this.GetData("select vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn from DBC_1939 ").Tables[0];
