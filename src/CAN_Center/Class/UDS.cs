@@ -275,7 +275,7 @@ namespace CAN_Center.Class
                         {                           
                             // The flow control must go out at once, or the unit does not send the
                             // consecutive frames.
-                            Sender(this.SendID, Liukong, 2);                         
+                            Sender(this.SendID, Liukong, chn);                         
                             // A new first frame restarts assembly.
                             True_count = 0;
                             // The length is 12 bits: the low nibble of byte 0 and all of byte 1.
