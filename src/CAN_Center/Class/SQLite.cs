@@ -192,12 +192,14 @@ namespace CAN_Center.Class
         {
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(connStr);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(connStr))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
                 
             }
             catch (Exception ex)
@@ -211,12 +213,14 @@ namespace CAN_Center.Class
             try
             {
                 string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
-                SQLiteConnection conn = new SQLiteConnection(cs);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(cs))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
 
             }
             catch (Exception ex)
@@ -253,12 +257,14 @@ namespace CAN_Center.Class
         {
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(connStrData);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(connStrData))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
                 return true;
             }
             catch (Exception ex)
@@ -360,6 +366,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(connStr);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
@@ -402,6 +409,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
@@ -448,6 +456,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(connStrData);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
