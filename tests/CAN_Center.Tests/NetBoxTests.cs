@@ -105,6 +105,9 @@ namespace CAN_Center.Tests
             // A stray byte after a packet is not taken for the start of the next.
             Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F, 0), 6));
             Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F), 5));
+            // A reply in the bootloader's 55 AA framing goes on whole, and the next is split again.
+            Assert.Equal(Bytes(0x55, 0xAA, 1, 0x21), Assert.Single(box.ii拆包处理(Bytes(0x55, 0xAA, 1, 0x21), 4)));
+            Assert.Single(box.ii拆包处理(Bytes(0xFC, 0, 2, 0x61, 0x5F), 5));
         }
 
         [Fact]
@@ -134,6 +137,9 @@ namespace CAN_Center.Tests
                 Assert.Equal(Bytes(1, 2, 3), got[0][1]);
                 Assert.Equal(new object[] { 0x123u, (byte)0, 20000u, 1 }, new object[] { b.ID, b.ExternFlag, b.TimeStamp, got[1][2] });
                 Assert.Equal(Bytes(0xAA, 0xBB), got[1][1]);
+                s.Shutdown(SocketShutdown.Send); // a box that ends its stream sees the listener close its end too
+                s.ReceiveTimeout = 2000;
+                Assert.Equal(0, s.Receive(new byte[1]));
             }
             finally
             {

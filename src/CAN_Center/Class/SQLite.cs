@@ -61,7 +61,7 @@ namespace CAN_Center.Class
                         }
                     }
                 }
-                if (!TableExites("DBC_1939", "CanData"))
+                if (TableExites("DBC_1939", "CanData"))
                 {
                     this.ExecuteSql("delete FROM DBC_1939", "CanData");
                     DataTable DT1 = this.GetData("select vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn from DBC_1939 ").Tables[0];
@@ -192,12 +192,14 @@ namespace CAN_Center.Class
         {
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(connStr);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(connStr))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
                 
             }
             catch (Exception ex)
@@ -211,12 +213,14 @@ namespace CAN_Center.Class
             try
             {
                 string cs = "Data Source=" + System.Windows.Forms.Application.StartupPath + @"\" + DBname + ".db";
-                SQLiteConnection conn = new SQLiteConnection(cs);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(cs))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
 
             }
             catch (Exception ex)
@@ -246,20 +250,27 @@ namespace CAN_Center.Class
                 Console.WriteLine("Sqlite ERR:" + ex.Message);
             }
         }
-        public void ExecuteSqlData(string sqlStr)
+        /// <summary>
+        /// Errors are only written to the console; the result says whether the statement ran.
+        /// </summary>
+        public bool ExecuteSqlData(string sqlStr)
         {
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(connStrData);
-                conn.Open();
-                DbCommand dbcmd = conn.CreateCommand();
-                dbcmd.CommandText = sqlStr;
-                dbcmd.CommandType = CommandType.Text;
-                dbcmd.ExecuteNonQuery();
+                using (SQLiteConnection conn = new SQLiteConnection(connStrData))
+                {
+                    conn.Open();
+                    DbCommand dbcmd = conn.CreateCommand();
+                    dbcmd.CommandText = sqlStr;
+                    dbcmd.CommandType = CommandType.Text;
+                    dbcmd.ExecuteNonQuery();
+                }
+                return true;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Sqlite ERR:" + ex.Message);
+                return false;
             }
 
         }
@@ -355,6 +366,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(connStr);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
@@ -397,6 +409,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(cs);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
@@ -443,6 +456,7 @@ namespace CAN_Center.Class
                 SQLiteConnection conn = new SQLiteConnection(connStrData);
                 conn.Open();
 
+                using (conn)
                 using (DbTransaction sqlStransaction = conn.BeginTransaction())
                 {
                     using (DbCommand cmd = conn.CreateCommand())
@@ -613,8 +627,10 @@ namespace CAN_Center.Class
                 string strSQL = "select " + colname.Substring(1) + ",a.n007-b.n007,a.n008-b.n008,a.n010-b.n010,a.n021-b.n021,a.n040-b.n040,a.n004/3600*0.1,a.n002/3600*0.1";
                 strSQL = strSQL + " from " + Tablename + " a," + Tablename + "_2 b where a.lisno-1=b.lisno";
                 sql += strSQL;
-                this.ExecuteSqlData(sql);
-                // Both source tables are dropped here, so their rows remain only in NewTb.
+                // Both source tables are dropped only once the insert has run, so their rows
+                // remain in NewTb; a failed insert keeps them and returns false.
+                if (!this.ExecuteSqlData(sql))
+                    return false;
                 this.ExecuteSqlData("drop table " + Tablename);
                 this.ExecuteSqlData("drop table " + Tablename + "_2");
 
