@@ -60,16 +60,19 @@ namespace CAN_Center.Tests
         }
 
         /// <summary>
-        /// Starts the tool's worker with its button and pumps messages until it reports the end;
-        /// the end's message box is left out, and AlogAlyzer's table is filled as before it.
+        /// Starts the tool's worker with its button and pumps messages until it reports the end,
+        /// the first such report being returned; the end's message box is left out, and
+        /// AlogAlyzer's table is filled as before it.
+        /// seen, if given, gets each report first.
         /// </summary>
-        static int Run(Form f)
+        static int Run(Form f, Action<int> seen = null)
         {
             int end = 0;
             Action<int> report = per =>
             {
+                if (seen != null) seen(per);
                 if (per == -2 && f is AlogAlyzer) Call(f, "ShowData2Gridview");
-                if (per < 0) end = per;
+                if (per < 0 && end == 0) end = per;
             };
             if (f is AlogAlyzer) ((AlogAlyzer)f).uperr = new AlogAlyzer.UpdatErrinfo(report);
             else ((LFC2GFC)f).uperr = new LFC2GFC.UpdatErrinfo(report);
@@ -129,7 +132,9 @@ namespace CAN_Center.Tests
                 DataGridView grid = F<DataGridView>(f, "dataGridView22");
                 for (int run = 0; run < 2; run++)
                 {
-                    Assert.Equal(-2, Run(f));
+                    int rows = -1; // while the bins fill, no row of the last run is left to click
+                    Assert.Equal(-2, Run(f, per => { if (per == 100) rows = grid.Rows.Count; }));
+                    Assert.Equal(0, rows);
                     DataTable dt = (DataTable)grid.DataSource;
                     Assert.Equal(3, dt.Rows.Count);
                     foreach (var e in new[] { Tuple.Create("0CF00400", "EEC1", 200, 10.0), Tuple.Create("18FEE500", "HOURS", 20, 100.0), Tuple.Create("18FEF101", "CCVS", 3, 1000.0) })
@@ -218,7 +223,7 @@ namespace CAN_Center.Tests
                 Assert.Equal(6.67, r["平均周期"]);
                 File.WriteAllLines(asc, new[] { "", "   0.0106 1  18FEF100x       Rx   d 8x 00 00 00 00 00 00 00 00" });
                 Assert.Equal(-1, Run(f));
-                Assert.True(Pump(() => grid.DataSource != shown)); // the analysis goes on to its end
+                Assert.True(Pump(() => grid.DataSource != null)); // the analysis goes on to its end
                 File.WriteAllText(asc, ""); // the trace is closed once read
             }
         }

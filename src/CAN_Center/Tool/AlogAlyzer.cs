@@ -225,7 +225,8 @@ namespace CAN_Center.Tool
 
         /// <summary>
         /// Files are keyed by name, and Hashtable.Add throws if two rows share a name. The
-        /// histograms and the per-ID state are cleared before the background read starts.
+        /// histograms, the per-ID state and the result table are cleared before the background
+        /// read starts, so no row of the last run can be clicked while the bins fill.
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
@@ -239,6 +240,7 @@ namespace CAN_Center.Tool
             CanDataArry.Clear();
             chart1.DataSource = null;
             chart1.Invalidate();
+            dataGridView22.DataSource = null;
             dataGridView23.DataSource = null;
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
