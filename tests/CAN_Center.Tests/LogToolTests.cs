@@ -194,6 +194,31 @@ namespace CAN_Center.Tests
         }
 
         /// <summary>
+        /// Closing either tool while it reads a long recording stops its worker, which then
+        /// reports nothing to the closed window (a report there ends the program).
+        /// </summary>
+        [Fact]
+        public void ClosingAToolWhileItRunsStopsIt()
+        {
+            string dir = TempDir(), trace = Path.Combine(dir, "gas.asc");
+            WriteAlog(Path.Combine(dir, "big.alog"), Enumerable.Range(0, 300000).Select(i => R(0x0CF00400, T0 + 10000UL * (ulong)i)).ToArray());
+            File.WriteAllLines(trace, new[] { "base hex  timestamps absolute" });
+            using (Main main = new Main())
+            {
+                foreach (string tool in new[] { "日志文件分析", "Alog转Asc" })
+                {
+                    Form f = Open<Form>(main, tool);
+                    Call(f, "LoadFile", dir);
+                    if (f is LFC2GFC) F<TextBox>(f, "textBox1").Text = trace;
+                    Call(f, "button2_Click", f, EventArgs.Empty);
+                    f.Close();
+                    Assert.True(Pump(() => F<FileStream>(f, "fileStream") is FileStream s && !s.CanRead));
+                }
+                Pump(() => false, 1000);
+            }
+        }
+
+        /// <summary>
         /// An ASC trace: every frame counts, intervals keep the stamps' fractions of a
         /// millisecond, error frames, statistics and short lines are left out, and the file is
         /// closed after, also when a malformed line ends it in an error.

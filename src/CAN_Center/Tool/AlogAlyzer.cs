@@ -123,6 +123,15 @@ namespace CAN_Center.Tool
 
         }
         Hashtable CanErrCode;
+
+        /// <summary>
+        /// A closing window stops the analysis, which then reports nothing more to it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            is_reccive = false;
+            base.OnFormClosing(e);
+        }
         //进度条
         private void ShowPer(int per)
         {
@@ -287,7 +296,7 @@ namespace CAN_Center.Tool
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
-                                    break;
+                                    return;
                                 }
                                 OfflineIndex = lss;
                                 offsetIndex += 26;
@@ -374,13 +383,14 @@ namespace CAN_Center.Tool
                             // The first ASC line is read and discarded before the loop.
                             string lscccs = sw.ReadLine();
                             int cnt09 = 0;
-                            // Reading stops at end of file or when either Main.is_reccive or this
-                            // form's is_reccive is false.
+                            // Reading stops at end of file or when Main.is_reccive is false; this
+                            // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
                             {
                                 if (!is_reccive)
                                 {
-                                    break;
+                                    sw.Close();
+                                    return;
                                 }
                                 lscccs = sw.ReadLine();
                                 if (lscccs == null)

@@ -334,7 +334,8 @@ namespace CAN_Center.Tool
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
-                                    break;
+                                    fileStreamWriter.Close();
+                                    return;
                                 }
 
 
@@ -460,8 +461,8 @@ namespace CAN_Center.Tool
                             {
                                 if (!is_reccive)
                                 {
-                                    fileStream.Close();
-                                    break;
+                                    sread.Close();
+                                    return;
                                 }
                                 buffer = sread.ReadLine();
                                 if (buffer == null) break;
@@ -580,6 +581,15 @@ namespace CAN_Center.Tool
             {
                 textBox1.Text = dialog.FileName;
             }
+        }
+
+        /// <summary>
+        /// A closing window stops the conversion, which then reports nothing more to it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            is_reccive = false;
+            base.OnFormClosing(e);
         }
 
         protected override void Dispose(bool disposing)
