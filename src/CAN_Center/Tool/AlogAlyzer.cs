@@ -512,8 +512,9 @@ namespace CAN_Center.Tool
                     }
                     catch (Exception ex)
                     {
-                        // The ASC trace is closed on the error path too.
+                        // The file being read is closed on the error path too.
                         if (sw != null) sw.Close();
+                        if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         Invoke(uperr, new object[] { -1 });
                     }

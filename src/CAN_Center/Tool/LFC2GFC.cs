@@ -307,7 +307,7 @@ namespace CAN_Center.Tool
                 int trows = 0;
                 foreach (DictionaryEntry DictionaryEntry in filelist)
                 {
-
+                    StreamWriter fileStreamWriter = null;
                     try
                     {
                         // Every file restarts reading just past its 16-byte header.
@@ -319,7 +319,7 @@ namespace CAN_Center.Tool
                             // Output goes beside the source file, with its extension changed to .asc.
                             string assFilePath = Path.ChangeExtension(lsfile.FullName, ".asc");
                             FileStream fileStreamass = new FileStream(assFilePath, FileMode.Create);
-                            StreamWriter fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
+                            fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
                             fileStreamWriter.AutoFlush = true;
                             // These are the two header lines of the text trace.
                             fileStreamWriter.WriteLine("base hex  timestamps absolute");
@@ -508,6 +508,9 @@ namespace CAN_Center.Tool
                     }
                     catch (Exception ex)
                     {
+                        // The output and the recording are closed on the error path too.
+                        if (fileStreamWriter != null) fileStreamWriter.Close();
+                        if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         this.Invoke(uperr, -1);
                     }
