@@ -444,9 +444,9 @@ namespace CAN_Center.Tool
                                             lss01[6 + i] = "FF";
                                         }
                                     }
-                                    // Field 0 is the time in seconds, and multiplying by 1000
-                                    // gives milliseconds.
-                                    double ddlt = double.Parse(lss01[0])*1000;
+                                    // Field 0 is the time in seconds with a decimal point, and
+                                    // multiplying by 1000 gives milliseconds.
+                                    double ddlt = double.Parse(lss01[0], new System.Globalization.CultureInfo("en-US"))*1000;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
                                         id = lss01[2].Replace("x", "");

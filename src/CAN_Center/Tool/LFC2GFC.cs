@@ -394,7 +394,7 @@ namespace CAN_Center.Tool
                                             // Rows with ID 18FD2200 are not written, but the row
                                             // index still advances.
                                             if (li != "18FD2200")
-                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000") + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
+                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
                                             trows++;
                                             // The companion rows are reused cyclically once the
                                             // recording holds more 18FEF101 records than there are
@@ -411,7 +411,7 @@ namespace CAN_Center.Tool
                                         {
                                             // Byte 0 is printed in decimal before the increment.
                                             // The increment changes only the local buffer.
-                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000") + " " + content25[0]++ +
+                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                     "  " + id + "x       Rx   d" + " " + 8 + " " + datalog);
 
                                         }
@@ -423,12 +423,12 @@ namespace CAN_Center.Tool
 
                                                 // Error lines print the timestamp with five
                                                 // decimals, while data lines use four.
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000") + " " + content25[0]++ +
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                           "  ErrorFrame\tFlags = 0xfffe   CodeExt = 0x" + cCondition.CodeExt.ToString("X4") + "  Code = 0x" + cCondition.Code.ToString("X2") + "\tID = 0\tDLC = 0\tPosition = 5 \tLength = " + cCondition.len.ToString());
                                             }
                                             else
                                             {
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000") + " " + content25[0]++ +
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                           "  ErrorFrame\tFlags = 0xfffe   ");
                                             }
 
@@ -494,7 +494,7 @@ namespace CAN_Center.Tool
                                     }
                                 }
 
-                                double ctimestar = double.Parse(ss1[0]);
+                                double ctimestar = double.Parse(ss1[0], new System.Globalization.CultureInfo("en-US"));
                                 if (ccTimeStar == 0)
                                 {
                                     ccTimeStar = ctimestar; continue;
