@@ -71,7 +71,7 @@ namespace CAN_Center.Tool
                     }
                 }
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         /// <summary>

@@ -84,8 +84,9 @@ namespace CAN_Center.Tool
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
