@@ -71,7 +71,7 @@ namespace CAN_Center.Tool
                     }
                 }
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         /// <summary>
@@ -123,6 +123,15 @@ namespace CAN_Center.Tool
 
         }
         Hashtable CanErrCode;
+
+        /// <summary>
+        /// A closing window stops the analysis, which then reports nothing more to it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            is_reccive = false;
+            base.OnFormClosing(e);
+        }
         //进度条
         private void ShowPer(int per)
         {
@@ -225,7 +234,8 @@ namespace CAN_Center.Tool
 
         /// <summary>
         /// Files are keyed by name, and Hashtable.Add throws if two rows share a name. The
-        /// histograms and the per-ID state are cleared before the background read starts.
+        /// histograms, the per-ID state and the result table are cleared before the background
+        /// read starts, so no row of the last run can be clicked while the bins fill.
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
@@ -239,6 +249,7 @@ namespace CAN_Center.Tool
             CanDataArry.Clear();
             chart1.DataSource = null;
             chart1.Invalidate();
+            dataGridView22.DataSource = null;
             dataGridView23.DataSource = null;
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
@@ -285,7 +296,7 @@ namespace CAN_Center.Tool
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
-                                    break;
+                                    return;
                                 }
                                 OfflineIndex = lss;
                                 offsetIndex += 26;
@@ -372,13 +383,14 @@ namespace CAN_Center.Tool
                             // The first ASC line is read and discarded before the loop.
                             string lscccs = sw.ReadLine();
                             int cnt09 = 0;
-                            // Reading stops at end of file or when either Main.is_reccive or this
-                            // form's is_reccive is false.
+                            // Reading stops at end of file or when Main.is_reccive is false; this
+                            // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
                             {
                                 if (!is_reccive)
                                 {
-                                    break;
+                                    sw.Close();
+                                    return;
                                 }
                                 lscccs = sw.ReadLine();
                                 if (lscccs == null)
@@ -432,9 +444,9 @@ namespace CAN_Center.Tool
                                             lss01[6 + i] = "FF";
                                         }
                                     }
-                                    // Field 0 is the time in seconds, and multiplying by 1000
-                                    // gives milliseconds.
-                                    double ddlt = double.Parse(lss01[0])*1000;
+                                    // Field 0 is the time in seconds with a decimal point, and
+                                    // multiplying by 1000 gives milliseconds.
+                                    double ddlt = double.Parse(lss01[0], new System.Globalization.CultureInfo("en-US"))*1000;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
                                         id = lss01[2].Replace("x", "");
@@ -500,8 +512,9 @@ namespace CAN_Center.Tool
                     }
                     catch (Exception ex)
                     {
-                        // The ASC trace is closed on the error path too.
+                        // The file being read is closed on the error path too.
                         if (sw != null) sw.Close();
+                        if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         Invoke(uperr, new object[] { -1 });
                     }

@@ -84,8 +84,9 @@ namespace CAN_Center.Tool
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -307,7 +308,7 @@ namespace CAN_Center.Tool
                 int trows = 0;
                 foreach (DictionaryEntry DictionaryEntry in filelist)
                 {
-
+                    StreamWriter fileStreamWriter = null;
                     try
                     {
                         // Every file restarts reading just past its 16-byte header.
@@ -319,7 +320,7 @@ namespace CAN_Center.Tool
                             // Output goes beside the source file, with its extension changed to .asc.
                             string assFilePath = Path.ChangeExtension(lsfile.FullName, ".asc");
                             FileStream fileStreamass = new FileStream(assFilePath, FileMode.Create);
-                            StreamWriter fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
+                            fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
                             fileStreamWriter.AutoFlush = true;
                             // These are the two header lines of the text trace.
                             fileStreamWriter.WriteLine("base hex  timestamps absolute");
@@ -334,7 +335,8 @@ namespace CAN_Center.Tool
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
-                                    break;
+                                    fileStreamWriter.Close();
+                                    return;
                                 }
 
 
@@ -393,7 +395,7 @@ namespace CAN_Center.Tool
                                             // Rows with ID 18FD2200 are not written, but the row
                                             // index still advances.
                                             if (li != "18FD2200")
-                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000") + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
+                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
                                             trows++;
                                             // The companion rows are reused cyclically once the
                                             // recording holds more 18FEF101 records than there are
@@ -410,7 +412,7 @@ namespace CAN_Center.Tool
                                         {
                                             // Byte 0 is printed in decimal before the increment.
                                             // The increment changes only the local buffer.
-                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000") + " " + content25[0]++ +
+                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                     "  " + id + "x       Rx   d" + " " + 8 + " " + datalog);
 
                                         }
@@ -422,12 +424,12 @@ namespace CAN_Center.Tool
 
                                                 // Error lines print the timestamp with five
                                                 // decimals, while data lines use four.
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000") + " " + content25[0]++ +
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                           "  ErrorFrame\tFlags = 0xfffe   CodeExt = 0x" + cCondition.CodeExt.ToString("X4") + "  Code = 0x" + cCondition.Code.ToString("X2") + "\tID = 0\tDLC = 0\tPosition = 5 \tLength = " + cCondition.len.ToString());
                                             }
                                             else
                                             {
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000") + " " + content25[0]++ +
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
                                                                           "  ErrorFrame\tFlags = 0xfffe   ");
                                             }
 
@@ -460,8 +462,8 @@ namespace CAN_Center.Tool
                             {
                                 if (!is_reccive)
                                 {
-                                    fileStream.Close();
-                                    break;
+                                    sread.Close();
+                                    return;
                                 }
                                 buffer = sread.ReadLine();
                                 if (buffer == null) break;
@@ -493,7 +495,7 @@ namespace CAN_Center.Tool
                                     }
                                 }
 
-                                double ctimestar = double.Parse(ss1[0]);
+                                double ctimestar = double.Parse(ss1[0], new System.Globalization.CultureInfo("en-US"));
                                 if (ccTimeStar == 0)
                                 {
                                     ccTimeStar = ctimestar; continue;
@@ -507,6 +509,9 @@ namespace CAN_Center.Tool
                     }
                     catch (Exception ex)
                     {
+                        // The output and the recording are closed on the error path too.
+                        if (fileStreamWriter != null) fileStreamWriter.Close();
+                        if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         this.Invoke(uperr, -1);
                     }
@@ -580,6 +585,15 @@ namespace CAN_Center.Tool
             {
                 textBox1.Text = dialog.FileName;
             }
+        }
+
+        /// <summary>
+        /// A closing window stops the conversion, which then reports nothing more to it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            is_reccive = false;
+            base.OnFormClosing(e);
         }
 
         protected override void Dispose(bool disposing)
