@@ -18,6 +18,7 @@ namespace IxlaZo.Class
 
         // ------------------------------------------------------------
         #region "structures"
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct SHFILEINFO
         {
             /// <summary>
@@ -34,7 +35,7 @@ namespace IxlaZo.Class
         }
         #endregion
 
-        [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
+        [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo", CharSet = CharSet.Auto)]
         public static extern IntPtr SHGetFileInfo(
         string pszPath,
         uint dwFileAttributes,
@@ -125,7 +126,7 @@ namespace IxlaZo.Class
         /// <summary>
         /// Returns the icon index for a path and fetches both sizes the first time a key is seen.
         /// Ordinary files are keyed by extension, so all ".txt" files share one entry. .exe and
-        /// .lnk files are keyed by full name because each can carry its own icon. Subfolders, drive
+        /// .lnk files are keyed by full path because each can carry its own icon. Subfolders, drive
         /// roots and paths with no extension or an empty path each share one fixed key.
         /// </summary>
         public int GetIconIndex(string FileName)
@@ -142,7 +143,7 @@ namespace IxlaZo.Class
 
                     if (_FileExt == "")
                     {
-                        if ((_FileInfo.Attributes & System.IO.FileAttributes.Directory) != 0)
+                        if (Directory.Exists(FileName))
                         {
                             DirectoryInfo _DirInfo = new DirectoryInfo(FileName);
                             // A directory with a parent is a subfolder; one without a parent is a
@@ -159,7 +160,7 @@ namespace IxlaZo.Class
                     }
                     else if (_FileExt.Equals(".exe", StringComparison.InvariantCultureIgnoreCase) |
                              _FileExt.Equals(".lnk", StringComparison.InvariantCultureIgnoreCase))
-                        _FileExt = _FileInfo.Name;
+                        _FileExt = _FileInfo.FullName;
                 }
                 else
                     _FileExt = "F9EB930C78D2477c80A51945D505E9C4";
@@ -170,17 +171,17 @@ namespace IxlaZo.Class
                 }
 
                 //---
-                if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E")
+                if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E" || Path.IsPathRooted(_FileExt) && File.Exists(_FileExt))
                     SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), (SHGFI_ICON | SHGFI_SMALLICON));
                 else
                     SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), (SHGFI_ICON | SHGFI_SMALLICON | SHGFI_USEFILEATTRIBUTES));
-                // Subfolders are queried without SHGFI_USEFILEATTRIBUTES so the shell reads the
-                // real folder. Every other key is answered from the name alone, whether or not the
-                // file exists.
+                // Subfolders and existing .exe and .lnk files are queried without
+                // SHGFI_USEFILEATTRIBUTES so the shell reads the real folder or file. Every other
+                // key is answered from the name alone, whether or not the file exists.
                 Icon _SmallIcon = Icon.FromHandle(_SHFILEINFO.hIcon);
                 _smallImageList.Images.Add(_FileExt, _SmallIcon);
                 //---
-                if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E")
+                if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E" || Path.IsPathRooted(_FileExt) && File.Exists(_FileExt))
                     SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), SHGFI_ICON);
                 else
                     SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), SHGFI_ICON | SHGFI_LARGEICON | SHGFI_USEFILEATTRIBUTES);
@@ -201,7 +202,7 @@ namespace IxlaZo.Class
         }
         /// <summary>
         /// Same keying as the single-argument overload, except that drive roots get a separate key
-        /// for fixed, removable and CD-ROM drives, so each drive type keeps its own icon.
+        /// for each drive type, so each drive type keeps its own icon.
         /// </summary>
         public int GetIconIndex(string FileName, System.IO.DriveType DriverType)
         {
@@ -214,8 +215,8 @@ namespace IxlaZo.Class
                 _FileExt = _FileInfo.Extension;
                 if (_FileExt == "")
                 {
-                    //文件.Attriutes获取属性
-                    if ((_FileInfo.Attributes & System.IO.FileAttributes.Directory) != 0)
+                    //Directory.Exists判断是否为现有目录
+                    if (Directory.Exists(FileName))
                     {
                         DirectoryInfo _DirInfo = new DirectoryInfo(FileName);
                         if (_DirInfo.Parent != null)
@@ -226,13 +227,15 @@ namespace IxlaZo.Class
                             _FileExt = "46EB255733234c4dBECF9A128E896A1E";
                         else if (DriverType == System.IO.DriveType.CDRom)
                             _FileExt = "47EB255733234c4dBECF9A128E896A1E";
+                        else
+                            _FileExt = DriverType + "EB255733234c4dBECF9A128E896A1E";
                     }
                     else
                         _FileExt = "F9EB930C78D2477c80A51945D505E9C4";
                 }
                 else if (_FileExt.Equals(".exe", StringComparison.InvariantCultureIgnoreCase) |
                          _FileExt.Equals(".lnk", StringComparison.InvariantCultureIgnoreCase))
-                    _FileExt = _FileInfo.Name;
+                    _FileExt = _FileInfo.FullName;
             }
             else
                 _FileExt = "F9EB930C78D2477c80A51945D505E9C4";
@@ -241,7 +244,7 @@ namespace IxlaZo.Class
                 return (_smallImageList.Images.IndexOfKey(_FileExt));
             }
             //---
-            if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E")
+            if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E" || Path.IsPathRooted(_FileExt) && File.Exists(_FileExt))
                 SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), (SHGFI_ICON | SHGFI_SMALLICON));
             else
                 SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), (SHGFI_ICON | SHGFI_SMALLICON | SHGFI_USEFILEATTRIBUTES));
@@ -260,7 +263,7 @@ namespace IxlaZo.Class
 
             _smallImageList.Images.Add(_FileExt, _SmallIcon);
             //---
-            if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E")
+            if (_FileExt == "5EEB255733234c4dBECF9A128E896A1E" || Path.IsPathRooted(_FileExt) && File.Exists(_FileExt))
                 SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), SHGFI_ICON);
             else
                 SHGetFileInfo(FileName, 0, ref _SHFILEINFO, (uint)Marshal.SizeOf(_SHFILEINFO), SHGFI_ICON | SHGFI_LARGEICON | SHGFI_USEFILEATTRIBUTES);
