@@ -43,6 +43,7 @@ namespace CAN_Center.ZNXC
                 frm.MdiParent = this;
                 frm.Show();
             }
+            dlg.Dispose();
         }
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace TelsaFen.ZNXC
         SQLite sQLite = new SQLite();
         public Chart( string fdj)
         {
+            FDJ = fdj;
             MColorType = 0;
             MColor = 80;
             ShowNum = true;
@@ -190,13 +191,13 @@ namespace TelsaFen.ZNXC
             if (maxcount > 0 && maxcount >= count)
             {
                 decimal d = 65535m / maxcount;
-                // The count is scaled into 0..65535 and inverted. The low byte of the result
-                // becomes the red channel and the high byte the green channel, with blue fixed at
-                // 255. Example: maxcount 4 and count 1 give d = 16383.75 and a = 65535 - 16383 =
-                // 49152 (0xC000), so red is 0, green 192 and blue 255. Count 0 gives white, and
-                // count equal to maxcount gives pure blue.
+                // The count is scaled into 0..65535 and inverted. The high byte of the result
+                // becomes both the red and the green channel, with blue fixed at 255. Example:
+                // maxcount 4 and count 1 give d = 16383.75 and a = 65535 - 16383 = 49152 (0xC000),
+                // so red and green are 192 and blue 255. Count 0 gives white, and count equal to
+                // maxcount gives pure blue.
                 uint a = (uint)65535 - (uint)((d) * (count));
-                byte b = (byte)a;
+                byte b = (byte)(a >> 8);
                 byte b1 = (byte)(a >> 8);
                 int rgb = unchecked((int)0xFF000000) | (b << 16) | (b1 << 8) | 0xFF;
                 c = Color.FromArgb(rgb);
@@ -643,15 +644,13 @@ namespace TelsaFen.ZNXC
                     
 
 
-                    if (WTX != null)
+                    // Curves need an engine model (FDJ); without one the grid alone is shown.
+                    if (WTX != null && FDJ != null)
                     {
 
                         int dlz = MoCaNiuJu;
                         DataTable WTXDT = new DataTable();
                         
-                        // Returning here skips setting pb.Image, so the picture keeps its previous
-                        // image even though the grid was drawn.
-                        if (FDJ == null) return;
                         int[] ycsz = { 186, 187, 188, 190, 195, 200, 210, 220, 240 };
                         // Single quotes in WTX are doubled so the value stays inside the SQL
                         // string literal.
@@ -661,10 +660,10 @@ namespace TelsaFen.ZNXC
                             WTXDT = wtxds.Tables[0];
                             if (WTXDT.Rows.Count > 0)
                             {
-                                // Distinct levels are gathered by trimmed youliang text.
-                                // Convert.ToInt32 needs integer text, so a value such as "195.5"
-                                // throws, and the outer catch then leaves pb unchanged. Hashtable
-                                // keys come back in no set order, so neither do the curves.
+                                // Distinct levels are gathered by trimmed youliang text and
+                                // rounded to whole levels, as the rows are matched to them below.
+                                // Hashtable keys come back in no set order, so neither do the
+                                // curves.
                                 Hashtable ht = new Hashtable();
                                 foreach (DataRow dr in WTXDT.Rows)
                                 {
@@ -679,7 +678,7 @@ namespace TelsaFen.ZNXC
                                 ycsz = new int[ar.Count];
                                 for (int i = 0; i < ar.Count; i++)
                                 {
-                                    ycsz[i] = Convert.ToInt32(ar[i]);
+                                    ycsz[i] = (int)Math.Round(Convert.ToDouble(ar[i]), 0);
                                 }
 
 
@@ -691,10 +690,11 @@ namespace TelsaFen.ZNXC
                                 double tly = (double)((ziti1 * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
                                 // mbjzz is the number of pixels per unit of zhuansu. It maps tejZD
                                 // (500) to the left edge of column 1, and mss, the header of the
-                                // second-to-last column, to mlx * (Columns.Count - 1) pixels
-                                // further right. Example: mlx 40, 21 columns and mss 2100 give 800
-                                // / 1600 = 0.5 px, so zhuansu 1300 lands 400 px right of column 1.
-                                double mbjzz = (double)mlx * (Data.Columns.Count - 1) / ((double)mss - tejZD);
+                                // second-to-last column, to the left edge of that column, mlx *
+                                // (Columns.Count - 3) pixels further right. Example: mlx 40, 21
+                                // columns and mss 2100 give 720 / 1600 = 0.45 px, so zhuansu 1300
+                                // lands 360 px right of column 1.
+                                double mbjzz = (double)mlx * (Data.Columns.Count - 3) / ((double)mss - tejZD);
 
                                 Point Tlsd = new Point(0, 0);//循环点，
                                 Point Tlsd1 = new Point();
@@ -1101,13 +1101,12 @@ namespace TelsaFen.ZNXC
 
 
 
-                    if (WTX != null)
+                    if (WTX != null && FDJ != null)
                     {
 
                         int dlz = MoCaNiuJu;
                         DataTable WTXDT = new DataTable();
                         
-                        if (FDJ == null) return;
                         int[] ycsz = { 186, 187, 188, 190, 195, 200, 210, 220, 240 };
                         string pfbz = "国五";
                         // In comparison mode the curves come from wanyoutxCuv instead of the
@@ -1131,7 +1130,7 @@ namespace TelsaFen.ZNXC
                             ycsz = new int[ar.Count];
                             for (int i = 0; i < ar.Count; i++)
                             {
-                                ycsz[i] = Convert.ToInt32(ar[i]);
+                                ycsz[i] = (int)Math.Round(Convert.ToDouble(ar[i]), 0);
                             }
 
 
