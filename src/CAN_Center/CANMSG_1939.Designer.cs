@@ -135,7 +135,7 @@ namespace CAN_Center
             this.tl_clearList.Name = "tl_clearList";
             this.tl_clearList.Size = new System.Drawing.Size(82, 36);
             this.tl_clearList.Text = "清除";
-            this.tl_clearList.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.tl_clearList.Click += new System.EventHandler(this.tl_clearList_Click);
             // 
             // toolStripSeparator1
             // 
@@ -158,7 +158,7 @@ namespace CAN_Center
             this.tls_zanting.Name = "tls_zanting";
             this.tls_zanting.Size = new System.Drawing.Size(82, 36);
             this.tls_zanting.Text = "暂停";
-            this.tls_zanting.Click += new System.EventHandler(this.toolStripButton2_Click);
+            this.tls_zanting.Click += new System.EventHandler(this.tls_zanting_Click);
             // 
             // toolStripSeparator2
             // 
@@ -174,7 +174,7 @@ namespace CAN_Center
             this.tbs_showChart.Size = new System.Drawing.Size(82, 36);
             this.tbs_showChart.Text = "图形";
             this.tbs_showChart.Visible = false;
-            this.tbs_showChart.Click += new System.EventHandler(this.toolStripButton7_Click);
+            this.tbs_showChart.Click += new System.EventHandler(this.tbs_showChart_Click);
             // 
             // toolStripButton5
             // 
@@ -198,7 +198,7 @@ namespace CAN_Center
             this.tls_left.Name = "tls_left";
             this.tls_left.Size = new System.Drawing.Size(82, 36);
             this.tls_left.Text = "右移";
-            this.tls_left.Click += new System.EventHandler(this.toolStripButton8_Click);
+            this.tls_left.Click += new System.EventHandler(this.tls_left_Click);
             // 
             // tls_rightt
             // 
@@ -208,7 +208,7 @@ namespace CAN_Center
             this.tls_rightt.Name = "tls_rightt";
             this.tls_rightt.Size = new System.Drawing.Size(82, 36);
             this.tls_rightt.Text = "左移";
-            this.tls_rightt.Click += new System.EventHandler(this.toolStripButton9_Click);
+            this.tls_rightt.Click += new System.EventHandler(this.tls_rightt_Click);
             // 
             // toolStripSeparator5
             // 
@@ -231,7 +231,7 @@ namespace CAN_Center
             this.toolStripButton1.Name = "toolStripButton1";
             this.toolStripButton1.Size = new System.Drawing.Size(82, 36);
             this.toolStripButton1.Text = "全局";
-            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click_1);
+            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click);
             // 
             // toolStripButton7
             // 
@@ -240,7 +240,7 @@ namespace CAN_Center
             this.toolStripButton7.Name = "toolStripButton7";
             this.toolStripButton7.Size = new System.Drawing.Size(82, 36);
             this.toolStripButton7.Text = "更细";
-            this.toolStripButton7.Click += new System.EventHandler(this.toolStripButton7_Click_1);
+            this.toolStripButton7.Click += new System.EventHandler(this.toolStripButton7_Click);
             // 
             // toolStripButton10
             // 
@@ -349,7 +349,7 @@ namespace CAN_Center
             this.dgv_showdata.RowTemplate.Height = 26;
             this.dgv_showdata.Size = new System.Drawing.Size(490, 1270);
             this.dgv_showdata.TabIndex = 7;
-            this.dgv_showdata.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView21_CellClick);
+            this.dgv_showdata.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgv_showdata_CellClick);
             this.dgv_showdata.CellMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgv_showdata_CellMouseDoubleClick);
             this.dgv_showdata.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dgv_showdata_CellPainting);
             this.dgv_showdata.RowPostPaint += new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(this.dgv_showdata_RowPostPaint);

@@ -39,7 +39,7 @@ namespace CAN_Center
         double ls_tTimes = 0;//时间显示缓冲
         bool ISZanTing = false;//暂停显示
         bool ReadBufferDataOff = false;//线程运行标识
-        Thread send_thr;//当前的读取线程
+        Thread read_thr;//当前的读取线程
         DataTable dbcValueTable = new DataTable();
 
         ConcurrentDictionary<string, DataRow> ListItemKey = new ConcurrentDictionary<string, DataRow>();//排序控件的Key值，方便查找相应的控件
@@ -72,8 +72,8 @@ namespace CAN_Center
                 DataTableMX.TableName = "Datamx";
 
                 // "time" is the chart's x column and must exist before any signal column is added.
-                DataColumn Column4 = new DataColumn("time");
-                DataTableMX.Columns.Add(Column4);
+                DataColumn timeColumn = new DataColumn("time");
+                DataTableMX.Columns.Add(timeColumn);
 
                 DataColumn Column = new DataColumn("Name");
                 // The grid columns are written by index elsewhere (0 Name, 1 Value, 2 Unit, 3 Hex,
@@ -132,12 +132,12 @@ namespace CAN_Center
         {
             // The loop ends once ReadBufferDataOff is cleared by Stop or by closing the form, or
             // once a later start has begun its own worker.
-            while (ReadBufferDataOff && Thread.CurrentThread == send_thr)
+            while (ReadBufferDataOff && Thread.CurrentThread == read_thr)
             {
                 // While paused, frames stay in CANDataBuffer and are processed once the pause
                 // ends.
                 if (ISZanTing) continue;
-                CAN_OBJ data = new CAN_OBJ();
+                CAN_OBJ data;
                 if (CANDataBuffer.TryDequeue(out data))
                 {
                     try
@@ -204,7 +204,7 @@ namespace CAN_Center
                             DataTableMX.Rows.Add(dr);
                             ls_tTimes = data.TimeStamp;
                         }
-                        else if ((data.TimeStamp - ls_tTimes + 0) < 0)//防止异常bug反转方式，增加重新定位
+                        else if ((data.TimeStamp - ls_tTimes) < 0)//防止异常bug反转方式，增加重新定位
                         {
                             ls_tTimes = data.TimeStamp;
                         }
@@ -302,11 +302,11 @@ namespace CAN_Center
 
         public static string GetBits(byte[] bt)
         {
-            string ban = "";
+            string bits = "";
             // The last byte comes first. Example: {0x01, 0x80} gives "1000000000000001".
             for (int j = bt.Length - 1; j >= 0; j--)
-            { ban += Convert.ToString(bt[j], 2).PadLeft(8, '0'); }
-            return ban;
+            { bits += Convert.ToString(bt[j], 2).PadLeft(8, '0'); }
+            return bits;
         }
 
         public struct Datastr
@@ -333,20 +333,20 @@ namespace CAN_Center
             int First_bit = startS % 8;//第一个字节从第几个比特开始
             // The byte count covers the field from its first bit, so start 4 with length 6 spans
             // 2 bytes. Only counts of 1, 2 and 4 are decoded, and any other count returns 0.
-            double AandLen = Math.Ceiling((double)(First_bit + lenS) / 8);// 取长度所占的字节数
+            double byteCount = Math.Ceiling((double)(First_bit + lenS) / 8);// 取长度所占的字节数
             double rValue = 0;
-            if (AandLen == 1)
+            if (byteCount == 1)
             {
-                byte raw_valuearry = CANstr[st_Byte];
+                byte rawByte = CANstr[st_Byte];
                 int shift = startS - st_Byte * 8;
                 // The cast back to byte drops whatever was shifted past bit 7. Example: byte 0xB4
                 // with start 2 and len 3 gives shift 2, then (byte)(0xB4 << 3) = 0xA0, then 0xA0
                 // >> 5 = 5, which is bits 4..2 of 0xB4.
-                byte a = (byte)(raw_valuearry << (8 - lenS - shift));
+                byte a = (byte)(rawByte << (8 - lenS - shift));
                 int b = a >> (8 - lenS);
                 rValue = (b) * bS + cs;
             }
-            else if (AandLen == 2)
+            else if (byteCount == 2)
             {
                 // Byte st_Byte is the low half and the next byte the high half, so CANstr must
                 // hold at least st_Byte + 2 bytes. Example: start 8 and len 16 read bytes 1 and 2,
@@ -358,7 +358,7 @@ namespace CAN_Center
                 int z = y >> (16 - lenS);
                 rValue = (z) * bS + cs;
             }
-            else if (AandLen == 4)
+            else if (byteCount == 4)
             {
                 // CANstr must hold at least st_Byte + 4 bytes.
                 uint x = (uint)(CANstr[st_Byte + 3]) << 24 | (uint)(CANstr[st_Byte + 2]) << 16 | (uint)(CANstr[st_Byte + 1]) << 8 | (uint)(CANstr[st_Byte]);
@@ -381,18 +381,17 @@ namespace CAN_Center
         /// </summary>
         public static ulong GetBitsulong(byte[] bt)
         {
-            uint one = (uint)(bt[3]) << 24 | (uint)(bt[2]) << 16 | (uint)(bt[1]) << 8 | (uint)bt[0];
+            uint low = (uint)(bt[3]) << 24 | (uint)(bt[2]) << 16 | (uint)(bt[1]) << 8 | (uint)bt[0];
 
-            ulong x = (ulong)(bt[7] << 24 | bt[6] << 16 | bt[5] << 8 | bt[4]);
-            ulong twoc = (ulong)(x << 32 | one);
+            ulong high = (ulong)(bt[7] << 24 | bt[6] << 16 | bt[5] << 8 | bt[4]);
+            return high << 32 | low;
 
 
-            return twoc;
         }
 
   
 
-        private void toolStripButton2_Click(object sender, EventArgs e)
+        private void tls_zanting_Click(object sender, EventArgs e)
         {
             ISZanTing = !ISZanTing;
             // The left and right scroll buttons are enabled only while paused.
@@ -412,7 +411,7 @@ namespace CAN_Center
             }
         }
 
-        private void toolStripButton1_Click(object sender, EventArgs e)//清除界面数据
+        private void tl_clearList_Click(object sender, EventArgs e)//清除界面数据
         {
             NewLoadlist = true;
             ListItemKey.Clear();//清除监控列表
@@ -424,8 +423,8 @@ namespace CAN_Center
             DataTableMX.Columns.Clear();//清除绘图列表
             // The "time" column is re-added so the chart's XValueMember still names an existing
             // column.
-            DataColumn Column4 = new DataColumn("time");
-            DataTableMX.Columns.Add(Column4);
+            DataColumn timeColumn = new DataColumn("time");
+            DataTableMX.Columns.Add(timeColumn);
             DGV_keylist.Clear();
             cschart.Series.Clear();
         }
@@ -446,12 +445,12 @@ namespace CAN_Center
             {
                 try
                 {
-                    LoadXmlDataSqlite(groupForm.CANname, groupForm.DataDabse);
+                    LoadGroupSqlite(groupForm.CANname, groupForm.DataDabse);
                 }
                 catch (Exception ex) { Main.logSave.SaveLog("CANMSG_1939，" + ex.Message); }
             }
         }
-        private void LoadXmlDataSqlite(string CANname, string Database)
+        private void LoadGroupSqlite(string CANname, string Database)
         {
             ListItemKey.Clear();
             dbcValueTable.Rows.Clear();
@@ -462,30 +461,30 @@ namespace CAN_Center
             cschart.Series.Clear();
             DataTableMX.Rows.Clear();
             DataTableMX.Columns.Clear();//清除绘图列表
-            DataColumn Column4 = new DataColumn("time");
-            DataTableMX.Columns.Add(Column4);
+            DataColumn timeColumn = new DataColumn("time");
+            DataTableMX.Columns.Add(timeColumn);
             // Restarting the stopwatch resets the elapsed-time label and makes the refresh
             // throttle re-base pretime.
             sw.Restart();
             NewLoadlist = true;
             Class.SQLite sqc = new Class.SQLite();
-            string path, talbename;
+            string path, tableName;
             if (Database == Comm.TranslateAlterText("系统自带", Main.languageType)) 
             { 
                 path = "dbc";
                 // The built-in table name takes the part of the language code before the '-' as a
                 // suffix, so "zh-CN" gives "DBC_GROUPzh". Main.languageType must contain a '-'.
-                talbename = "DBC_GROUP" + Main.languageType.Substring(0, Main.languageType.IndexOf("-"));
+                tableName = "DBC_GROUP" + Main.languageType.Substring(0, Main.languageType.IndexOf("-"));
             }
             else 
             { 
                 path = "CanData";
-                talbename = "DBC_GROUP";
+                tableName = "DBC_GROUP";
             }
             // Single quotes are doubled so the name stays inside the SQL string literal.
             string safeName = (CANname ?? "").Replace("'", "''");
 
-            DataTable dtm = sqc.GetData("SELECT * FROM " + talbename + " where versname='" + safeName + "' ",path).Tables[0];
+            DataTable dtm = sqc.GetData("SELECT * FROM " + tableName + " where versname='" + safeName + "' ",path).Tables[0];
             if (dtm.Rows.Count > 0)//判断是否加载到了数据
             {
                 this.Text = Comm.TranslateAlterText("数据监控:", Main.languageType) + CANname;//数据表名
@@ -504,12 +503,12 @@ namespace CAN_Center
                 }
                 Select_MessageListData = new Hashtable();
                 //查出所有的去重id
-                dtm = sqc.GetData("SELECT distinct CANID FROM " + talbename + " where versname='" + safeName + "'",path).Tables[0];
+                dtm = sqc.GetData("SELECT distinct CANID FROM " + tableName + " where versname='" + safeName + "'",path).Tables[0];
                 //遍历出来，每一个通道的详细信息
                 foreach (DataRow canid in dtm.Rows)
                 {
                     List<DBC_message> vl = new List<DBC_message>();
-                    DataTable canid_message = sqc.GetData("SELECT * FROM " + talbename + " where versname='" + safeName + "' and canid='" + canid[0].ToString().Trim().Replace("'", "''") + "'", path).Tables[0];
+                    DataTable canid_message = sqc.GetData("SELECT * FROM " + tableName + " where versname='" + safeName + "' and canid='" + canid[0].ToString().Trim().Replace("'", "''") + "'", path).Tables[0];
                     foreach (DataRow dbc_row in canid_message.Rows)
                     {
                         DBC_message item = new DBC_message();
@@ -552,7 +551,7 @@ namespace CAN_Center
             comm.ExportExcel(DataTableMX);
         }
 
-        private void dataGridView21_CellClick(object sender, DataGridViewCellEventArgs e)
+        private void dgv_showdata_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0) return;
             try
@@ -611,10 +610,10 @@ namespace CAN_Center
                     tls_left.Enabled = false;
                     tls_rightt.Enabled = false;
                     // Each start runs a new worker thread. The one from a previous start leaves its
-                    // loop because Stop cleared ReadBufferDataOff or send_thr names the new one.
-                    send_thr = new Thread(new ThreadStart(ReadBufferData));
-                    send_thr.IsBackground = true;
-                    send_thr.Start();
+                    // loop because Stop cleared ReadBufferDataOff or read_thr names the new one.
+                    read_thr = new Thread(new ThreadStart(ReadBufferData));
+                    read_thr.IsBackground = true;
+                    read_thr.Start();
                 }
                 else
                 {
@@ -635,7 +634,7 @@ namespace CAN_Center
             catch (Exception ex) { Main.logSave.SaveLog("CANMSG_1939，" + ex.Message); }
         }
         bool ShowChart = true;
-        private void toolStripButton7_Click(object sender, EventArgs e)
+        private void tbs_showChart_Click(object sender, EventArgs e)
         {
             if (tbs_showChart.Checked)
             {
@@ -700,7 +699,7 @@ namespace CAN_Center
                         {
                             DGV_keylist[keyname].DefaultCellStyle.BackColor = Color.White;
                             serie.ShowLine = false;
-                            DataGridViewRow rw = new DataGridViewRow();
+                            DataGridViewRow rw;
                             DGV_keylist.TryRemove(keyname,out rw);
                         }
                         else
@@ -736,7 +735,7 @@ namespace CAN_Center
         }
 
 
-        private void toolStripButton1_Click_1(object sender, EventArgs e)
+        private void toolStripButton1_Click(object sender, EventArgs e)
         {
             cschart.ShowPointCount = cschart.DataSource.Rows.Count-1;
             cschart.CurrRowIndex = cschart.DataSource.Rows.Count - 1;
@@ -745,7 +744,7 @@ namespace CAN_Center
             pictureBox1.Image = cschart.DrawCharts();
         }
 
-        private void toolStripButton7_Click_1(object sender, EventArgs e)
+        private void toolStripButton7_Click(object sender, EventArgs e)
         {   
             // Narrowing stops once 30 points or fewer are shown, so the count never drops to zero
             // or below. Widening has no upper limit.
@@ -766,7 +765,7 @@ namespace CAN_Center
             pictureBox1.Image = cschart.DrawCharts();
         }
 
-        private void toolStripButton8_Click(object sender, EventArgs e)
+        private void tls_left_Click(object sender, EventArgs e)
         {
             int cr = cschart.CurrRowIndex;
             // The view moves 50 rows at a time and stays within rows 0 to Count - 1.
@@ -775,7 +774,7 @@ namespace CAN_Center
             pictureBox1.Image = cschart.DrawCharts();
         }
 
-        private void toolStripButton9_Click(object sender, EventArgs e)
+        private void tls_rightt_Click(object sender, EventArgs e)
         {
             int cr = cschart.CurrRowIndex;
             if (cr + 50 < cschart.DataSource.Rows.Count)
@@ -800,8 +799,8 @@ namespace CAN_Center
                 // the window. With CurrRowIndex 500 the window starts at 400, giving row 450. The
                 // view then returns to 100 points with CurrRowIndex 500, so the clicked row sits
                 // in the middle.
-                int plwith = pictureBox1.Image.Width - 40;
-                double space_w = plwith / Convert.ToDouble(cschart.ShowPointCount);
+                int plotWidth = pictureBox1.Image.Width - 40;
+                double space_w = plotWidth / Convert.ToDouble(cschart.ShowPointCount);
                 int wz = (int)((e.X - 20) / space_w);
                 int begin = 0;
                 if((cschart.CurrRowIndex- cschart.ShowPointCount) >0)
