@@ -357,7 +357,6 @@ namespace CAN_Center
             DataSet dsxt = new DataSet();
             dsxt.ReadXml(Application.StartupPath + @"\bsx.dat");
             DataTable dtxt = dsxt.Tables[0];
-            bsxdt = new DataTable();
             bsxdt = dtxt.Copy();
             bsxdt.Rows.Clear();
 
@@ -406,7 +405,7 @@ namespace CAN_Center
             // This refreshes the list values from the newest row and rebuilds the checked-signal
             // limits the chart uses.
             UpdataRowData(lbtable.Rows[lbtable.Rows.Count - 1]);
-            picturePanel1.Image = (Image)chart.DrawCharts(ls_SignalID);
+            picturePanel1.Image = chart.DrawCharts(ls_SignalID);
         }
 
         /// <summary>
@@ -438,8 +437,7 @@ namespace CAN_Center
 
                     if (dr["Signal"].ToString() != "日期")
                     {
-                        DataStruct ds;
-                        ds = new DataStruct();
+                        DataStruct ds = new DataStruct();
                         ds.color = Color.FromArgb(int.Parse(dr["color"].ToString()));
                         ds.Data = new Queue();
                         ds.max = int.Parse(dr["max"].ToString());
@@ -466,22 +464,16 @@ namespace CAN_Center
         {
             ls_begindatetime = System.DateTime.Now;
             
-            string[] ls_dtCAN1 = new string[10];
-            double ll_time = 0;
-            ll_time = drs.TimeStamp / 1000.0;
 
             if(drs.RemoteFlag == 0)
             {
-                byte DataLen = 0;
                 Byte[] str = null;
 
-                DataLen = (byte)(drs.DataLen % 9);
-                byte bm = 0;
                 // 处理该条数据
                 str = new Byte[drs.DataLen];
                 for (int i = 0; i < drs.DataLen; i++)
                 {
-                    str[i] = strCAN[i + bm];
+                    str[i] = strCAN[i];
                 }
 
                 // The first frame with one of these five IDs becomes the row-closing frame. A
@@ -509,7 +501,7 @@ namespace CAN_Center
                     // after that.
                     if (!isdangwei) //如果接收到了档位信息优先以档位信息，否则以转速和车速计算档位
                     {
-                        ls_dangwei = getdangwei(zhuansuls, (double)chesuls);
+                        ls_dangwei = getdangwei(zhuansuls, chesuls);
 
                         if(ls_dangwei == dangwei_old)
                             ls_dangwei_zhongjiancount = 0;
@@ -597,7 +589,7 @@ namespace CAN_Center
                     // The open row is stamped with the time of the frame that opened it, shifted
                     // by 200, not the time of the frame that closes it.
                     dr_NewJiexiHou["时间"] = Math.Round(drs.TimeStamp / Main.TimeJingDu, 1) + 200;
-                    dr_NewJiexiHou["本次里程累计"] = Convert.ToDouble(Math.Round(chesu_all, 2));
+                    dr_NewJiexiHou["本次里程累计"] = Math.Round(chesu_all, 2);
                     dr_NewJiexiHou["日期"] = System.DateTime.Now;
 
                     // canindex is -1, so str[canindex + n] is byte n counted from 1. For example,
@@ -634,7 +626,7 @@ namespace CAN_Center
                     zhuansuls = (int)((str[canindex + 5] * 256 + str[canindex + 4]) * 0.125);
                     niujuls = str[canindex + 3] - 125;
                 }
-                dr_NewJiexiHou["转速"] = Convert.ToInt32(zhuansuls);
+                dr_NewJiexiHou["转速"] = zhuansuls;
                 dr_NewJiexiHou["扭矩"] = niujuls;
 
                 if (drs.ID == 418381840)    //缓速器信号
@@ -768,8 +760,7 @@ namespace CAN_Center
                 {
                     //油耗信号-为了计算累计油耗
                     ls_fuelRate = ((str[canindex + 2] << 8) | str[canindex + 1]) * 0.05;
-                    var jisuan_lc = ls_fuelRate / 3600 * 0.1;
-                    shunshi_all += jisuan_lc;
+                    shunshi_all += ls_fuelRate / 3600 * 0.1;
                 }
                 dr_NewJiexiHou["瞬时油耗"] = ls_fuelRate;
 
@@ -781,7 +772,7 @@ namespace CAN_Center
                 else
                     dr_NewJiexiHou["瞬时油耗(百公里)"] = 0;
 
-                dr_NewJiexiHou["本次油耗累计"] = Convert.ToDouble(Math.Round(shunshi_all, 2));
+                dr_NewJiexiHou["本次油耗累计"] = Math.Round(shunshi_all, 2);
 
                 //尿素液位信号
                 if (drs.ID == 419321405)
@@ -833,10 +824,10 @@ namespace CAN_Center
         private int getdangwei(int zhuansu, double chesu)
         {
             int ls_dangwei = 0;
-            double ls_zhouchang = chesu * 1000 / 60 / zhouchang * qiaosibi;
-            if (ls_zhouchang > 0)
+            double outputRpm = chesu * 1000 / 60 / zhouchang * qiaosibi;
+            if (outputRpm > 0)
             {
-                double ls_bi = zhuansu / ls_zhouchang;
+                double ls_bi = zhuansu / outputRpm;
 
                 foreach (DataRow dr in bsxdt.Rows)
                 {
