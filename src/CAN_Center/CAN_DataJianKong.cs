@@ -51,7 +51,7 @@ namespace CAN_Center
         bool ReadBufferDataOff = true;
         ConcurrentDictionary<string, int> zsudsIndex = new ConcurrentDictionary<string, int>();
         ini ins = new ini();
-        bool isT = false;
+        bool showDeltaT = false;
         System.Diagnostics.Stopwatch ShowOnelistviewTime = new System.Diagnostics.Stopwatch();
         /// <summary>
         /// Maps the per-ID key to its DataRow, so it must be cleared together with DataGrid.
@@ -202,7 +202,7 @@ namespace CAN_Center
         #endregion
         
 
-        private void toolStripTextBox1_Click(object sender, EventArgs e)
+        private void tsl_query_Click(object sender, EventArgs e)
         {
 
         }
@@ -253,9 +253,9 @@ namespace CAN_Center
                         // Frames with ECFF or EBFF never enter the history list, but they still
                         // drive the refresh timer below.
                         UInt32 revid = tmp.ID << 8;
-                        UInt32 tmpp = revid >> 16;
+                        UInt32 pgn = revid >> 16;
                         //过滤J1939多包广播报文
-                        if (tmpp != 0xECFF && tmpp != 0xEBFF)
+                        if (pgn != 0xECFF && pgn != 0xEBFF)
                         {
                             if (showALL)
                             {
@@ -413,9 +413,9 @@ namespace CAN_Center
                         if (!ListItemKey.ContainsKey(key))
                         {
                             DataRow dr = DataGrid.NewRow();
-                            // isT switches the Time column between the absolute timestamp and the
+                            // showDeltaT switches the Time column between the absolute timestamp and the
                             // delta tTime, both divided by Main.TimeJingDu.
-                            if (!isT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
+                            if (!showDeltaT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
                             else dr[0] = (recvinfo.tTime / Main.TimeJingDu).ToString("0.0000");
                             dr[1] = recvinfo.chn;
                             dr[2] = recvinfo.TxRx.PadRight(10);
@@ -438,7 +438,7 @@ namespace CAN_Center
                         else
                         {
                             DataRow dr = ListItemKey[recvinfo.ID.ToString("X8") + recvinfo.chn.ToString()];
-                            if (!isT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
+                            if (!showDeltaT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
                             else dr[0] = (recvinfo.tTime / Main.TimeJingDu).ToString("0.0000");
                             dr[1] = recvinfo.chn;
                             dr[2] = recvinfo.TxRx;
@@ -466,15 +466,15 @@ namespace CAN_Center
                 }
                 else
                 {
-                    int Temp = 0;
+                    int first = 0;
                     // The reader already caps CAN_data_Q at ShowALlCount, so this normally starts
                     // at 0.
                     if (CAN_data_Q.Count < ShowALlCount)//记录太少就不用删除记录了
-                        Temp = 0;
-                    else Temp = CAN_data_Q.Count - ShowALlCount;
+                        first = 0;
+                    else first = CAN_data_Q.Count - ShowALlCount;
                     // List mode rebuilds the whole grid on every refresh.
                     DataGrid.Rows.Clear();
-                    for (int i = Temp; i < CAN_data_Q.Count; i++)
+                    for (int i = first; i < CAN_data_Q.Count; i++)
                     {
                         CANIDS recvinfo = (CANIDS)CAN_data_Q[i];
                         if ((showChn != 0 && showChn != recvinfo.chn) || (!ShowSendtx && recvinfo.TxRx == "Tx")) continue;
@@ -484,7 +484,7 @@ namespace CAN_Center
                             Hexdata += c.ToString("X2") + " ";
                         }
                         DataRow dr = DataGrid.NewRow();
-                        if (!isT) dr[0] = recvinfo.TimeStamp / Main.TimeJingDu;
+                        if (!showDeltaT) dr[0] = recvinfo.TimeStamp / Main.TimeJingDu;
                         else dr[0] = recvinfo.tTime / Main.TimeJingDu;
                         dr[1] =recvinfo.chn;
                         dr[2] = recvinfo.TxRx.PadRight(10);
@@ -559,8 +559,8 @@ namespace CAN_Center
         #region//显示时间戳
         private void toolStripButton3_Click(object sender, EventArgs e)//显示时间戳
         {
-            isT = !isT;
-            if (isT) toolStripButton3.CheckState = CheckState.Checked;
+            showDeltaT = !showDeltaT;
+            if (showDeltaT) toolStripButton3.CheckState = CheckState.Checked;
             else toolStripButton3.CheckState = CheckState.Unchecked;
         }
         #endregion
@@ -665,16 +665,16 @@ namespace CAN_Center
                         // fwei 0, ewei 3 and SPN 0x04D0 = 1232.
                         byte fwei = Convert.ToByte(GetBit(bt[2]).Substring(0, 3), 2);
                         byte ewei = Convert.ToByte(GetBit(bt[2]).Substring(3, 5), 2);
-                        ushort tmpp = (ushort)(bt[1] << 8 | bt[0]);
-                        spnn = ((fwei << 16) | tmpp).ToString();
+                        ushort spnLow = (ushort)(bt[1] << 8 | bt[0]);
+                        spnn = ((fwei << 16) | spnLow).ToString();
                         isexist = false;
                         foreach (ListViewItem canSigdata in doubleBufferListView1.Items)
                         {
                             if (canSigdata != null)
                             {
-                                if (canSigdata.Name.Trim() == spnn.ToString() + "-" + ewei.ToString())
+                                if (canSigdata.Name.Trim() == spnn + "-" + ewei.ToString())
                                 {
-                                    canSigdata.SubItems[1].Text = spnn.ToString();
+                                    canSigdata.SubItems[1].Text = spnn;
                                     canSigdata.SubItems[3].Text = ewei.ToString();
                                     isexist = true;
                                 }
@@ -687,8 +687,8 @@ namespace CAN_Center
                             // The key is the SPN digits, a dash and the FMI digits, e.g. "1232-3"
                             // for SPN 1232 with FMI 3, so SPN 1 with FMI 23 and SPN 12 with FMI 3
                             // stay apart. A repeat of the same code then updates the existing item.
-                            lvItemDetail.Name = spnn.ToString() + "-" + ewei.ToString();
-                            lvItemDetail.SubItems.Add(spnn.ToString());
+                            lvItemDetail.Name = spnn + "-" + ewei.ToString();
+                            lvItemDetail.SubItems.Add(spnn);
                             lvItemDetail.SubItems.Add("");
                             lvItemDetail.SubItems.Add(ewei.ToString());
                             doubleBufferListView1.Items.Add(lvItemDetail);
@@ -829,8 +829,7 @@ namespace CAN_Center
                     }
                     if (!isexist)
                     {
-                        DBC_message ms = new DBC_message();
-                        ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
+                        DBC_message ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
                         ls.Add(ms);
                     }
 
@@ -838,8 +837,7 @@ namespace CAN_Center
                 else
                 {
                     System.Collections.Generic.List<DBC_message> ls = new System.Collections.Generic.List<DBC_message>();
-                    DBC_message ms = new DBC_message();
-                    ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
+                    DBC_message ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
                     ls.Add(ms);
                     Select_MessageListData.Add(cname, ls);
                 }
@@ -1355,7 +1353,7 @@ namespace CAN_Center
             this.tsl_query.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F);
             this.tsl_query.Name = "tsl_query";
             this.tsl_query.Size = new System.Drawing.Size(150, 31);
-            this.tsl_query.Click += new System.EventHandler(this.toolStripTextBox1_Click);
+            this.tsl_query.Click += new System.EventHandler(this.tsl_query_Click);
             this.tsl_query.TextChanged += new System.EventHandler(this.tsl_query_TextChanged);
             // 
             // splitContainer2
