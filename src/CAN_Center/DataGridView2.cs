@@ -22,22 +22,22 @@ namespace CAN_Center
 
 
 
-            ToolStripMenuItem menuExporExcel = new ToolStripMenuItem();
-            menuExporExcel.Text = "导出(&O)";
-            menuExporExcel.Click += new EventHandler(this.导出ToolStripMenuItem_Click);
+            ToolStripMenuItem menuExport = new ToolStripMenuItem();
+            menuExport.Text = "导出(&O)";
+            menuExport.Click += new EventHandler(this.导出ToolStripMenuItem_Click);
 
             // The items are appended to an existing ContextMenuStrip instead of replacing it.
             if (this.ContextMenuStrip == null)
             {
                 ContextMenuStrip conStri = new ContextMenuStrip();
                 conStri.Items.Add(menuCopy);
-                conStri.Items.Add(menuExporExcel);
+                conStri.Items.Add(menuExport);
                 this.ContextMenuStrip = conStri;
             }
             else
             {
                 this.ContextMenuStrip.Items.Add(menuCopy);
-                this.ContextMenuStrip.Items.Add(menuExporExcel);
+                this.ContextMenuStrip.Items.Add(menuExport);
             }
 
         }
@@ -46,13 +46,10 @@ namespace CAN_Center
             base.OnRowPostPaint(e);
             using (SolidBrush b = new SolidBrush(Color.Black))
             {
-                string s = e.RowIndex.ToString();
-                int rowIndex = 0;
                 // RowIndex is zero-based, so the first row shows 1.
-                rowIndex = Convert.ToInt32(s) + 1;
-                String s2 = rowIndex.ToString();
+                string rowNumber = (e.RowIndex + 1).ToString();
                 // Mono leaves the inherited row font null.
-                e.Graphics.DrawString(s2, e.InheritedRowStyle.Font ?? Font, b, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 5);
+                e.Graphics.DrawString(rowNumber, e.InheritedRowStyle.Font ?? Font, b, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 5);
             }
         }
 

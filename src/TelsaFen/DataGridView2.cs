@@ -26,28 +26,28 @@ namespace TelsaFen
             this.RowHeadersWidth = 48;
 
 
-            ToolStripMenuItem t=new ToolStripMenuItem();
-            t.Text = Comm.TranslateAlterText("复制(&C)",Main.languageType);
-            t.Click += new System.EventHandler(复制ToolStripMenuItem_Click);
+            ToolStripMenuItem menuCopy=new ToolStripMenuItem();
+            menuCopy.Text = Comm.TranslateAlterText("复制(&C)",Main.languageType);
+            menuCopy.Click += new System.EventHandler(复制ToolStripMenuItem_Click);
 
-            ToolStripMenuItem t2=new ToolStripMenuItem();
-            t2.Text =Comm.TranslateAlterText("导出(&O)",Main.languageType);
-            t2.Click += new System.EventHandler(导出ToolStripMenuItem_Click);
+            ToolStripMenuItem menuExport=new ToolStripMenuItem();
+            menuExport.Text =Comm.TranslateAlterText("导出(&O)",Main.languageType);
+            menuExport.Click += new System.EventHandler(导出ToolStripMenuItem_Click);
 
             // If a menu is already attached, the two entries are appended so that its existing
             // items are kept.
             if (this.ContextMenuStrip==null)
             {
-                ContextMenuStrip c = new ContextMenuStrip();
-                c.Items.Add(t);
-                c.Items.Add(t2);
+                ContextMenuStrip menu = new ContextMenuStrip();
+                menu.Items.Add(menuCopy);
+                menu.Items.Add(menuExport);
 
-                this.ContextMenuStrip = c;
+                this.ContextMenuStrip = menu;
             }
             else
             {
-                this.ContextMenuStrip.Items.Add(t);
-                this.ContextMenuStrip.Items.Add(t2);
+                this.ContextMenuStrip.Items.Add(menuCopy);
+                this.ContextMenuStrip.Items.Add(menuExport);
             }
 
 
@@ -60,16 +60,13 @@ namespace TelsaFen
             using (SolidBrush drwBrush = new SolidBrush(Color.Black))
             {
                 // RowIndex is zero-based, so row 0 is labelled "1".
-                string rowNumber = (e.RowIndex).ToString();
-                int abc = 0;
-                abc = System.Convert.ToInt32(rowNumber) + 1;
-                string a = abc.ToString();
+                string rowNumber = (e.RowIndex + 1).ToString();
 
 
                 // Drawn after the base paint so the number sits on top of the header, 2 px right
                 // and 5 px down from the row's top-left corner.
                 // Mono leaves the inherited row font null.
-                e.Graphics.DrawString(a, e.InheritedRowStyle.Font ?? Font,
+                e.Graphics.DrawString(rowNumber, e.InheritedRowStyle.Font ?? Font,
                     drwBrush, e.RowBounds.Location.X + 2  ,
 
                     e.RowBounds.Location.Y + 5);
@@ -97,10 +94,10 @@ namespace TelsaFen
 
         private void 导出ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Comm t = new Comm();
+            Comm comm = new Comm();
             // Requires DataSource to be a DataTable; the cast throws for any other bound source,
             // and a null DataSource is passed on as null.
-            t.ExportExcel((DataTable)this.DataSource);
+            comm.ExportExcel((DataTable)this.DataSource);
 
 
         }
