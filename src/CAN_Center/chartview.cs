@@ -75,16 +75,16 @@ namespace CAN_Center
         /// <returns></returns>
         private string GetSingleNames(string lsstr)
         {
-            string sinagl = "";
+            string signal = "";
             foreach (DataRow dr in SingleDt.Rows)
             {
                 if (dr["SignalID"].ToString() == lsstr.Trim() | dr["Signal"].ToString().Trim() == lsstr.Trim())
                 {
-                    sinagl = dr["Signal"].ToString();
+                    signal = dr["Signal"].ToString();
                     break;
                 }
             }
-            return sinagl;
+            return signal;
 
         }
 
@@ -245,7 +245,7 @@ namespace CAN_Center
                     c1 = Color.FromArgb(Convert.ToInt32(Data_MaxMin.Rows[k00]["color"].ToString().Trim()));
                     Y1Data = 0 - MinY * Y2Data;
 
-                    Pen RGpen = new Pen(c1, 1);
+                    Pen RGpen;
                       if (SignalID.Trim() == xinhao1)
                     {
                         RGpen = new Pen(c1, 5);
@@ -847,7 +847,7 @@ namespace CAN_Center
 
                         Y1Data = 0 - MinY * Y2Data;
 
-                        Pen RGpen = new Pen(c1, 1);
+                        Pen RGpen;
                         if (SignalID.Trim() == xinhao1)
                         {
                             RGpen = new Pen(c1, 5);
