@@ -54,10 +54,10 @@ namespace CAN_Center
         bool showDeltaT = false;
         System.Diagnostics.Stopwatch ShowOnelistviewTime = new System.Diagnostics.Stopwatch();
         /// <summary>
-        /// Maps the per-ID key to its DataRow, so it must be cleared together with DataGrid.
+        /// Maps the per-ID key to its DataRow, so it must be cleared together with GridTable.
         /// </summary>
         ConcurrentDictionary<string, DataRow> ListItemKey=new ConcurrentDictionary<string, DataRow>();
-        DataTable DataGrid = new DataTable();
+        DataTable GridTable = new DataTable();
         byte ExternFlag = 1;
         bool showALL = false;
         bool ShowSendtx = false;
@@ -122,26 +122,26 @@ namespace CAN_Center
             ((Main)this.ParentForm).AddDataJieshou += new Main.AddListViewItem_Jieshou(SendDataToList);
             ShowlistviewTime.Start();
             DataColumn dc = new DataColumn("Time");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Channel");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Receive");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("CANID");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Name");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Data");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Extend");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             // Rows and Cycle are typed so that those columns sort numerically; the other columns
             // hold strings.
             dc = new DataColumn("Rows", System.Type.GetType("System.Int32"));
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Cycle", System.Type.GetType("System.Decimal"));
-            DataGrid.Columns.Add(dc);
-            dataGridView21.DataSource = DataGrid;
+            GridTable.Columns.Add(dc);
+            dataGridView21.DataSource = GridTable;
             if (Main.languageType != "zh-CN")dataGridView21.Font = new System.Drawing.Font("Segoe UI", dataGridView21.Font.Size);
             foreach (DataGridViewColumn d in dataGridView21.Columns)
             {
@@ -223,8 +223,7 @@ namespace CAN_Center
                 ls_tTimes = 0;
                 return;
             }
-            CAN_OBJ tmp;
-            tmp = new CAN_OBJ();
+            CAN_OBJ tmp = new CAN_OBJ();
             tmp.Data=strCAN;
             tmp.SendType=TxRx;
             tmp.TimeStamp=CAN_obj.TimeStamp;
@@ -412,7 +411,7 @@ namespace CAN_Center
                         string key = recvinfo.ID.ToString("X8")+ recvinfo.chn.ToString();
                         if (!ListItemKey.ContainsKey(key))
                         {
-                            DataRow dr = DataGrid.NewRow();
+                            DataRow dr = GridTable.NewRow();
                             // showDeltaT switches the Time column between the absolute timestamp and the
                             // delta tTime, both divided by Main.TimeJingDu.
                             if (!showDeltaT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
@@ -432,7 +431,7 @@ namespace CAN_Center
                             dr[6] = recvinfo.ExternFlag;
                             dr[7] = recvinfo.Cnts;
                             dr["Cycle"] = (recvinfo.avg / Main.TimeJingDu).ToString("0.0000"); 
-                            DataGrid.Rows.Add(dr);
+                            GridTable.Rows.Add(dr);
                             ListItemKey.TryAdd(key, dr);
                         }
                         else
@@ -473,7 +472,7 @@ namespace CAN_Center
                         first = 0;
                     else first = CAN_data_Q.Count - ShowALlCount;
                     // List mode rebuilds the whole grid on every refresh.
-                    DataGrid.Rows.Clear();
+                    GridTable.Rows.Clear();
                     for (int i = first; i < CAN_data_Q.Count; i++)
                     {
                         CANIDS recvinfo = (CANIDS)CAN_data_Q[i];
@@ -483,7 +482,7 @@ namespace CAN_Center
                         {
                             Hexdata += c.ToString("X2") + " ";
                         }
-                        DataRow dr = DataGrid.NewRow();
+                        DataRow dr = GridTable.NewRow();
                         if (!showDeltaT) dr[0] = recvinfo.TimeStamp / Main.TimeJingDu;
                         else dr[0] = recvinfo.tTime / Main.TimeJingDu;
                         dr[1] =recvinfo.chn;
@@ -502,7 +501,7 @@ namespace CAN_Center
                         dr[6] = recvinfo.ExternFlag;
                         dr[7] = recvinfo.Cnts;
                         dr["Cycle"] = (recvinfo.avg/Main.TimeJingDu).ToString("0.0000"); 
-                        DataGrid.Rows.Add(dr);
+                        GridTable.Rows.Add(dr);
                     }
                     // Scrolls to the newest frame.
                     dataGridView21.FirstDisplayedScrollingRowIndex = dataGridView21.Rows.Count - 1;
@@ -787,7 +786,7 @@ namespace CAN_Center
             ls_datatable.Clear();
             CAN_data_Q.Clear();
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
         }
         #endregion
 
@@ -906,7 +905,7 @@ namespace CAN_Center
             else toolStripButton6.CheckState = CheckState.Unchecked;
             // The two modes share the grid, so each starts from an empty one.
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
             // Entering list mode clears the history, so it shows only frames that arrive
             // afterwards.
             if (showALL)
@@ -1033,7 +1032,7 @@ namespace CAN_Center
             showChn = tlc_chnsel.SelectedIndex;
             // Rows of the channels no longer shown would otherwise stay in the grid, unrefreshed.
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
         }
 
         private void dataGridView21_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
