@@ -22,9 +22,9 @@ namespace CAN_Center
         private int Y轴网格数 = 10;  //横向的网格数 
         private int MinY = 0;       //Y轴最小值，单位像素
         public int MaxY = 0;       //Y轴最大值
-        private Brush bursh = new SolidBrush(Color.Red);   //文本画笔
-        private Brush Rbursh = new SolidBrush(Color.Black);
-        private Brush RburshF = new SolidBrush(Color.White);
+        private Brush brush = new SolidBrush(Color.Red);   //文本画笔
+        private Brush Rbrush = new SolidBrush(Color.Black);
+        private Brush RbrushF = new SolidBrush(Color.White);
         private Font font = new Font("宋体", 9);    //字体
         private Font bigfont = new Font("宋体", 12, FontStyle.Bold);
         private Font bigfont1 = new Font("宋体", 14, FontStyle.Bold);
@@ -149,7 +149,7 @@ namespace CAN_Center
 
            
                     // The 日期 text must have at least 5 characters, or Substring throws.
-                    g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString().Substring(5), bigfont, bursh, lineN - 100, Y + 7);
+                    g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString().Substring(5), bigfont, brush, lineN - 100, Y + 7);
 
 
                 // 与信号数值相关的参数
@@ -162,7 +162,7 @@ namespace CAN_Center
                     // This replaces the shared text brush, so later text in this call is black.
                     // The date above uses whatever brush the previous draw left, red before any
                     // draw.
-                    bursh= new SolidBrush(Color.Black);
+                    brush= new SolidBrush(Color.Black);
                     pengrid.DashPattern = dashValues;
                 // 绘制信号数值坐标
                 String xinhaotemp = "";
@@ -211,12 +211,12 @@ namespace CAN_Center
                         float X轴数值间距 = (float)(Convert.ToDouble(MaxY - MinY)/Convert.ToDouble(k));
                         for (float i6 = MinY; i6 <= MaxY; i6=i6+ X轴数值间距)
                         {
-                            g.DrawString(i6.ToString("0.0"), font, bursh, 2, (float)(y1 - i6 * Y2Data));
+                            g.DrawString(i6.ToString("0.0"), font, brush, 2, (float)(y1 - i6 * Y2Data));
                         }
 
                         for (float i7 = MinY; i7 <= MaxY; i7 = i7+ X轴数值间距)
                         {
-                            g.DrawString(i7.ToString("0.0"), font, bursh, X + 2, (float)(y1 - i7 * Y2Data));
+                            g.DrawString(i7.ToString("0.0"), font, brush, X + 2, (float)(y1 - i7 * Y2Data));
                         }
                         break;
                     }
@@ -303,8 +303,8 @@ namespace CAN_Center
                             if (i % (能够显示的点数 / X轴网格数) == 0)
                             {
                                 g.DrawLine(pengrid, (float)当前x, Y + 7, (float)当前x, m_py + 7);
-                                g.DrawString(前一数据点.ToString(), bigfont, bursh, (float)当前x, (float)当前y - 5);    //只用小于0的数值处理
-                                g.DrawString(Data.Rows[Y0Data]["时间"].ToString(), bigfont, bursh, (float)当前x - m_xpy - 20 , Y + 7);
+                                g.DrawString(前一数据点.ToString(), bigfont, brush, (float)当前x, (float)当前y - 5);    //只用小于0的数值处理
+                                g.DrawString(Data.Rows[Y0Data]["时间"].ToString(), bigfont, brush, (float)当前x - m_xpy - 20 , Y + 7);
                             }
 
                         }
@@ -433,7 +433,7 @@ namespace CAN_Center
             Graphics g = Graphics.FromImage(b);
 
             //文本打印
-            bursh= new SolidBrush(Color.FromArgb(80, 255, 80));
+            brush= new SolidBrush(Color.FromArgb(80, 255, 80));
             Pen pengrid=new Pen(Color.FromArgb(50,50,50),1);
             pengrid.DashPattern = dashValues;
             Pen RGpen=new Pen(currcolor,1);
@@ -441,7 +441,7 @@ namespace CAN_Center
             //文字注解
             
             g.Clear(ChartBackColor);
-            g.DrawString(charttil+ "   Value:"+System.Convert.ToString(Data.Rows[最后一个点序号][Columnname]), bigfont1, bursh, m_xpy+40, 5);
+            g.DrawString(charttil+ "   Value:"+System.Convert.ToString(Data.Rows[最后一个点序号][Columnname]), bigfont1, brush, m_xpy+40, 5);
             
             //横轴特征值
             double Y间距 = Convert.ToDouble(height) / ychartcount;      
@@ -471,12 +471,12 @@ namespace CAN_Center
                 //Y轴数值情况
                 for (float i6 = MinY; i6 <= MaxY; i6 = i6 + X轴数值间距)
                 {
-                    g.DrawString(Convert.ToInt32(i6).ToString(), font, bursh, 5,(float)(y1 - i6 * Y2Data));
+                    g.DrawString(Convert.ToInt32(i6).ToString(), font, brush, 5,(float)(y1 - i6 * Y2Data));
                 }
 
                 for (float i7 = MinY; i7 <= MaxY; i7 = i7 + X轴数值间距)
                 {
-                    g.DrawString(Convert.ToInt32(i7).ToString(), font, bursh, width, (float)(y1 - i7 * Y2Data));
+                    g.DrawString(Convert.ToInt32(i7).ToString(), font, brush, width, (float)(y1 - i7 * Y2Data));
                 }
             }
             else
@@ -484,8 +484,8 @@ namespace CAN_Center
                 g.DrawLine(pengrid, m_xpy, 0, width+m_xpy , 0);
                 g.DrawLine(pengrid, m_xpy, height, width + m_xpy, height);
 
-                g.DrawString("on", font, bursh, m_xpy+5, 10);
-                g.DrawString("off", font, bursh, m_xpy + 5,height);
+                g.DrawString("on", font, brush, m_xpy+5, 10);
+                g.DrawString("off", font, brush, m_xpy + 5,height);
             }
 
 
@@ -525,7 +525,7 @@ namespace CAN_Center
                 npoint = X轴网格数;
 
             //日期显示 
-            g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString(), font, bursh, lineN, height + 5);
+            g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString(), font, brush, lineN, height + 5);
 
             #endregion
             #region 画线:根据lb_BDZ_s.SelectedCells[0].RowIndex的值，画出对应的图形
@@ -764,7 +764,7 @@ namespace CAN_Center
                     }
 
 
-                    g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString().Substring(5), bigfont, bursh, lineN - 100, Y + 7);
+                    g.DrawString(Data.Rows[最后一个点序号]["日期"].ToString().Substring(5), bigfont, brush, lineN - 100, Y + 7);
 
 
                     // 与信号数值相关的参数
@@ -772,7 +772,7 @@ namespace CAN_Center
                     double Y1Data = 0;
                     int k;
 
-                    bursh = new SolidBrush(Color.Black);
+                    brush = new SolidBrush(Color.Black);
                     pengrid.DashPattern = dashValues;
                     // 绘制信号数值坐标
                     String xinhaotemp = "";
@@ -817,12 +817,12 @@ namespace CAN_Center
                             float X轴数值间距 = (float)(Convert.ToDouble(MaxY - MinY) / Convert.ToDouble(k));
                             for (float i6 = MinY; i6 <= MaxY; i6 = i6 + X轴数值间距)
                             {
-                                g.DrawString(i6.ToString("0.0"), font, bursh, 2, (float)(y1 - i6 * Y2Data));
+                                g.DrawString(i6.ToString("0.0"), font, brush, 2, (float)(y1 - i6 * Y2Data));
                             }
 
                             for (float i7 = MinY; i7 <= MaxY; i7 = i7 + X轴数值间距)
                             {
-                                g.DrawString(i7.ToString("0.0"), font, bursh, X + 2, (float)(y1 - i7 * Y2Data));
+                                g.DrawString(i7.ToString("0.0"), font, brush, X + 2, (float)(y1 - i7 * Y2Data));
                             }
                             break;
                         }
@@ -894,8 +894,8 @@ namespace CAN_Center
                                 if (i % (能够显示的点数 / X轴网格数) == 0)
                                 {
                                     g.DrawLine(pengrid, (float)当前x, Y + 7, (float)当前x, m_py + 7);
-                                    g.DrawString(前一数据点.ToString(), bigfont, bursh, (float)当前x, (float)当前y - 5);    //只用小于0的数值处理
-                                    g.DrawString(Data.Rows[Y0Data]["时间"].ToString(), bigfont, bursh, (float)当前x - m_xpy - 20, Y + 7);
+                                    g.DrawString(前一数据点.ToString(), bigfont, brush, (float)当前x, (float)当前y - 5);    //只用小于0的数值处理
+                                    g.DrawString(Data.Rows[Y0Data]["时间"].ToString(), bigfont, brush, (float)当前x - m_xpy - 20, Y + 7);
                                 }
 
                             }
