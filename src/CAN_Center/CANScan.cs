@@ -936,16 +936,16 @@ namespace CAN_Center
             // This is rebuilt from scratch on each redraw and follows list order. Unchecked items
             // are skipped, and "type" is never filled.
             dt_validSigleList.Rows.Clear();
-            foreach (ListViewItem dr in listView1.Items)
+            foreach (ListViewItem lvItem in listView1.Items)
             {
-                if (dr == null)
+                if (lvItem == null)
                     continue;
-                if (!dr.Checked)
+                if (!lvItem.Checked)
                     continue;
 
                 foreach (DataRow dr1 in dt_SigleList.Rows)
                 {
-                    if (dr1["SignalID"].ToString().Trim() == dr.SubItems[0].Name.Trim())
+                    if (dr1["SignalID"].ToString().Trim() == lvItem.SubItems[0].Name.Trim())
                     {
                         DataRow nr = dt_validSigleList.NewRow();
                         nr["Signal"] = dr1["Signal"];
@@ -968,16 +968,16 @@ namespace CAN_Center
         {
             if (checkBox1.Checked)
             {
-                foreach (ListViewItem dr in listView1.Items)
+                foreach (ListViewItem lvItem in listView1.Items)
                 {
-                    dr.Checked = true;
+                    lvItem.Checked = true;
                 }
             }
             else
             {
-                foreach (ListViewItem dr in listView1.Items)
+                foreach (ListViewItem lvItem in listView1.Items)
                 {
-                    dr.Checked = false;
+                    lvItem.Checked = false;
                 }
             }
         }
