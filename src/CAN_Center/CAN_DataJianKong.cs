@@ -21,7 +21,7 @@ namespace CAN_Center
         /// Minimum gap between redraws in milliseconds, measured with ShowlistviewTime.
         /// </summary>
         public int ReflashTimeMs = 200;
-        private ConcurrentDictionary<uint, CANIDS> ls_datatable = new ConcurrentDictionary<uint, CANIDS>();//已存在的报文名称
+        private ConcurrentDictionary<uint, CANIDS> ls_canids = new ConcurrentDictionary<uint, CANIDS>();//已存在的报文名称
         public static bool isRecod = true;
         Hashtable Select_MessageListData = new Hashtable();
         /// <summary>
@@ -44,7 +44,7 @@ namespace CAN_Center
         /// <summary>
         /// Maximum number of frames kept and shown in list mode.
         /// </summary>
-        int ShowALlCount = 60;
+        int ShowAllCount = 60;
         System.Diagnostics.Stopwatch ShowlistviewTime = new System.Diagnostics.Stopwatch();
         long pretimeMs = 0;
         CANIDS cans = new CANIDS();
@@ -219,7 +219,7 @@ namespace CAN_Center
             if (CAN_obj.ID == 0xfffffffe)
             {
                 pretimeMs = 0;
-                ls_datatable.Clear();
+                ls_canids.Clear();
                 ls_tTimes = 0;
                 return;
             }
@@ -279,9 +279,9 @@ namespace CAN_Center
                                     else cans.tTime = 0;
                                     lastold_tTimes = tmp.TimeStamp;
                                     CAN_data_Q.Add(cans);
-                                    // Keeps at most ShowALlCount frames by dropping the oldest
+                                    // Keeps at most ShowAllCount frames by dropping the oldest
                                     // one.
-                                    if (CAN_data_Q.Count > ShowALlCount)
+                                    if (CAN_data_Q.Count > ShowAllCount)
                                     {
                                         CAN_data_Q.RemoveAt(0);
                                     }
@@ -466,11 +466,11 @@ namespace CAN_Center
                 else
                 {
                     int first = 0;
-                    // The reader already caps CAN_data_Q at ShowALlCount, so this normally starts
+                    // The reader already caps CAN_data_Q at ShowAllCount, so this normally starts
                     // at 0.
-                    if (CAN_data_Q.Count < ShowALlCount)//记录太少就不用删除记录了
+                    if (CAN_data_Q.Count < ShowAllCount)//记录太少就不用删除记录了
                         first = 0;
-                    else first = CAN_data_Q.Count - ShowALlCount;
+                    else first = CAN_data_Q.Count - ShowAllCount;
                     // List mode rebuilds the whole grid on every refresh.
                     GridTable.Rows.Clear();
                     for (int i = first; i < CAN_data_Q.Count; i++)
@@ -783,7 +783,7 @@ namespace CAN_Center
             // no cached row points at a removed grid row.
             Main.CanDataArry.Clear();
             doubleBufferListView1.Items.Clear();
-            ls_datatable.Clear();
+            ls_canids.Clear();
             CAN_data_Q.Clear();
             ListItemKey.Clear();
             GridTable.Rows.Clear();
@@ -911,7 +911,7 @@ namespace CAN_Center
             if (showALL)
             {
                 doubleBufferListView1.Items.Clear();
-                ls_datatable.Clear();
+                ls_canids.Clear();
                 CAN_data_Q.Clear();
             }
         }
