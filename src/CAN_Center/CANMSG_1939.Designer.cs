@@ -50,7 +50,7 @@ namespace CAN_Center
             this.toolStripButton5 = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.tls_left = new System.Windows.Forms.ToolStripButton();
-            this.tls_rightt = new System.Windows.Forms.ToolStripButton();
+            this.tls_right = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripButton11 = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton1 = new System.Windows.Forms.ToolStripButton();
@@ -94,7 +94,7 @@ namespace CAN_Center
             this.toolStripButton5,
             this.toolStripSeparator4,
             this.tls_left,
-            this.tls_rightt,
+            this.tls_right,
             this.toolStripSeparator5,
             this.toolStripButton11,
             this.toolStripButton1,
@@ -200,15 +200,15 @@ namespace CAN_Center
             this.tls_left.Text = "右移";
             this.tls_left.Click += new System.EventHandler(this.tls_left_Click);
             // 
-            // tls_rightt
+            // tls_right
             // 
-            this.tls_rightt.Enabled = false;
-            this.tls_rightt.Image = global::CAN_Center.Properties.Resources.右01;
-            this.tls_rightt.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.tls_rightt.Name = "tls_rightt";
-            this.tls_rightt.Size = new System.Drawing.Size(82, 36);
-            this.tls_rightt.Text = "左移";
-            this.tls_rightt.Click += new System.EventHandler(this.tls_rightt_Click);
+            this.tls_right.Enabled = false;
+            this.tls_right.Image = global::CAN_Center.Properties.Resources.右01;
+            this.tls_right.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.tls_right.Name = "tls_right";
+            this.tls_right.Size = new System.Drawing.Size(82, 36);
+            this.tls_right.Text = "左移";
+            this.tls_right.Click += new System.EventHandler(this.tls_right_Click);
             // 
             // toolStripSeparator5
             // 
@@ -441,7 +441,7 @@ namespace CAN_Center
         private ToolStripSeparator toolStripSeparator4;
         private ToolStripButton toolStripButton1;
         private ToolStripButton tls_left;
-        private ToolStripButton tls_rightt;
+        private ToolStripButton tls_right;
         private ToolStripSeparator toolStripSeparator5;
         private ToolStripButton toolStripButton7;
         private ToolStripButton toolStripButton10;

@@ -399,14 +399,14 @@ namespace CAN_Center
             {
                 tls_zanting.CheckState = CheckState.Checked;
                 tls_left.Enabled = true;
-                tls_rightt.Enabled = true;
+                tls_right.Enabled = true;
                 ;
             }
             else
             {
                 tls_zanting.CheckState =  CheckState.Unchecked;
                 tls_left.Enabled = false;
-                tls_rightt.Enabled = false;
+                tls_right.Enabled = false;
 
             }
         }
@@ -608,7 +608,7 @@ namespace CAN_Center
                     ISZanTing = false;
                     tls_zanting.Checked = false;
                     tls_left.Enabled = false;
-                    tls_rightt.Enabled = false;
+                    tls_right.Enabled = false;
                     // Each start runs a new worker thread. The one from a previous start leaves its
                     // loop because Stop cleared ReadBufferDataOff or read_thr names the new one.
                     read_thr = new Thread(new ThreadStart(ReadBufferData));
@@ -622,7 +622,7 @@ namespace CAN_Center
                     ISZanTing = true;
                     tls_zanting.Checked = true;
                     tls_left.Enabled = true;
-                    tls_rightt.Enabled = true;
+                    tls_right.Enabled = true;
                     ((Main)ParentForm).AddDataJieshou -= new Main.AddListViewItem_Jieshou(SendDataToList);
                     pictureBox1.Image = cschart.DrawCharts();
                     toolStripButton6.Text = Comm.TranslateAlterText("开始", Main.languageType); 
@@ -774,7 +774,7 @@ namespace CAN_Center
             pictureBox1.Image = cschart.DrawCharts();
         }
 
-        private void tls_rightt_Click(object sender, EventArgs e)
+        private void tls_right_Click(object sender, EventArgs e)
         {
             int cr = cschart.CurrRowIndex;
             if (cr + 50 < cschart.DataSource.Rows.Count)
