@@ -50,7 +50,7 @@ namespace CAN_Center
             this.toolStripButton5 = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.tls_left = new System.Windows.Forms.ToolStripButton();
-            this.tls_rightt = new System.Windows.Forms.ToolStripButton();
+            this.tls_right = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripButton11 = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton1 = new System.Windows.Forms.ToolStripButton();
@@ -94,7 +94,7 @@ namespace CAN_Center
             this.toolStripButton5,
             this.toolStripSeparator4,
             this.tls_left,
-            this.tls_rightt,
+            this.tls_right,
             this.toolStripSeparator5,
             this.toolStripButton11,
             this.toolStripButton1,
@@ -135,7 +135,7 @@ namespace CAN_Center
             this.tl_clearList.Name = "tl_clearList";
             this.tl_clearList.Size = new System.Drawing.Size(82, 36);
             this.tl_clearList.Text = "清除";
-            this.tl_clearList.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.tl_clearList.Click += new System.EventHandler(this.tl_clearList_Click);
             // 
             // toolStripSeparator1
             // 
@@ -158,7 +158,7 @@ namespace CAN_Center
             this.tls_zanting.Name = "tls_zanting";
             this.tls_zanting.Size = new System.Drawing.Size(82, 36);
             this.tls_zanting.Text = "暂停";
-            this.tls_zanting.Click += new System.EventHandler(this.toolStripButton2_Click);
+            this.tls_zanting.Click += new System.EventHandler(this.tls_zanting_Click);
             // 
             // toolStripSeparator2
             // 
@@ -174,7 +174,7 @@ namespace CAN_Center
             this.tbs_showChart.Size = new System.Drawing.Size(82, 36);
             this.tbs_showChart.Text = "图形";
             this.tbs_showChart.Visible = false;
-            this.tbs_showChart.Click += new System.EventHandler(this.toolStripButton7_Click);
+            this.tbs_showChart.Click += new System.EventHandler(this.tbs_showChart_Click);
             // 
             // toolStripButton5
             // 
@@ -198,17 +198,17 @@ namespace CAN_Center
             this.tls_left.Name = "tls_left";
             this.tls_left.Size = new System.Drawing.Size(82, 36);
             this.tls_left.Text = "右移";
-            this.tls_left.Click += new System.EventHandler(this.toolStripButton8_Click);
+            this.tls_left.Click += new System.EventHandler(this.tls_left_Click);
             // 
-            // tls_rightt
+            // tls_right
             // 
-            this.tls_rightt.Enabled = false;
-            this.tls_rightt.Image = global::CAN_Center.Properties.Resources.右01;
-            this.tls_rightt.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.tls_rightt.Name = "tls_rightt";
-            this.tls_rightt.Size = new System.Drawing.Size(82, 36);
-            this.tls_rightt.Text = "左移";
-            this.tls_rightt.Click += new System.EventHandler(this.toolStripButton9_Click);
+            this.tls_right.Enabled = false;
+            this.tls_right.Image = global::CAN_Center.Properties.Resources.右01;
+            this.tls_right.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.tls_right.Name = "tls_right";
+            this.tls_right.Size = new System.Drawing.Size(82, 36);
+            this.tls_right.Text = "左移";
+            this.tls_right.Click += new System.EventHandler(this.tls_right_Click);
             // 
             // toolStripSeparator5
             // 
@@ -231,7 +231,7 @@ namespace CAN_Center
             this.toolStripButton1.Name = "toolStripButton1";
             this.toolStripButton1.Size = new System.Drawing.Size(82, 36);
             this.toolStripButton1.Text = "全局";
-            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click_1);
+            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click);
             // 
             // toolStripButton7
             // 
@@ -240,7 +240,7 @@ namespace CAN_Center
             this.toolStripButton7.Name = "toolStripButton7";
             this.toolStripButton7.Size = new System.Drawing.Size(82, 36);
             this.toolStripButton7.Text = "更细";
-            this.toolStripButton7.Click += new System.EventHandler(this.toolStripButton7_Click_1);
+            this.toolStripButton7.Click += new System.EventHandler(this.toolStripButton7_Click);
             // 
             // toolStripButton10
             // 
@@ -349,7 +349,7 @@ namespace CAN_Center
             this.dgv_showdata.RowTemplate.Height = 26;
             this.dgv_showdata.Size = new System.Drawing.Size(490, 1270);
             this.dgv_showdata.TabIndex = 7;
-            this.dgv_showdata.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView21_CellClick);
+            this.dgv_showdata.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgv_showdata_CellClick);
             this.dgv_showdata.CellMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgv_showdata_CellMouseDoubleClick);
             this.dgv_showdata.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dgv_showdata_CellPainting);
             this.dgv_showdata.RowPostPaint += new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(this.dgv_showdata_RowPostPaint);
@@ -441,7 +441,7 @@ namespace CAN_Center
         private ToolStripSeparator toolStripSeparator4;
         private ToolStripButton toolStripButton1;
         private ToolStripButton tls_left;
-        private ToolStripButton tls_rightt;
+        private ToolStripButton tls_right;
         private ToolStripSeparator toolStripSeparator5;
         private ToolStripButton toolStripButton7;
         private ToolStripButton toolStripButton10;

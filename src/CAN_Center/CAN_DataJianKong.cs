@@ -21,7 +21,7 @@ namespace CAN_Center
         /// Minimum gap between redraws in milliseconds, measured with ShowlistviewTime.
         /// </summary>
         public int ReflashTimeMs = 200;
-        private ConcurrentDictionary<uint, CANIDS> ls_datatable = new ConcurrentDictionary<uint, CANIDS>();//已存在的报文名称
+        private ConcurrentDictionary<uint, CANIDS> ls_canids = new ConcurrentDictionary<uint, CANIDS>();//已存在的报文名称
         public static bool isRecod = true;
         Hashtable Select_MessageListData = new Hashtable();
         /// <summary>
@@ -44,20 +44,20 @@ namespace CAN_Center
         /// <summary>
         /// Maximum number of frames kept and shown in list mode.
         /// </summary>
-        int ShowALlCount = 60;
+        int ShowAllCount = 60;
         System.Diagnostics.Stopwatch ShowlistviewTime = new System.Diagnostics.Stopwatch();
         long pretimeMs = 0;
         CANIDS cans = new CANIDS();
         bool ReadBufferDataOff = true;
         ConcurrentDictionary<string, int> zsudsIndex = new ConcurrentDictionary<string, int>();
         ini ins = new ini();
-        bool isT = false;
+        bool showDeltaT = false;
         System.Diagnostics.Stopwatch ShowOnelistviewTime = new System.Diagnostics.Stopwatch();
         /// <summary>
-        /// Maps the per-ID key to its DataRow, so it must be cleared together with DataGrid.
+        /// Maps the per-ID key to its DataRow, so it must be cleared together with GridTable.
         /// </summary>
         ConcurrentDictionary<string, DataRow> ListItemKey=new ConcurrentDictionary<string, DataRow>();
-        DataTable DataGrid = new DataTable();
+        DataTable GridTable = new DataTable();
         byte ExternFlag = 1;
         bool showALL = false;
         bool ShowSendtx = false;
@@ -122,26 +122,26 @@ namespace CAN_Center
             ((Main)this.ParentForm).AddDataJieshou += new Main.AddListViewItem_Jieshou(SendDataToList);
             ShowlistviewTime.Start();
             DataColumn dc = new DataColumn("Time");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Channel");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Receive");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("CANID");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Name");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Data");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Extend");
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             // Rows and Cycle are typed so that those columns sort numerically; the other columns
             // hold strings.
             dc = new DataColumn("Rows", System.Type.GetType("System.Int32"));
-            DataGrid.Columns.Add(dc);
+            GridTable.Columns.Add(dc);
             dc = new DataColumn("Cycle", System.Type.GetType("System.Decimal"));
-            DataGrid.Columns.Add(dc);
-            dataGridView21.DataSource = DataGrid;
+            GridTable.Columns.Add(dc);
+            dataGridView21.DataSource = GridTable;
             if (Main.languageType != "zh-CN")dataGridView21.Font = new System.Drawing.Font("Segoe UI", dataGridView21.Font.Size);
             foreach (DataGridViewColumn d in dataGridView21.Columns)
             {
@@ -202,7 +202,7 @@ namespace CAN_Center
         #endregion
         
 
-        private void toolStripTextBox1_Click(object sender, EventArgs e)
+        private void tsl_query_Click(object sender, EventArgs e)
         {
 
         }
@@ -219,12 +219,11 @@ namespace CAN_Center
             if (CAN_obj.ID == 0xfffffffe)
             {
                 pretimeMs = 0;
-                ls_datatable.Clear();
+                ls_canids.Clear();
                 ls_tTimes = 0;
                 return;
             }
-            CAN_OBJ tmp;
-            tmp = new CAN_OBJ();
+            CAN_OBJ tmp = new CAN_OBJ();
             tmp.Data=strCAN;
             tmp.SendType=TxRx;
             tmp.TimeStamp=CAN_obj.TimeStamp;
@@ -253,9 +252,9 @@ namespace CAN_Center
                         // Frames with ECFF or EBFF never enter the history list, but they still
                         // drive the refresh timer below.
                         UInt32 revid = tmp.ID << 8;
-                        UInt32 tmpp = revid >> 16;
+                        UInt32 pgn = revid >> 16;
                         //过滤J1939多包广播报文
-                        if (tmpp != 0xECFF && tmpp != 0xEBFF)
+                        if (pgn != 0xECFF && pgn != 0xEBFF)
                         {
                             if (showALL)
                             {
@@ -280,9 +279,9 @@ namespace CAN_Center
                                     else cans.tTime = 0;
                                     lastold_tTimes = tmp.TimeStamp;
                                     CAN_data_Q.Add(cans);
-                                    // Keeps at most ShowALlCount frames by dropping the oldest
+                                    // Keeps at most ShowAllCount frames by dropping the oldest
                                     // one.
-                                    if (CAN_data_Q.Count > ShowALlCount)
+                                    if (CAN_data_Q.Count > ShowAllCount)
                                     {
                                         CAN_data_Q.RemoveAt(0);
                                     }
@@ -412,10 +411,10 @@ namespace CAN_Center
                         string key = recvinfo.ID.ToString("X8")+ recvinfo.chn.ToString();
                         if (!ListItemKey.ContainsKey(key))
                         {
-                            DataRow dr = DataGrid.NewRow();
-                            // isT switches the Time column between the absolute timestamp and the
+                            DataRow dr = GridTable.NewRow();
+                            // showDeltaT switches the Time column between the absolute timestamp and the
                             // delta tTime, both divided by Main.TimeJingDu.
-                            if (!isT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
+                            if (!showDeltaT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
                             else dr[0] = (recvinfo.tTime / Main.TimeJingDu).ToString("0.0000");
                             dr[1] = recvinfo.chn;
                             dr[2] = recvinfo.TxRx.PadRight(10);
@@ -432,13 +431,13 @@ namespace CAN_Center
                             dr[6] = recvinfo.ExternFlag;
                             dr[7] = recvinfo.Cnts;
                             dr["Cycle"] = (recvinfo.avg / Main.TimeJingDu).ToString("0.0000"); 
-                            DataGrid.Rows.Add(dr);
+                            GridTable.Rows.Add(dr);
                             ListItemKey.TryAdd(key, dr);
                         }
                         else
                         {
                             DataRow dr = ListItemKey[recvinfo.ID.ToString("X8") + recvinfo.chn.ToString()];
-                            if (!isT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
+                            if (!showDeltaT) dr[0] = (recvinfo.TimeStamp / Main.TimeJingDu).ToString("0.0000");
                             else dr[0] = (recvinfo.tTime / Main.TimeJingDu).ToString("0.0000");
                             dr[1] = recvinfo.chn;
                             dr[2] = recvinfo.TxRx;
@@ -466,15 +465,15 @@ namespace CAN_Center
                 }
                 else
                 {
-                    int Temp = 0;
-                    // The reader already caps CAN_data_Q at ShowALlCount, so this normally starts
+                    int first = 0;
+                    // The reader already caps CAN_data_Q at ShowAllCount, so this normally starts
                     // at 0.
-                    if (CAN_data_Q.Count < ShowALlCount)//记录太少就不用删除记录了
-                        Temp = 0;
-                    else Temp = CAN_data_Q.Count - ShowALlCount;
+                    if (CAN_data_Q.Count < ShowAllCount)//记录太少就不用删除记录了
+                        first = 0;
+                    else first = CAN_data_Q.Count - ShowAllCount;
                     // List mode rebuilds the whole grid on every refresh.
-                    DataGrid.Rows.Clear();
-                    for (int i = Temp; i < CAN_data_Q.Count; i++)
+                    GridTable.Rows.Clear();
+                    for (int i = first; i < CAN_data_Q.Count; i++)
                     {
                         CANIDS recvinfo = (CANIDS)CAN_data_Q[i];
                         if ((showChn != 0 && showChn != recvinfo.chn) || (!ShowSendtx && recvinfo.TxRx == "Tx")) continue;
@@ -483,8 +482,8 @@ namespace CAN_Center
                         {
                             Hexdata += c.ToString("X2") + " ";
                         }
-                        DataRow dr = DataGrid.NewRow();
-                        if (!isT) dr[0] = recvinfo.TimeStamp / Main.TimeJingDu;
+                        DataRow dr = GridTable.NewRow();
+                        if (!showDeltaT) dr[0] = recvinfo.TimeStamp / Main.TimeJingDu;
                         else dr[0] = recvinfo.tTime / Main.TimeJingDu;
                         dr[1] =recvinfo.chn;
                         dr[2] = recvinfo.TxRx.PadRight(10);
@@ -502,7 +501,7 @@ namespace CAN_Center
                         dr[6] = recvinfo.ExternFlag;
                         dr[7] = recvinfo.Cnts;
                         dr["Cycle"] = (recvinfo.avg/Main.TimeJingDu).ToString("0.0000"); 
-                        DataGrid.Rows.Add(dr);
+                        GridTable.Rows.Add(dr);
                     }
                     // Scrolls to the newest frame.
                     dataGridView21.FirstDisplayedScrollingRowIndex = dataGridView21.Rows.Count - 1;
@@ -559,8 +558,8 @@ namespace CAN_Center
         #region//显示时间戳
         private void toolStripButton3_Click(object sender, EventArgs e)//显示时间戳
         {
-            isT = !isT;
-            if (isT) toolStripButton3.CheckState = CheckState.Checked;
+            showDeltaT = !showDeltaT;
+            if (showDeltaT) toolStripButton3.CheckState = CheckState.Checked;
             else toolStripButton3.CheckState = CheckState.Unchecked;
         }
         #endregion
@@ -665,16 +664,16 @@ namespace CAN_Center
                         // fwei 0, ewei 3 and SPN 0x04D0 = 1232.
                         byte fwei = Convert.ToByte(GetBit(bt[2]).Substring(0, 3), 2);
                         byte ewei = Convert.ToByte(GetBit(bt[2]).Substring(3, 5), 2);
-                        ushort tmpp = (ushort)(bt[1] << 8 | bt[0]);
-                        spnn = ((fwei << 16) | tmpp).ToString();
+                        ushort spnLow = (ushort)(bt[1] << 8 | bt[0]);
+                        spnn = ((fwei << 16) | spnLow).ToString();
                         isexist = false;
                         foreach (ListViewItem canSigdata in doubleBufferListView1.Items)
                         {
                             if (canSigdata != null)
                             {
-                                if (canSigdata.Name.Trim() == spnn.ToString() + "-" + ewei.ToString())
+                                if (canSigdata.Name.Trim() == spnn + "-" + ewei.ToString())
                                 {
-                                    canSigdata.SubItems[1].Text = spnn.ToString();
+                                    canSigdata.SubItems[1].Text = spnn;
                                     canSigdata.SubItems[3].Text = ewei.ToString();
                                     isexist = true;
                                 }
@@ -687,8 +686,8 @@ namespace CAN_Center
                             // The key is the SPN digits, a dash and the FMI digits, e.g. "1232-3"
                             // for SPN 1232 with FMI 3, so SPN 1 with FMI 23 and SPN 12 with FMI 3
                             // stay apart. A repeat of the same code then updates the existing item.
-                            lvItemDetail.Name = spnn.ToString() + "-" + ewei.ToString();
-                            lvItemDetail.SubItems.Add(spnn.ToString());
+                            lvItemDetail.Name = spnn + "-" + ewei.ToString();
+                            lvItemDetail.SubItems.Add(spnn);
                             lvItemDetail.SubItems.Add("");
                             lvItemDetail.SubItems.Add(ewei.ToString());
                             doubleBufferListView1.Items.Add(lvItemDetail);
@@ -784,10 +783,10 @@ namespace CAN_Center
             // no cached row points at a removed grid row.
             Main.CanDataArry.Clear();
             doubleBufferListView1.Items.Clear();
-            ls_datatable.Clear();
+            ls_canids.Clear();
             CAN_data_Q.Clear();
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
         }
         #endregion
 
@@ -829,8 +828,7 @@ namespace CAN_Center
                     }
                     if (!isexist)
                     {
-                        DBC_message ms = new DBC_message();
-                        ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
+                        DBC_message ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
                         ls.Add(ms);
                     }
 
@@ -838,8 +836,7 @@ namespace CAN_Center
                 else
                 {
                     System.Collections.Generic.List<DBC_message> ls = new System.Collections.Generic.List<DBC_message>();
-                    DBC_message ms = new DBC_message();
-                    ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
+                    DBC_message ms = GetDBCInfos(cname, doubleBufferListView1.SelectedItems[0].Name.Trim());
                     ls.Add(ms);
                     Select_MessageListData.Add(cname, ls);
                 }
@@ -908,13 +905,13 @@ namespace CAN_Center
             else toolStripButton6.CheckState = CheckState.Unchecked;
             // The two modes share the grid, so each starts from an empty one.
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
             // Entering list mode clears the history, so it shows only frames that arrive
             // afterwards.
             if (showALL)
             {
                 doubleBufferListView1.Items.Clear();
-                ls_datatable.Clear();
+                ls_canids.Clear();
                 CAN_data_Q.Clear();
             }
         }
@@ -1035,7 +1032,7 @@ namespace CAN_Center
             showChn = tlc_chnsel.SelectedIndex;
             // Rows of the channels no longer shown would otherwise stay in the grid, unrefreshed.
             ListItemKey.Clear();
-            DataGrid.Rows.Clear();
+            GridTable.Rows.Clear();
         }
 
         private void dataGridView21_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
@@ -1355,7 +1352,7 @@ namespace CAN_Center
             this.tsl_query.Font = new System.Drawing.Font("Microsoft YaHei UI", 9F);
             this.tsl_query.Name = "tsl_query";
             this.tsl_query.Size = new System.Drawing.Size(150, 31);
-            this.tsl_query.Click += new System.EventHandler(this.toolStripTextBox1_Click);
+            this.tsl_query.Click += new System.EventHandler(this.tsl_query_Click);
             this.tsl_query.TextChanged += new System.EventHandler(this.tsl_query_TextChanged);
             // 
             // splitContainer2
