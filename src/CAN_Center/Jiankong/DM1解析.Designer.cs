@@ -55,7 +55,7 @@ namespace CAN_Center.Jiankong
             this.tb_begin.Size = new System.Drawing.Size(86, 52);
             this.tb_begin.Text = "开始读取";
             this.tb_begin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
-            this.tb_begin.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.tb_begin.Click += new System.EventHandler(this.tb_begin_Click);
             // 
             // toolStripButton4
             // 
@@ -75,7 +75,7 @@ namespace CAN_Center.Jiankong
             this.toolStripButton1.Size = new System.Drawing.Size(86, 52);
             this.toolStripButton1.Text = "清空列表";
             this.toolStripButton1.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
-            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click_1);
+            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click);
             // 
             // toolStripSeparator1
             // 

@@ -447,7 +447,7 @@ namespace CAN_Center.Jiankong
             }
         }
 
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void tb_begin_Click(object sender, EventArgs e)
         {
             try
             {
@@ -486,7 +486,7 @@ namespace CAN_Center.Jiankong
         }
         bool isBegin = false;
 
-        private void toolStripButton1_Click_1(object sender, EventArgs e)
+        private void toolStripButton1_Click(object sender, EventArgs e)
         {
             // Table and index are cleared together. Otherwise SPFMIRows would keep detached rows,
             // and later counts would go to rows no longer shown.
