@@ -163,28 +163,28 @@ namespace CAN_Center.Jiankong
                 copyData[1] = data[i * 4 + 1];
                 copyData[2] = data[i * 4 + 2];
                 // Byte 2 holds the top three SPN bits in its high bits and the FMI in its low
-                // five. For example, bytes 34 12 E5 give n8 = 7 and n5 = 5, so SPN = (7 << 16) |
+                // five. For example, bytes 34 12 E5 give spnHigh = 7 and fmi = 5, so SPN = (7 << 16) |
                 // 0x1234 = 463412. The fourth byte of each group is never read.
-                byte n8 = Convert.ToByte(GetBit(copyData[2]).Substring(0, 3), 2);
-                byte n5 = Convert.ToByte(GetBit(copyData[2]).Substring(3, 5), 2);
-                ushort lowtxt = (ushort)((copyData[1] << 8) | copyData[0]);
-                SPN = ((n8 << 16) | lowtxt).ToString();
+                byte spnHigh = Convert.ToByte(GetBit(copyData[2]).Substring(0, 3), 2);
+                byte fmi = Convert.ToByte(GetBit(copyData[2]).Substring(3, 5), 2);
+                ushort spnLow = (ushort)((copyData[1] << 8) | copyData[0]);
+                SPN = ((spnHigh << 16) | spnLow).ToString();
                 // An all-zero SPN and FMI marks an empty slot and is not listed.
-                if (SPN == "0" && n5 ==0)
+                if (SPN == "0" && fmi ==0)
                 {
                     continue;
                 }
                 // Rows are keyed by address, SPN, a dash and FMI, so a repeated fault raises its
                 // count instead of adding a row, and SPN 1 FMI 23 stays apart from SPN 12 FMI 3.
                 // GetTsc1_speed keeps its rows in the same index under the address plus "0000".
-                string SPFMIS = CANIDSTR + SPN + "-" + n5.ToString() ;
+                string SPFMIS = CANIDSTR + SPN + "-" + fmi.ToString() ;
                 if (SPFMIRows.ContainsKey(SPFMIS))
                 {
                     DataRow dataRow = (DataRow)SPFMIRows[SPFMIS];
                     dataRow["本次计数"] = int.Parse(dataRow["本次计数"].ToString()) + 1;
                     // The description is rebuilt on each hit, so a later controller selection
                     // shows up on rows already listed.
-                    dataRow["故障描述"] = GetDtcMs(SPN, n5.ToString(), CANIDSTR, "");
+                    dataRow["故障描述"] = GetDtcMs(SPN, fmi.ToString(), CANIDSTR, "");
                 }
                 else
                 {
@@ -193,8 +193,8 @@ namespace CAN_Center.Jiankong
                     // those.
                     dataRow["故障部位"] = Dm1CANIDList[CANIDSTR].ToString();
                     dataRow["SPN"] = SPN;
-                    dataRow["FMI"] = n5.ToString();
-                    dataRow["故障描述"] = GetDtcMs(SPN, n5.ToString(), CANIDSTR, "");
+                    dataRow["FMI"] = fmi.ToString();
+                    dataRow["故障描述"] = GetDtcMs(SPN, fmi.ToString(), CANIDSTR, "");
                     dataRow["本次计数"] = 1;
                     Dm1DT.Rows.Add(dataRow);
                     SPFMIRows.Add(SPFMIS, dataRow);
