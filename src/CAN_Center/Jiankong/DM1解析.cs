@@ -47,7 +47,7 @@ namespace CAN_Center.Jiankong
         {
             try
             {
-                updateCANTolist = new UpdateCANList(UpdateListView);
+                updateCANTolist = new UpdateCANList(UpdateFaultRows);
                 DataTable temp;
                 // The part of languageType before '-' picks the config rows, e.g. "zh" from
                 // "zh-CN". Without a '-' Substring throws and the rest of the load is skipped,
@@ -139,7 +139,7 @@ namespace CAN_Center.Jiankong
                     // throws and ends in the catch below.
                     byte[] Data = new byte[strCAN.Length - 2];
                     Buffer.BlockCopy(strCAN, 2, Data, 0, Data.Length);
-                    // Invoke runs UpdateListView on the UI thread and waits for it, so Dm1DT and
+                    // Invoke runs UpdateFaultRows on the UI thread and waits for it, so Dm1DT and
                     // SPFMIRows are only changed there.
                     this.Invoke(updateCANTolist, new Object[] { Data, Addr });
                 }
@@ -151,7 +151,7 @@ namespace CAN_Center.Jiankong
             }
         }
         // 更新界面
-        private void UpdateListView(Byte[] data, string CANIDSTR)
+        private void UpdateFaultRows(Byte[] data, string CANIDSTR)
         {
             byte[] copyData = new byte[3];
             string SPN;
