@@ -276,7 +276,7 @@ namespace CAN_Center.Jiankong
             {
                 // This frame records its time and arms the timeout check in the 0x18FD0200 branch.
                 wpSeedTime = times;
-                seedKeyWorng = false; sendKey = false;
+                seedKeyWrong = false; sendKey = false;
                 GetSeed = true;
                 seedcnt++;
             }
@@ -304,7 +304,7 @@ namespace CAN_Center.Jiankong
                 // After this frame the timeout check is off, and the next 0x18FF0800 frame is
                 // reported.
                 GetSeed = false;
-                seedKeyWorng = true;
+                seedKeyWrong = true;
                 sendKey = true;
             }
             else if (canid == 0x18FF0800)
@@ -342,7 +342,7 @@ namespace CAN_Center.Jiankong
             }
             else if (canid == 0x18FD0200)
             {
-                if (!seedKeyWorng && GetSeed)
+                if (!seedKeyWrong && GetSeed)
                 {
                     double DeltaTime = times - wpSeedTime;
 
@@ -473,7 +473,7 @@ namespace CAN_Center.Jiankong
             }
         }
         bool sendKey = false;
-        bool seedKeyWorng = false;
+        bool seedKeyWrong = false;
         bool GetSeed = false;
         int keycnt = 0;
         int seedcnt = 0;
