@@ -380,8 +380,8 @@ namespace CAN_Center.Jiankong
             // value, and b and c then scale and offset them. For example, start 8, len 16 and b
             // 0.125 turn raw 16000 into 2000. data needs at least 8 bytes, and start + len must
             // not exceed 64.
-            UInt64 cccc = val << (64 - len - start);
-            UInt64 ret = cccc >> (64 - len);
+            UInt64 leftAligned = val << (64 - len - start);
+            UInt64 ret = leftAligned >> (64 - len);
             ans = ret * b + c;
             return ans;
         }
