@@ -410,7 +410,7 @@ namespace CAN_Center.Jiankong
                 {
                     if (ECUlist.ContainsKey(dalei))
                     {
-                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi.ToString() && dataRow["dalei"].ToString().Trim() == dalei.ToString() && dataRow["zongcheng"].ToString().Trim() == ECUlist[dalei])
+                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi && dataRow["dalei"].ToString().Trim() == dalei && dataRow["zongcheng"].ToString().Trim() == ECUlist[dalei])
                             if (Dtcdesc == "")
                                 Dtcdesc = dataRow["zongcheng"].ToString().Trim() + "：" + dataRow["dtcdesc"].ToString().Trim();
                             else
@@ -418,7 +418,7 @@ namespace CAN_Center.Jiankong
                     }
                     else
                     {
-                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi.ToString() && dataRow["dalei"].ToString().Trim() == dalei.ToString())
+                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi && dataRow["dalei"].ToString().Trim() == dalei)
                             if (Dtcdesc == "")
                                 Dtcdesc = dataRow["zongcheng"].ToString().Trim() + "：" + dataRow["dtcdesc"].ToString().Trim();
                             else
