@@ -150,8 +150,8 @@ namespace CAN_Center.Class
             CAN_obj.End7E = 0x7e;
             CAN_obj.header7E = 0x7e;
             CAN_obj.Cmdid = new byte[2];
-            CAN_obj.Cmdid[0] = (byte)(0x06);
-            CAN_obj.Cmdid[1] = (byte)(0x20);
+            CAN_obj.Cmdid[0] = 0x06;
+            CAN_obj.Cmdid[1] = 0x20;
 
             CAN_obj.Datalen = new byte[2];
             CAN_obj.Datalen[0] = 0x00;
@@ -335,7 +335,7 @@ namespace CAN_Center.Class
                                
                                     // Byte 0 is the single-frame length. Positions past the
                                     // received frame stay zero.
-                                    result = new byte[(int)mesg[0]];
+                                    result = new byte[mesg[0]];
                                     for (int i = 1; i <= mesg[0]; i++)
                                     {
                                         if (i < mesg.Length)
