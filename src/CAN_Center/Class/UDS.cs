@@ -184,7 +184,6 @@ namespace CAN_Center.Class
         /// </summary>
         public void SendConsecutiveFrame(byte[] buffer, int sleeps30, double SendSleepTime)//发送连续帧
         {
-            byte[] buffer2 = new byte[11];
             if (buffer.Length <= 8)//数据长度无需多帧
             {
                 SendCanMsg(buffer, SendSleepTime);
