@@ -117,10 +117,8 @@ namespace CAN_Center.Jiankong
         /// 将字节转换为8位二进制字符串
         public static string GetBit(byte bt)
         {
-            string mi = "";
             // Most significant bit first, e.g. 0xE5 gives "11100101".
-            mi = Convert.ToString(bt, 2).PadLeft(8, '0');
-            return mi;
+            return Convert.ToString(bt, 2).PadLeft(8, '0');
         }
         private void SendDataToList(VCI_CAN_OBJ CAN_obj, byte[] strCAN, int chn, string TxRx)
         {
