@@ -372,7 +372,6 @@ namespace CAN_Center.Jiankong
         }
         double GetValueFrom1939DBC(Byte[] data, int start, int len, double b, double c)
         {
-            double ans;
             UInt64 val = GetBitsulong(data);
             // Shifting left, then right, keeps len bits starting at bit start of the little-endian
             // value, and b and c then scale and offset them. For example, start 8, len 16 and b
@@ -380,8 +379,7 @@ namespace CAN_Center.Jiankong
             // not exceed 64.
             UInt64 leftAligned = val << (64 - len - start);
             UInt64 ret = leftAligned >> (64 - len);
-            ans = ret * b + c;
-            return ans;
+            return ret * b + c;
         }
         /// 将字节数组前8个字节按小端组合为64位整数
         public static UInt64 GetBitsulong(byte[] bt)
