@@ -150,8 +150,8 @@ namespace CAN_Center.Class
             CAN_obj.End7E = 0x7e;
             CAN_obj.header7E = 0x7e;
             CAN_obj.Cmdid = new byte[2];
-            CAN_obj.Cmdid[0] = (byte)(0x06);
-            CAN_obj.Cmdid[1] = (byte)(0x20);
+            CAN_obj.Cmdid[0] = 0x06;
+            CAN_obj.Cmdid[1] = 0x20;
 
             CAN_obj.Datalen = new byte[2];
             CAN_obj.Datalen[0] = 0x00;
@@ -184,7 +184,6 @@ namespace CAN_Center.Class
         /// </summary>
         public void SendConsecutiveFrame(byte[] buffer, int sleeps30, double SendSleepTime)//发送连续帧
         {
-            byte[] buffer2 = new byte[11];
             if (buffer.Length <= 8)//数据长度无需多帧
             {
                 SendCanMsg(buffer, SendSleepTime);
@@ -335,7 +334,7 @@ namespace CAN_Center.Class
                                
                                     // Byte 0 is the single-frame length. Positions past the
                                     // received frame stay zero.
-                                    result = new byte[(int)mesg[0]];
+                                    result = new byte[mesg[0]];
                                     for (int i = 1; i <= mesg[0]; i++)
                                     {
                                         if (i < mesg.Length)

@@ -47,7 +47,7 @@ namespace CAN_Center.Jiankong
         {
             try
             {
-                updateCANTolist = new UpdateCANList(UpdateListView);
+                updateCANTolist = new UpdateCANList(UpdateFaultRows);
                 DataTable temp;
                 // The part of languageType before '-' picks the config rows, e.g. "zh" from
                 // "zh-CN". Without a '-' Substring throws and the rest of the load is skipped,
@@ -117,10 +117,8 @@ namespace CAN_Center.Jiankong
         /// 将字节转换为8位二进制字符串
         public static string GetBit(byte bt)
         {
-            string mi = "";
             // Most significant bit first, e.g. 0xE5 gives "11100101".
-            mi = Convert.ToString(bt, 2).PadLeft(8, '0');
-            return mi;
+            return Convert.ToString(bt, 2).PadLeft(8, '0');
         }
         private void SendDataToList(VCI_CAN_OBJ CAN_obj, byte[] strCAN, int chn, string TxRx)
         {
@@ -139,7 +137,7 @@ namespace CAN_Center.Jiankong
                     // throws and ends in the catch below.
                     byte[] Data = new byte[strCAN.Length - 2];
                     Buffer.BlockCopy(strCAN, 2, Data, 0, Data.Length);
-                    // Invoke runs UpdateListView on the UI thread and waits for it, so Dm1DT and
+                    // Invoke runs UpdateFaultRows on the UI thread and waits for it, so Dm1DT and
                     // SPFMIRows are only changed there.
                     this.Invoke(updateCANTolist, new Object[] { Data, Addr });
                 }
@@ -151,7 +149,7 @@ namespace CAN_Center.Jiankong
             }
         }
         // 更新界面
-        private void UpdateListView(Byte[] data, string CANIDSTR)
+        private void UpdateFaultRows(Byte[] data, string CANIDSTR)
         {
             byte[] copyData = new byte[3];
             string SPN;
@@ -163,28 +161,28 @@ namespace CAN_Center.Jiankong
                 copyData[1] = data[i * 4 + 1];
                 copyData[2] = data[i * 4 + 2];
                 // Byte 2 holds the top three SPN bits in its high bits and the FMI in its low
-                // five. For example, bytes 34 12 E5 give n8 = 7 and n5 = 5, so SPN = (7 << 16) |
+                // five. For example, bytes 34 12 E5 give spnHigh = 7 and fmi = 5, so SPN = (7 << 16) |
                 // 0x1234 = 463412. The fourth byte of each group is never read.
-                byte n8 = Convert.ToByte(GetBit(copyData[2]).Substring(0, 3), 2);
-                byte n5 = Convert.ToByte(GetBit(copyData[2]).Substring(3, 5), 2);
-                ushort lowtxt = (ushort)((copyData[1] << 8) | copyData[0]);
-                SPN = ((n8 << 16) | lowtxt).ToString();
+                byte spnHigh = Convert.ToByte(GetBit(copyData[2]).Substring(0, 3), 2);
+                byte fmi = Convert.ToByte(GetBit(copyData[2]).Substring(3, 5), 2);
+                ushort spnLow = (ushort)((copyData[1] << 8) | copyData[0]);
+                SPN = ((spnHigh << 16) | spnLow).ToString();
                 // An all-zero SPN and FMI marks an empty slot and is not listed.
-                if (SPN == "0" && n5 ==0)
+                if (SPN == "0" && fmi ==0)
                 {
                     continue;
                 }
                 // Rows are keyed by address, SPN, a dash and FMI, so a repeated fault raises its
                 // count instead of adding a row, and SPN 1 FMI 23 stays apart from SPN 12 FMI 3.
                 // GetTsc1_speed keeps its rows in the same index under the address plus "0000".
-                string SPFMIS = CANIDSTR + SPN + "-" + n5.ToString() ;
+                string SPFMIS = CANIDSTR + SPN + "-" + fmi.ToString() ;
                 if (SPFMIRows.ContainsKey(SPFMIS))
                 {
                     DataRow dataRow = (DataRow)SPFMIRows[SPFMIS];
                     dataRow["本次计数"] = int.Parse(dataRow["本次计数"].ToString()) + 1;
                     // The description is rebuilt on each hit, so a later controller selection
                     // shows up on rows already listed.
-                    dataRow["故障描述"] = GetDtcMs(SPN, n5.ToString(), CANIDSTR, "");
+                    dataRow["故障描述"] = GetDtcMs(SPN, fmi.ToString(), CANIDSTR, "");
                 }
                 else
                 {
@@ -193,8 +191,8 @@ namespace CAN_Center.Jiankong
                     // those.
                     dataRow["故障部位"] = Dm1CANIDList[CANIDSTR].ToString();
                     dataRow["SPN"] = SPN;
-                    dataRow["FMI"] = n5.ToString();
-                    dataRow["故障描述"] = GetDtcMs(SPN, n5.ToString(), CANIDSTR, "");
+                    dataRow["FMI"] = fmi.ToString();
+                    dataRow["故障描述"] = GetDtcMs(SPN, fmi.ToString(), CANIDSTR, "");
                     dataRow["本次计数"] = 1;
                     Dm1DT.Rows.Add(dataRow);
                     SPFMIRows.Add(SPFMIS, dataRow);
@@ -276,7 +274,7 @@ namespace CAN_Center.Jiankong
             {
                 // This frame records its time and arms the timeout check in the 0x18FD0200 branch.
                 wpSeedTime = times;
-                seedKeyWorng = false; sendKey = false;
+                seedKeyWrong = false; sendKey = false;
                 GetSeed = true;
                 seedcnt++;
             }
@@ -304,7 +302,7 @@ namespace CAN_Center.Jiankong
                 // After this frame the timeout check is off, and the next 0x18FF0800 frame is
                 // reported.
                 GetSeed = false;
-                seedKeyWorng = true;
+                seedKeyWrong = true;
                 sendKey = true;
             }
             else if (canid == 0x18FF0800)
@@ -342,7 +340,7 @@ namespace CAN_Center.Jiankong
             }
             else if (canid == 0x18FD0200)
             {
-                if (!seedKeyWorng && GetSeed)
+                if (!seedKeyWrong && GetSeed)
                 {
                     double DeltaTime = times - wpSeedTime;
 
@@ -374,16 +372,14 @@ namespace CAN_Center.Jiankong
         }
         double GetValueFrom1939DBC(Byte[] data, int start, int len, double b, double c)
         {
-            double ans;
             UInt64 val = GetBitsulong(data);
             // Shifting left, then right, keeps len bits starting at bit start of the little-endian
             // value, and b and c then scale and offset them. For example, start 8, len 16 and b
             // 0.125 turn raw 16000 into 2000. data needs at least 8 bytes, and start + len must
             // not exceed 64.
-            UInt64 cccc = val << (64 - len - start);
-            UInt64 ret = cccc >> (64 - len);
-            ans = ret * b + c;
-            return ans;
+            UInt64 leftAligned = val << (64 - len - start);
+            UInt64 ret = leftAligned >> (64 - len);
+            return ret * b + c;
         }
         /// 将字节数组前8个字节按小端组合为64位整数
         public static UInt64 GetBitsulong(byte[] bt)
@@ -410,7 +406,7 @@ namespace CAN_Center.Jiankong
                 {
                     if (ECUlist.ContainsKey(dalei))
                     {
-                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi.ToString() && dataRow["dalei"].ToString().Trim() == dalei.ToString() && dataRow["zongcheng"].ToString().Trim() == ECUlist[dalei])
+                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi && dataRow["dalei"].ToString().Trim() == dalei && dataRow["zongcheng"].ToString().Trim() == ECUlist[dalei])
                             if (Dtcdesc == "")
                                 Dtcdesc = dataRow["zongcheng"].ToString().Trim() + "：" + dataRow["dtcdesc"].ToString().Trim();
                             else
@@ -418,7 +414,7 @@ namespace CAN_Center.Jiankong
                     }
                     else
                     {
-                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi.ToString() && dataRow["dalei"].ToString().Trim() == dalei.ToString())
+                        if (dataRow["SPN"].ToString().Trim() == spn && dataRow["FMI"].ToString().Trim() == fmi && dataRow["dalei"].ToString().Trim() == dalei)
                             if (Dtcdesc == "")
                                 Dtcdesc = dataRow["zongcheng"].ToString().Trim() + "：" + dataRow["dtcdesc"].ToString().Trim();
                             else
@@ -447,7 +443,7 @@ namespace CAN_Center.Jiankong
             }
         }
 
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void tb_begin_Click(object sender, EventArgs e)
         {
             try
             {
@@ -473,7 +469,7 @@ namespace CAN_Center.Jiankong
             }
         }
         bool sendKey = false;
-        bool seedKeyWorng = false;
+        bool seedKeyWrong = false;
         bool GetSeed = false;
         int keycnt = 0;
         int seedcnt = 0;
@@ -486,7 +482,7 @@ namespace CAN_Center.Jiankong
         }
         bool isBegin = false;
 
-        private void toolStripButton1_Click_1(object sender, EventArgs e)
+        private void toolStripButton1_Click(object sender, EventArgs e)
         {
             // Table and index are cleared together. Otherwise SPFMIRows would keep detached rows,
             // and later counts would go to rows no longer shown.
