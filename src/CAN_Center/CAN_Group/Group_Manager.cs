@@ -27,7 +27,7 @@ namespace CAN_Center.CAN_Group
         private Button button1;
         private ColumnHeader time;
         private ColumnHeader groupName;
-        private ColumnHeader groupTime;
+        private ColumnHeader groupDatabase;
         private IContainer components = null;
 
         public Group_Manager()
@@ -51,7 +51,7 @@ namespace CAN_Center.CAN_Group
         /// The built-in groups come from DBC_GROUP plus the language code in dbc.db, marked with
         /// the translated 系统自带; the user's come from DBC_GROUP in CanData.db.
         /// </summary>
-        private void GroupAdd_Load(object sender, EventArgs e)
+        private void Group_Manager_Load(object sender, EventArgs e)
         {
             //绘制已经存储的分组信息
             listView1.Items.Clear();
@@ -74,7 +74,7 @@ namespace CAN_Center.CAN_Group
           //打开DBC选择窗体
           GroupeditCAN gr=new GroupeditCAN ();
             gr.ShowDialog();
-            GroupAdd_Load(null, null);
+            Group_Manager_Load(null, null);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace CAN_Center.CAN_Group
             {
                 // Only the user's groups (CanData.db) are deleted; the list is then rebuilt.
                 new SQLite().ExecuteSql("delete from DBC_GROUP where versname=@versname", new Hashtable { { "@versname", listView1.SelectedItems[0].Text } }, "CanData");
-                GroupAdd_Load(null, null);
+                Group_Manager_Load(null, null);
             }
         }
 
@@ -126,7 +126,7 @@ namespace CAN_Center.CAN_Group
             button1 = new Button();
             listView1 = new DoubleBufferListView();
             groupName = new ColumnHeader();
-            groupTime = new ColumnHeader();
+            groupDatabase = new ColumnHeader();
             toolStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -189,7 +189,7 @@ namespace CAN_Center.CAN_Group
             // listView1
             // 
             listView1.AllowDrop = true;
-            listView1.Columns.AddRange(new ColumnHeader[] { groupName, groupTime });
+            listView1.Columns.AddRange(new ColumnHeader[] { groupName, groupDatabase });
             listView1.Dock = DockStyle.Fill;
             listView1.Font = new Font("宋体", 9F, FontStyle.Regular, GraphicsUnit.Point, (byte)134);
             listView1.FullRowSelect = true;
@@ -211,11 +211,11 @@ namespace CAN_Center.CAN_Group
             groupName.Text = "分组名";
             groupName.Width = 323;
             // 
-            // groupTime
+            // groupDatabase
             // 
-            groupTime.Name = "groupTime";
-            groupTime.Text = "数据库";
-            groupTime.Width = 230;
+            groupDatabase.Name = "groupDatabase";
+            groupDatabase.Text = "数据库";
+            groupDatabase.Width = 230;
             // 
             // Group_Manager
             // 
@@ -229,7 +229,7 @@ namespace CAN_Center.CAN_Group
             this.Name = "Group_Manager";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "CAN报文列表分组管理";
-            this.Load += new EventHandler(GroupAdd_Load);
+            this.Load += new EventHandler(Group_Manager_Load);
             toolStrip1.ResumeLayout(false);
             toolStrip1.PerformLayout();
             this.ResumeLayout(false);
