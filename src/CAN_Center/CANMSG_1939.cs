@@ -446,7 +446,7 @@ namespace CAN_Center
             {
                 try
                 {
-                    LoadXmlDataSqlite(groupForm.CANname, groupForm.DataDabse);
+                    LoadXmlDataSqlite(groupForm.CANname, groupForm.Database);
                 }
                 catch (Exception ex) { Main.logSave.SaveLog("CANMSG_1939，" + ex.Message); }
             }

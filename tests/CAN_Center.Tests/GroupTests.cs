@@ -76,7 +76,7 @@ namespace CAN_Center.Tests
                     });
                     Assert.Equal(DialogResult.OK, pickForm.ShowDialog());
                     Assert.Equal("t-job", pickForm.CANname);
-                    Assert.Equal("CanData", pickForm.DataDabse);
+                    Assert.Equal("CanData", pickForm.Database);
                 }
 
                 lv.Items["t-job"].Selected = true;

@@ -13,7 +13,7 @@ namespace CAN_Center.CAN_Group
     /// <summary>
     /// Lists the built-in groups (dbc.db) and the user's groups (CanData.db) and opens the editor
     /// to add or change them. A double-click reports the chosen name through CANname and its
-    /// database through DataDabse.
+    /// database through Database.
     /// </summary>
     public class Group_Manager : Form
     {
@@ -35,7 +35,7 @@ namespace CAN_Center.CAN_Group
             InitializeComponent();
         }
         public string CANname { get; set; }
-        public string DataDabse { get; set; }
+        public string Database { get; set; }
         private void toolStripButton2_Click(object sender, EventArgs e)
         {
             //打开编辑窗体
@@ -88,7 +88,7 @@ namespace CAN_Center.CAN_Group
             {
                 //因为双击无法执行确认
                 CANname = listView1.SelectedItems[0].Text;
-                DataDabse = listView1.SelectedItems[0].SubItems[1].Text;
+                Database = listView1.SelectedItems[0].SubItems[1].Text;
                 button1.PerformClick();
             }
         }
