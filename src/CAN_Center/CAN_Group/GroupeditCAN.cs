@@ -67,19 +67,14 @@ namespace CAN_Center.CAN_Group
             DBCView_CANID_rows dcan = new DBCView_CANID_rows();
             if (dcan.ShowDialog() == DialogResult.OK)
             {
-               List<string> CANIDs= dcan.CANID;
-                List<string> chinaname = dcan.CANMessage;
-                string[] canid = CANIDs.ToArray();
-                string[] chname = chinaname.ToArray();
-                
-                // Indexes chname with the same i as canid, so CANMessage must hold at least as
+                // Indexes ChnName with the same i as CANID, so ChnName must hold at least as
                 // many entries as CANID.
-                for (int i = 0; i < canid.Length; i++)
+                for (int i = 0; i < dcan.CANID.Count; i++)
                 {
                     DataRow dr = ls_dts.NewRow();
-                    dr[0] = dcan.Name[i];
-                    dr[1] = canid[i];
-                    dr[2] = chname[i];
+                    dr[0] = dcan.SignalName[i];
+                    dr[1] = dcan.CANID[i];
+                    dr[2] = dcan.ChnName[i];
                     ls_dts.Rows.Add(dr);
                 }
 

@@ -8,15 +8,15 @@ namespace CAN_Center.CH340_CAN
 {
     /// <summary>
     /// Signal picker: lists the DBC_1939 signals with their CAN ID and message. OK returns the
-    /// selected rows, index for index, as CANID, CANMessage (translated name) and Name (signal).
+    /// selected rows, index for index, as CANID, ChnName (translated name) and SignalName.
     /// </summary>
     public class DBCView_CANID_rows : Form
     {
         private DataGridView2 dataGridView21;
         private Button button1;
         public List<string> CANID = new List<string>();
-        public List<string> CANMessage = new List<string>();
-        public new List<string> Name = new List<string>();
+        public List<string> ChnName = new List<string>();
+        public List<string> SignalName = new List<string>();
 
         public DBCView_CANID_rows()
         {
@@ -31,8 +31,8 @@ namespace CAN_Center.CH340_CAN
             {
                 if (!row.Selected) continue;
                 CANID.Add(row.Cells["ID"].Value.ToString());
-                CANMessage.Add(row.Cells["chn"].Value.ToString());
-                Name.Add(row.Cells["Name"].Value.ToString());
+                ChnName.Add(row.Cells["chn"].Value.ToString());
+                SignalName.Add(row.Cells["Name"].Value.ToString());
             }
         }
 
