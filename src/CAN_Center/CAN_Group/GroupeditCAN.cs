@@ -91,11 +91,9 @@ namespace CAN_Center.CAN_Group
         {
 
 
-            string s0 = canname;
-            
-            if (Select_MessageListData.ContainsKey(s0))
+            if (Select_MessageListData.ContainsKey(canname))
             {
-                List < DBC_message > list = (List<DBC_message>)Select_MessageListData[s0]; //获取当前ID的信号信息
+                List < DBC_message > list = (List<DBC_message>)Select_MessageListData[canname]; //获取当前ID的信号信息
                 bool found = false;  //是否找到
                 foreach (DBC_message dm in list)
                 {
@@ -107,8 +105,7 @@ namespace CAN_Center.CAN_Group
                 }
                 if(!found)
                 {
-                    DBC_message dbctemp = new DBC_message();
-                    dbctemp = GetDBCInfos(s0, messgenames);
+                    DBC_message dbctemp = GetDBCInfos(canname, messgenames);
                         dbctemp.chnname = chinaname;
                      list.Add(dbctemp);
                 }
@@ -117,11 +114,10 @@ namespace CAN_Center.CAN_Group
             {
                 //如果信号列表第一个是空的 开始第一次添加
                 List<DBC_message> list = new List<DBC_message>();
-                DBC_message dbctemp = new DBC_message();
-                dbctemp = GetDBCInfos(s0, messgenames);
+                DBC_message dbctemp = GetDBCInfos(canname, messgenames);
                 dbctemp.chnname = chinaname;
                 list.Add(dbctemp);
-                Select_MessageListData.Add(s0, list);
+                Select_MessageListData.Add(canname, list);
             }
         }
 
@@ -218,8 +214,7 @@ namespace CAN_Center.CAN_Group
                     int start = int.Parse(row["start"].ToString());
                     int end = int.Parse(row["end"].ToString());
 
-                    int startbit = start;
-                    if(startbit<0)
+                    if(start<0)
                     {
                         continue;
                     }
