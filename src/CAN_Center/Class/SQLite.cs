@@ -41,7 +41,7 @@ namespace CAN_Center.Class
                     DataTable DT = this.GetData(sql).Tables[0];
                     foreach (DataRow row in DT.Rows)
                     {
-                        if (!TableExites(row["TableName"].ToString().Trim(), row["DBName"].ToString().Trim()))
+                        if (!TableExists(row["TableName"].ToString().Trim(), row["DBName"].ToString().Trim()))
                         {
                             sql = row["sqlcreate"].ToString().Trim();
                             if (sql != "")
@@ -61,7 +61,7 @@ namespace CAN_Center.Class
                         }
                     }
                 }
-                if (TableExites("DBC_1939", "CanData"))
+                if (TableExists("DBC_1939", "CanData"))
                 {
                     this.ExecuteSql("delete FROM DBC_1939", "CanData");
                     DataTable DT1 = this.GetData("select vers,ID,MessageName,Name,start,end,b,c,unit,SPN,chn from DBC_1939 ").Tables[0];
@@ -80,7 +80,7 @@ namespace CAN_Center.Class
         /// Checks by selecting the whole table, so any error reads as absent, not only a missing
         /// table: no file, wrong password or a bad name. TableName goes into the SQL unchanged.
         /// </summary>
-        private bool TableExites(string TableName, string Database)
+        private bool TableExists(string TableName, string Database)
         {
             string sql = "select * from " + TableName;
             DataSet ds = this.GetData(sql,Database);
