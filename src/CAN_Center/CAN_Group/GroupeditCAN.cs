@@ -128,7 +128,7 @@ namespace CAN_Center.CAN_Group
         /// added. A non-null Groupname means edit mode. The name box is locked so the group keeps
         /// its name.
         /// </summary>
-        private void editGroup_Load(object sender, EventArgs e)
+        private void GroupeditCAN_Load(object sender, EventArgs e)
         {
             createtable();
             dataGridView21.DataSource = ls_dts;
@@ -340,7 +340,7 @@ namespace CAN_Center.CAN_Group
             this.Name = "GroupeditCAN";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "分组编辑";
-            this.Load += new EventHandler(editGroup_Load);
+            this.Load += new EventHandler(GroupeditCAN_Load);
             contextMenuStrip1.ResumeLayout(false);
             ((ISupportInitialize)dataGridView21).EndInit();
             this.ResumeLayout(false);
