@@ -445,7 +445,7 @@ namespace CAN_Center
             {
                 try
                 {
-                    LoadGroupSqlite(groupForm.CANname, groupForm.DataDabse);
+                    LoadGroupSqlite(groupForm.CANname, groupForm.Database);
                 }
                 catch (Exception ex) { Main.logSave.SaveLog("CANMSG_1939，" + ex.Message); }
             }

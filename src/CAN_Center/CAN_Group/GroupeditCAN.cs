@@ -67,19 +67,14 @@ namespace CAN_Center.CAN_Group
             DBCView_CANID_rows dcan = new DBCView_CANID_rows();
             if (dcan.ShowDialog() == DialogResult.OK)
             {
-               List<string> CANIDs= dcan.CANID;
-                List<string> chinaname = dcan.CANMessage;
-                string[] canid = CANIDs.ToArray();
-                string[] chname = chinaname.ToArray();
-                
-                // Indexes chname with the same i as canid, so CANMessage must hold at least as
+                // Indexes ChnName with the same i as CANID, so ChnName must hold at least as
                 // many entries as CANID.
-                for (int i = 0; i < canid.Length; i++)
+                for (int i = 0; i < dcan.CANID.Count; i++)
                 {
                     DataRow dr = ls_dts.NewRow();
-                    dr[0] = dcan.Name[i];
-                    dr[1] = canid[i];
-                    dr[2] = chname[i];
+                    dr[0] = dcan.SignalName[i];
+                    dr[1] = dcan.CANID[i];
+                    dr[2] = dcan.ChnName[i];
                     ls_dts.Rows.Add(dr);
                 }
 
@@ -96,11 +91,9 @@ namespace CAN_Center.CAN_Group
         {
 
 
-            string s0 = canname;
-            
-            if (Select_MessageListData.ContainsKey(s0))
+            if (Select_MessageListData.ContainsKey(canname))
             {
-                List < DBC_message > list = (List<DBC_message>)Select_MessageListData[s0]; //获取当前ID的信号信息
+                List < DBC_message > list = (List<DBC_message>)Select_MessageListData[canname]; //获取当前ID的信号信息
                 bool found = false;  //是否找到
                 foreach (DBC_message dm in list)
                 {
@@ -112,8 +105,7 @@ namespace CAN_Center.CAN_Group
                 }
                 if(!found)
                 {
-                    DBC_message dbctemp = new DBC_message();
-                    dbctemp = GetDBCInfos(s0, messgenames);
+                    DBC_message dbctemp = GetDBCInfos(canname, messgenames);
                         dbctemp.chnname = chinaname;
                      list.Add(dbctemp);
                 }
@@ -122,11 +114,10 @@ namespace CAN_Center.CAN_Group
             {
                 //如果信号列表第一个是空的 开始第一次添加
                 List<DBC_message> list = new List<DBC_message>();
-                DBC_message dbctemp = new DBC_message();
-                dbctemp = GetDBCInfos(s0, messgenames);
+                DBC_message dbctemp = GetDBCInfos(canname, messgenames);
                 dbctemp.chnname = chinaname;
                 list.Add(dbctemp);
-                Select_MessageListData.Add(s0, list);
+                Select_MessageListData.Add(canname, list);
             }
         }
 
@@ -137,7 +128,7 @@ namespace CAN_Center.CAN_Group
         /// added. A non-null Groupname means edit mode. The name box is locked so the group keeps
         /// its name.
         /// </summary>
-        private void editGroup_Load(object sender, EventArgs e)
+        private void GroupeditCAN_Load(object sender, EventArgs e)
         {
             createtable();
             dataGridView21.DataSource = ls_dts;
@@ -223,8 +214,7 @@ namespace CAN_Center.CAN_Group
                     int start = int.Parse(row["start"].ToString());
                     int end = int.Parse(row["end"].ToString());
 
-                    int startbit = start;
-                    if(startbit<0)
+                    if(start<0)
                     {
                         continue;
                     }
@@ -350,7 +340,7 @@ namespace CAN_Center.CAN_Group
             this.Name = "GroupeditCAN";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "分组编辑";
-            this.Load += new EventHandler(editGroup_Load);
+            this.Load += new EventHandler(GroupeditCAN_Load);
             contextMenuStrip1.ResumeLayout(false);
             ((ISupportInitialize)dataGridView21).EndInit();
             this.ResumeLayout(false);
