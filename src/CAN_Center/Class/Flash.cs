@@ -1773,8 +1773,8 @@ namespace CAN_Center.Class
             per = 0;
 
             /// rx：04 71 C0  DE A9 59 9A
-            byte[] txData = new byte[1];   /// 起始地址，4字节
-            byte[] StartAddress = new byte[4]; /// 长度，4字节
+            byte[] StartAddress = new byte[1];   /// 起始地址，4字节
+            byte[] AddressLen = new byte[4]; /// 长度，4字节
             uint alllength = 0;             /// 总长度
             uint ReceiveLen = 0;            /// 接收发送的长度
             byte[] ReturnByte = new byte[8];    /// 返回值判断
@@ -1834,16 +1834,16 @@ namespace CAN_Center.Class
             /// 发送各个文件
             per += 3;
             result = ErrorCode.请求传输;
-            txData = Int32ToByte(FileName.Address);
-            StartAddress = Int32ToByte(FileName.Size);
+            StartAddress = Int32ToByte(FileName.Address);
+            AddressLen = Int32ToByte(FileName.Size);
 
             foreach(FilePage page in fileP)
             {
                 // Every page is requested with FileName's address and size, not the page's own.
-                txData = Int32ToByte(FileName.Address);
-                StartAddress = Int32ToByte(FileName.Size);
+                StartAddress = Int32ToByte(FileName.Address);
+                AddressLen = Int32ToByte(FileName.Size);
                 result = ErrorCode.请求下载;
-                if (CBCU3RequestDownload(txData, StartAddress, out ReturnByte) != ResponseError.成功)
+                if (CBCU3RequestDownload(StartAddress, AddressLen, out ReturnByte) != ResponseError.成功)
                 {
                     result = ErrorCode.请求下载失败;
                     return result;
