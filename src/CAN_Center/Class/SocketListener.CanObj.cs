@@ -26,21 +26,21 @@ namespace CAN_Center.Class
         /// bits 0-3 data length), ID (4 bytes, high first), 8 data bytes, timestamp in 0.1 ms
         /// (4 bytes, high first).
         /// </summary>
-        private void maker_canobj(byte[] data18)
+        private void maker_canobj(byte[] frame)
         {
             VCI_CAN_OBJ obj = new VCI_CAN_OBJ();
-            obj.ID = (uint)(data18[4] << 24 | data18[5] << 16 | data18[6] << 8 | data18[7]);
-            obj.TimeStamp = (uint)(data18[16] << 24 | data18[17] << 16 | data18[18] << 8 | data18[19]);
+            obj.ID = (uint)(frame[4] << 24 | frame[5] << 16 | frame[6] << 8 | frame[7]);
+            obj.TimeStamp = (uint)(frame[16] << 24 | frame[17] << 16 | frame[18] << 8 | frame[19]);
             obj.TimeFlag = 1;
-            obj.ExternFlag = (byte)(data18[3] >> 7);
-            obj.RemoteFlag = (byte)(data18[3] >> 6 & 1);
-            obj.DataLen = (byte)Math.Min(data18[3] & 0x0F, 8);
+            obj.ExternFlag = (byte)(frame[3] >> 7);
+            obj.RemoteFlag = (byte)(frame[3] >> 6 & 1);
+            obj.DataLen = (byte)Math.Min(frame[3] & 0x0F, 8);
             obj.Data = new byte[8];
             obj.Reserved = new byte[3];
-            Array.Copy(data18, 8, obj.Data, 0, 8);
+            Array.Copy(frame, 8, obj.Data, 0, 8);
             byte[] data = new byte[obj.DataLen];
             Array.Copy(obj.Data, data, data.Length);
-            if (FrameArrived != null) FrameArrived(obj, data, data18[2], "Rx");
+            if (FrameArrived != null) FrameArrived(obj, data, frame[2], "Rx");
         }
     }
 }

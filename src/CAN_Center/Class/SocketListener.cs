@@ -203,7 +203,6 @@ namespace CAN_Center.Class
         private void ReadCallback(IAsyncResult ar)
         {
 
-            String content = "";
             int bytesRead = 0;
 
             StateObject state = (StateObject)ar.AsyncState;
@@ -221,21 +220,21 @@ namespace CAN_Center.Class
                 {
                     bytesRead += state.kept;
                     state.kept = 0;
-                    for (uint a0 = 0; a0 < bytesRead; a0 += 20)
+                    for (uint offset = 0; offset < bytesRead; offset += 20)
                     {
                         // A lone last byte cannot be checked for 0xFD yet.
-                        if (state.buffer[a0] == 0xfe && (a0 + 1 == bytesRead || state.buffer[a0 + 1] == 0xfd))
+                        if (state.buffer[offset] == 0xfe && (offset + 1 == bytesRead || state.buffer[offset + 1] == 0xfd))
                         {
-                            if ((a0 + 20) > bytesRead)
+                            if ((offset + 20) > bytesRead)
                             {
-                                state.kept = bytesRead - (int)a0;
-                                Buffer.BlockCopy(state.buffer, (int)a0, state.buffer, 0, state.kept);
+                                state.kept = bytesRead - (int)offset;
+                                Buffer.BlockCopy(state.buffer, (int)offset, state.buffer, 0, state.kept);
                             }
                             else
                             {
-                                byte[] data18 = new byte[20];
-                                CopyArray(state.buffer, data18, a0, 0);
-                                maker_canobj(data18);
+                                byte[] frame = new byte[20];
+                                CopyArray(state.buffer, frame, offset, 0);
+                                maker_canobj(frame);
 
                             }
                         }
