@@ -200,12 +200,12 @@ namespace CAN_Center.Class
                 }
                 // Replies start with 0x76 and the counter, so data begins at index 2. CopyArray
                 // stops at the end of Data.
-                CopyArray(txData, Filepage.Data, 2, (uint)index);
+                CopyArray(txData, Filepage.Data, 2, index);
                 index += (uint)(txData.Length - 2);
 
                 // Integer division comes first: index 196608 of 393216 gives 50, scaled to 48, plus
                 // 3 is 51.
-                per = (int)((uint)index * 100 / tal * 0.97) + 3;
+                per = (int)(index * 100 / tal * 0.97) + 3;
             }
             /// rx: xx7701
             StartAddress = new byte[8];
@@ -465,11 +465,11 @@ namespace CAN_Center.Class
             // subfunction. An AccMode outside 1-5 sends subfunction 0x00.
             byte[] txData = new byte[8];
             byte b = 0x00;
-            if (AccMode == 0x3) b = (byte)0x05; //请求编程的种子
-            else if (AccMode == 0x1) b = (byte)0x01;
-            else if (AccMode == 0x2) b = (byte)0x07;    //请求程序完整性的种子
-            else if (AccMode == 0x4) b = (byte)0x63;   //configdata
-            else if (AccMode == 0x5) b = (byte)0x65;   //hardversion
+            if (AccMode == 0x3) b = 0x05; //请求编程的种子
+            else if (AccMode == 0x1) b = 0x01;
+            else if (AccMode == 0x2) b = 0x07;    //请求程序完整性的种子
+            else if (AccMode == 0x4) b = 0x63;   //configdata
+            else if (AccMode == 0x5) b = 0x65;   //hardversion
 
             txData[0] = 0x02;
             txData[1] = 0x27;
@@ -492,7 +492,7 @@ namespace CAN_Center.Class
                 byte[] seed = new byte[] { ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 // GetVCUKey is always called with accmode 0 here, so the default constant set is
                 // used whatever AccMode was.
-                uint key = (uint)GetVCUKey(seed, 0);
+                uint key = GetVCUKey(seed, 0);
                 txData[0] = 0x06;
                 txData[1] = 0x27;
                 // The key goes out under the seed subfunction + 1, as four big-endian bytes.
@@ -555,7 +555,7 @@ namespace CAN_Center.Class
             txData[3] = (0x00);
             // Format byte: size length in the high nibble, address length in the low; 4 and 4 give
             // 0x44.
-            txData[4] = (Byte)(((Byte)al << 4) & 0xF0 | (sa & 0xF));
+            txData[4] = (Byte)((al << 4) & 0xF0 | (sa & 0xF));
 
             for (int i = 0; i < StartAddress.Length; i++)
             {
@@ -731,7 +731,7 @@ namespace CAN_Center.Class
                             return;
                         }
                         ls_countindex = 0;
-                        ReceiveData = new byte[(int)b[0]];
+                        ReceiveData = new byte[b[0]];
 
                         for (int i = 1; i <= b[0]; i++)
                         {
@@ -838,10 +838,10 @@ namespace CAN_Center.Class
             //0x07：请求BIOS&MCU;完整性的种子
             byte[] txData = new byte[8];
             byte bmode = AccMode;
-            txData[0] = (byte)(0x02);
-            txData[1] = (byte)(0x27);
+            txData[0] = 0x02;
+            txData[1] = 0x27;
             txData[2] = bmode;
-            txData[3] = (byte)(0x00);
+            txData[3] = 0x00;
             txData[4] = 0x00;
             txData[5] = 0x00;
             txData[6] = 0x00;
@@ -854,8 +854,8 @@ namespace CAN_Center.Class
             {
                 byte[] seed = new byte[] { ReturnByte[1], ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 byte[] b = new byte[4];
-                txData[0] = (byte)(0x06);
-                txData[1] = (byte)(0x27);
+                txData[0] = 0x06;
+                txData[1] = 0x27;
                 txData[2] = (byte)(bmode + 1);
                 txData[3] = (b[0]);
                 txData[4] = (b[1]);
@@ -1227,7 +1227,7 @@ namespace CAN_Center.Class
                     // wraps to 0.
                     txData1[3] = (byte)(index + 1);
 
-                    CopyArray(page.Data, txData1, tongIndex, (uint)4);
+                    CopyArray(page.Data, txData1, tongIndex, 4);
                     // A message of 7 bytes or fewer goes out as a single frame: length, 0x36,
                     // counter, data.
                     if (datasize + 2 < 8) txData1 = txData1.Skip(1).ToArray();
@@ -1358,7 +1358,7 @@ namespace CAN_Center.Class
             byte[] txData = new byte[8];
             txData[0] = (0x02);
             txData[1] = (0x11);
-            txData[2] = (byte)type;
+            txData[2] = type;
             txData[3] = (0x00);
             txData[4] = 0x00;
             txData[5] = 0x00;
@@ -1645,7 +1645,7 @@ namespace CAN_Center.Class
             byte[] txData = new byte[8];
             txData[0] = (0x02);
             txData[1] = (0x11);
-            txData[2] = (byte)type;
+            txData[2] = type;
             txData[3] = (0x00);
             txData[4] = 0x00;
             txData[5] = 0x00;
@@ -1669,10 +1669,10 @@ namespace CAN_Center.Class
             // + 1. Any 0x67 reply counts; the echoed subfunction is not compared.
             byte[] txData = new byte[8];
             byte bmode = AccMode;
-            txData[0] = (byte)(0x02);
-            txData[1] = (byte)(0x27);
-            txData[2] = (byte)(bmode);
-            txData[3] = (byte)(0x00);
+            txData[0] = 0x02;
+            txData[1] = 0x27;
+            txData[2] = bmode;
+            txData[3] = 0x00;
             txData[4] = 0x00;
             txData[5] = 0x00;
             txData[6] = 0x00;
@@ -1685,8 +1685,8 @@ namespace CAN_Center.Class
             {
                 byte[] seed = new byte[] { ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 uint key = GetCBCU3Key(seed, AccMode);
-                txData[0] = (byte)(0x06);
-                txData[1] = (byte)(0x27);
+                txData[0] = 0x06;
+                txData[1] = 0x27;
                 txData[2] = (byte)(bmode + 1);
                 byte[] b = Int32ToByte(key);
                 txData[3] = (b[0]);
@@ -1875,7 +1875,7 @@ namespace CAN_Center.Class
                     txData1[0] = ((byte)(0x10 | ((byte)((maxDataLen & 0xFFF) >> 8))));
                     txData1[1] = (byte)((maxDataLen & 255));
                     txData1[2] = ((0x36));
-                    CopyArray(page.Data, txData1, (uint)(i * ls_len), (uint)3);
+                    CopyArray(page.Data, txData1, (uint)(i * ls_len), 3);
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
                     byte[] ReturnByte1 = Main.jiankong.BeginReadSingleFrame(RecvID, 1, chn);
                     // Only a 0x7F reply counts as failure; any other first byte is taken as
@@ -1896,7 +1896,7 @@ namespace CAN_Center.Class
                     txData1[1] = (byte)((PackageLen + 1) & 0xFF);
                     txData1[2] = (0x36);
 
-                    CopyArray(page.Data, txData1, PackageCount * ls_len, (uint)3);
+                    CopyArray(page.Data, txData1, PackageCount * ls_len, 3);
                     // A rest of 6 bytes or fewer goes out as a single frame: length, 0x36, data.
                     if (PackageLen + 1 < 8) txData1 = txData1.Skip(1).ToArray();
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
