@@ -284,7 +284,6 @@ namespace CAN_Center.Class
             // line count comes from Data.Length, not Size, and no header or end record is written.
             // Every line uses S2 (24-bit address) when the start address is above 0xFFFF,
             // otherwise S1, so addresses must fit in 24 bits.
-            int TotalLen = 0;
             uint Address = 0;
             string ch = "";
 
@@ -292,7 +291,6 @@ namespace CAN_Center.Class
             int ls_address = 0;
 
             Address = ms.Address;
-            TotalLen = (int)(Address + ms.Size);
             byte[] DataLines = ms.Data;
             int lines = 0;
             int lineave = 0;
@@ -583,7 +581,6 @@ namespace CAN_Center.Class
         /// </summary>
         public void VCUSendConsecutiveFrame(byte[] buffer, int sleeps30, double SendSleepTime)
         {
-            byte[] txData = new byte[11];
             if (buffer.Length <= 8)
             {
                 SendCanMsg(buffer, SendSleepTime);
@@ -1065,7 +1062,6 @@ namespace CAN_Center.Class
             packagegetinto76times = "";
             ErrorCode result = ErrorCode.操作成功;
             double sleepSum = 1.5;
-            ini myini = new ini();
             sleepSum = 1;
             int sleeps30 = 4;
             int sleeps1000 = 10;
