@@ -235,11 +235,6 @@ namespace CAN_Center.Class
         {
             string str = "FC0002343255AAF0F800030121173C";
             byte[] data = ZQWL_Getbyte_ForStr(str);
-            uint Check = 0;
-            for (int i = 0; i < data.Length - 1; i++)
-            {
-                Check += data[i];
-            }
             this.Send(data);
             BeginReadSingleFrame(0xFF);
         }
