@@ -260,9 +260,7 @@ namespace CAN_Center.Class
         /// </summary>
         public static String GetBit(byte bt)
         {
-            string ss = "";
-            ss = System.Convert.ToString(bt, 2).PadLeft(8, '0');
-            return ss;
+            return System.Convert.ToString(bt, 2).PadLeft(8, '0');
         }
 
         /// <summary>
