@@ -872,7 +872,7 @@ namespace CAN_Center.Class
                 return ResponseError.读取失败;
             }
         }
-        public FilePage GetFilePageHex(string[] ls_line, int isCode)
+        public FilePage GetFilePageHex(string[] ls_line, int mode)
         {
             List<byte> ll = new List<byte>();
             int len = 0;
@@ -883,7 +883,7 @@ namespace CAN_Center.Class
             // callers shown overwrite Address afterwards.
             page.Address = Convert.ToUInt32(ls_line[0].Substring(9, 4) + "0000", 16);
             /// 标定文件
-            if (isCode == 2)
+            if (mode == 2)
             {
                 // Mode 2 takes data from the record after the 8002 extended address up to the 8008
                 // one. Records are joined regardless of their addresses, so gaps vanish, and the
@@ -918,7 +918,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             //   bin
-            else if (isCode == 1)
+            else if (mode == 1)
             {
                 // Mode 1 takes everything from the 8008 segment to the end of file.
                 foreach (string ls in ls_line)
@@ -945,7 +945,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// XLONG_PRM.hex 
-            else if (isCode == 0)
+            else if (mode == 0)
             {
                 // Mode 0 starts at segment 8000, adds each later segment's offset from it (0x10000
                 // for 8001), and stops at the first record whose start address is above 0x13FFF.
@@ -989,7 +989,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// PROG_APP 
-            else if (isCode == 3)
+            else if (mode == 3)
             {
                 // Mode 3 takes everything from segment 8000 and stops at the 8002 segment.
                 int highaddr = 0;
@@ -1026,7 +1026,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// 标签区
-            else if (isCode == 4)
+            else if (mode == 4)
             {
                 // Mode 4 takes everything from segment 8000 to the end of file.
                 foreach (string ls in ls_line)
@@ -2040,7 +2040,7 @@ namespace CAN_Center.Class
             byte[] m_bsGet = new byte[Size];
             int nhexAddress = Convert.ToInt32(address.Substring(2), 16);
             int hexAddress = 0;
-            int len64address = nhexAddress + (int)Size;
+            int endAddress = nhexAddress + (int)Size;
             int index = 0;
             int len = 0;                        ///数据长度
             string hexdata = "";
@@ -2058,7 +2058,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 3;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 4), 16);
                         hexdata = LIne.Substring(8, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)
@@ -2072,7 +2072,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 4;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 6), 16);
                         hexdata = LIne.Substring(10, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)
@@ -2086,7 +2086,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 5;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 8), 16);
                         hexdata = LIne.Substring(12, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)
