@@ -325,12 +325,12 @@ namespace CAN_Center.Class
             }
             hardversiondate = ByteoAsiicString(hardbyte);
 
-            byte[] cpubyte = new byte[12];
+            byte[] psnbyte = new byte[12];
             for (int i = 0; i < 12; i++)
             {
-                cpubyte[i] = finaldata[22 + i];
+                psnbyte[i] = finaldata[22 + i];
             }
-            hardversionpsn = ByteoAsiicString( cpubyte);
+            hardversionpsn = ByteoAsiicString( psnbyte);
         }
 
         private void Send(byte[] data)
