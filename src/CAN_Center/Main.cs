@@ -310,7 +310,7 @@ namespace CAN_Center
             {
                 string[] v = BoxInfo();
                 MessageBox.Show("软件版本: " + v[0] + "\nCPU ID: " + v[1] + "\n硬件日期: " + v[2] + "\nPSN: " + v[3]
-                    + "\n本机IP: " + new NetCardhelper().GetALLCardInfo(), Comm.TranslateAlterText("CAN盒信息", languageType));
+                    + "\n本机IP: " + new NetCardhelper().GetLocalIP(), Comm.TranslateAlterText("CAN盒信息", languageType));
             }
             catch (Exception ex)
             {

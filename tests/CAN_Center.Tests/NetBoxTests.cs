@@ -30,7 +30,7 @@ namespace CAN_Center.Tests
                 "   0.050000 1  18FEF100x       Rx   d 3 F3 00 30" });
             ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(Application.StartupPath, "netbox"), string.Join(" ",
                 ins.GetValString("NetCAN", "BoxIP", "", path), ins.GetValString("NetCAN", "BoxPort", "", path),
-                new NetCardhelper().GetALLCardInfo(), ins.GetValString("NetCAN", "ListenPort", "", path), trace, "loop"));
+                new NetCardhelper().GetLocalIP(), ins.GetValString("NetCAN", "ListenPort", "", path), trace, "loop"));
             psi.UseShellExecute = false;
             psi.RedirectStandardError = true;
             Process box = Process.Start(psi);

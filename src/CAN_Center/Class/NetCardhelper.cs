@@ -14,7 +14,7 @@ namespace CAN_Center.Class
         /// text below, or SaveCon.ini's [NetCAN] LocalIP (192.168.100.150 by default) when none
         /// matches. If several adapters match, the last one checked wins.
         /// </summary>
-        public string GetALLCardInfo()
+        public string GetLocalIP()
         {
             string ip = new ini().GetValString("NetCAN", "LocalIP", "192.168.100.150", Application.StartupPath + "\\SaveCon.ini");
             NetworkInterface[] card = NetworkInterface.GetAllNetworkInterfaces();
