@@ -200,12 +200,12 @@ namespace CAN_Center.Class
                 }
                 // Replies start with 0x76 and the counter, so data begins at index 2. CopyArray
                 // stops at the end of Data.
-                CopyArray(txData, Filepage.Data, 2, (uint)index);
+                CopyArray(txData, Filepage.Data, 2, index);
                 index += (uint)(txData.Length - 2);
 
                 // Integer division comes first: index 196608 of 393216 gives 50, scaled to 48, plus
                 // 3 is 51.
-                per = (int)((uint)index * 100 / tal * 0.97) + 3;
+                per = (int)(index * 100 / tal * 0.97) + 3;
             }
             /// rx: xx7701
             StartAddress = new byte[8];
@@ -284,7 +284,6 @@ namespace CAN_Center.Class
             // line count comes from Data.Length, not Size, and no header or end record is written.
             // Every line uses S2 (24-bit address) when the start address is above 0xFFFF,
             // otherwise S1, so addresses must fit in 24 bits.
-            int TotalLen = 0;
             uint Address = 0;
             string ch = "";
 
@@ -292,7 +291,6 @@ namespace CAN_Center.Class
             int ls_address = 0;
 
             Address = ms.Address;
-            TotalLen = (int)(Address + ms.Size);
             byte[] DataLines = ms.Data;
             int lines = 0;
             int lineave = 0;
@@ -465,11 +463,11 @@ namespace CAN_Center.Class
             // subfunction. An AccMode outside 1-5 sends subfunction 0x00.
             byte[] txData = new byte[8];
             byte b = 0x00;
-            if (AccMode == 0x3) b = (byte)0x05; //请求编程的种子
-            else if (AccMode == 0x1) b = (byte)0x01;
-            else if (AccMode == 0x2) b = (byte)0x07;    //请求程序完整性的种子
-            else if (AccMode == 0x4) b = (byte)0x63;   //configdata
-            else if (AccMode == 0x5) b = (byte)0x65;   //hardversion
+            if (AccMode == 0x3) b = 0x05; //请求编程的种子
+            else if (AccMode == 0x1) b = 0x01;
+            else if (AccMode == 0x2) b = 0x07;    //请求程序完整性的种子
+            else if (AccMode == 0x4) b = 0x63;   //configdata
+            else if (AccMode == 0x5) b = 0x65;   //hardversion
 
             txData[0] = 0x02;
             txData[1] = 0x27;
@@ -492,7 +490,7 @@ namespace CAN_Center.Class
                 byte[] seed = new byte[] { ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 // GetVCUKey is always called with accmode 0 here, so the default constant set is
                 // used whatever AccMode was.
-                uint key = (uint)GetVCUKey(seed, 0);
+                uint key = GetVCUKey(seed, 0);
                 txData[0] = 0x06;
                 txData[1] = 0x27;
                 // The key goes out under the seed subfunction + 1, as four big-endian bytes.
@@ -555,7 +553,7 @@ namespace CAN_Center.Class
             txData[3] = (0x00);
             // Format byte: size length in the high nibble, address length in the low; 4 and 4 give
             // 0x44.
-            txData[4] = (Byte)(((Byte)al << 4) & 0xF0 | (sa & 0xF));
+            txData[4] = (Byte)((al << 4) & 0xF0 | (sa & 0xF));
 
             for (int i = 0; i < StartAddress.Length; i++)
             {
@@ -583,7 +581,6 @@ namespace CAN_Center.Class
         /// </summary>
         public void VCUSendConsecutiveFrame(byte[] buffer, int sleeps30, double SendSleepTime)
         {
-            byte[] txData = new byte[11];
             if (buffer.Length <= 8)
             {
                 SendCanMsg(buffer, SendSleepTime);
@@ -731,7 +728,7 @@ namespace CAN_Center.Class
                             return;
                         }
                         ls_countindex = 0;
-                        ReceiveData = new byte[(int)b[0]];
+                        ReceiveData = new byte[b[0]];
 
                         for (int i = 1; i <= b[0]; i++)
                         {
@@ -838,10 +835,10 @@ namespace CAN_Center.Class
             //0x07：请求BIOS&MCU;完整性的种子
             byte[] txData = new byte[8];
             byte bmode = AccMode;
-            txData[0] = (byte)(0x02);
-            txData[1] = (byte)(0x27);
+            txData[0] = 0x02;
+            txData[1] = 0x27;
             txData[2] = bmode;
-            txData[3] = (byte)(0x00);
+            txData[3] = 0x00;
             txData[4] = 0x00;
             txData[5] = 0x00;
             txData[6] = 0x00;
@@ -854,8 +851,8 @@ namespace CAN_Center.Class
             {
                 byte[] seed = new byte[] { ReturnByte[1], ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 byte[] b = new byte[4];
-                txData[0] = (byte)(0x06);
-                txData[1] = (byte)(0x27);
+                txData[0] = 0x06;
+                txData[1] = 0x27;
                 txData[2] = (byte)(bmode + 1);
                 txData[3] = (b[0]);
                 txData[4] = (b[1]);
@@ -875,7 +872,7 @@ namespace CAN_Center.Class
                 return ResponseError.读取失败;
             }
         }
-        public FilePage GetFilePageHex(string[] ls_line, int isCode)
+        public FilePage GetFilePageHex(string[] ls_line, int mode)
         {
             List<byte> ll = new List<byte>();
             int len = 0;
@@ -886,7 +883,7 @@ namespace CAN_Center.Class
             // callers shown overwrite Address afterwards.
             page.Address = Convert.ToUInt32(ls_line[0].Substring(9, 4) + "0000", 16);
             /// 标定文件
-            if (isCode == 2)
+            if (mode == 2)
             {
                 // Mode 2 takes data from the record after the 8002 extended address up to the 8008
                 // one. Records are joined regardless of their addresses, so gaps vanish, and the
@@ -921,7 +918,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             //   bin
-            else if (isCode == 1)
+            else if (mode == 1)
             {
                 // Mode 1 takes everything from the 8008 segment to the end of file.
                 foreach (string ls in ls_line)
@@ -948,7 +945,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// XLONG_PRM.hex 
-            else if (isCode == 0)
+            else if (mode == 0)
             {
                 // Mode 0 starts at segment 8000, adds each later segment's offset from it (0x10000
                 // for 8001), and stops at the first record whose start address is above 0x13FFF.
@@ -992,7 +989,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// PROG_APP 
-            else if (isCode == 3)
+            else if (mode == 3)
             {
                 // Mode 3 takes everything from segment 8000 and stops at the 8002 segment.
                 int highaddr = 0;
@@ -1029,7 +1026,7 @@ namespace CAN_Center.Class
                 page.Size = (uint)page.Data.Length;
             }
             /// 标签区
-            else if (isCode == 4)
+            else if (mode == 4)
             {
                 // Mode 4 takes everything from segment 8000 to the end of file.
                 foreach (string ls in ls_line)
@@ -1065,7 +1062,6 @@ namespace CAN_Center.Class
             packagegetinto76times = "";
             ErrorCode result = ErrorCode.操作成功;
             double sleepSum = 1.5;
-            ini myini = new ini();
             sleepSum = 1;
             int sleeps30 = 4;
             int sleeps1000 = 10;
@@ -1227,7 +1223,7 @@ namespace CAN_Center.Class
                     // wraps to 0.
                     txData1[3] = (byte)(index + 1);
 
-                    CopyArray(page.Data, txData1, tongIndex, (uint)4);
+                    CopyArray(page.Data, txData1, tongIndex, 4);
                     // A message of 7 bytes or fewer goes out as a single frame: length, 0x36,
                     // counter, data.
                     if (datasize + 2 < 8) txData1 = txData1.Skip(1).ToArray();
@@ -1358,7 +1354,7 @@ namespace CAN_Center.Class
             byte[] txData = new byte[8];
             txData[0] = (0x02);
             txData[1] = (0x11);
-            txData[2] = (byte)type;
+            txData[2] = type;
             txData[3] = (0x00);
             txData[4] = 0x00;
             txData[5] = 0x00;
@@ -1645,7 +1641,7 @@ namespace CAN_Center.Class
             byte[] txData = new byte[8];
             txData[0] = (0x02);
             txData[1] = (0x11);
-            txData[2] = (byte)type;
+            txData[2] = type;
             txData[3] = (0x00);
             txData[4] = 0x00;
             txData[5] = 0x00;
@@ -1669,10 +1665,10 @@ namespace CAN_Center.Class
             // + 1. Any 0x67 reply counts; the echoed subfunction is not compared.
             byte[] txData = new byte[8];
             byte bmode = AccMode;
-            txData[0] = (byte)(0x02);
-            txData[1] = (byte)(0x27);
-            txData[2] = (byte)(bmode);
-            txData[3] = (byte)(0x00);
+            txData[0] = 0x02;
+            txData[1] = 0x27;
+            txData[2] = bmode;
+            txData[3] = 0x00;
             txData[4] = 0x00;
             txData[5] = 0x00;
             txData[6] = 0x00;
@@ -1685,8 +1681,8 @@ namespace CAN_Center.Class
             {
                 byte[] seed = new byte[] { ReturnByte[2], ReturnByte[3], ReturnByte[4], ReturnByte[5] };
                 uint key = GetCBCU3Key(seed, AccMode);
-                txData[0] = (byte)(0x06);
-                txData[1] = (byte)(0x27);
+                txData[0] = 0x06;
+                txData[1] = 0x27;
                 txData[2] = (byte)(bmode + 1);
                 byte[] b = Int32ToByte(key);
                 txData[3] = (b[0]);
@@ -1773,8 +1769,8 @@ namespace CAN_Center.Class
             per = 0;
 
             /// rx：04 71 C0  DE A9 59 9A
-            byte[] txData = new byte[1];   /// 起始地址，4字节
-            byte[] StartAddress = new byte[4]; /// 长度，4字节
+            byte[] StartAddress = new byte[1];   /// 起始地址，4字节
+            byte[] AddressLen = new byte[4]; /// 长度，4字节
             uint alllength = 0;             /// 总长度
             uint ReceiveLen = 0;            /// 接收发送的长度
             byte[] ReturnByte = new byte[8];    /// 返回值判断
@@ -1834,16 +1830,16 @@ namespace CAN_Center.Class
             /// 发送各个文件
             per += 3;
             result = ErrorCode.请求传输;
-            txData = Int32ToByte(FileName.Address);
-            StartAddress = Int32ToByte(FileName.Size);
+            StartAddress = Int32ToByte(FileName.Address);
+            AddressLen = Int32ToByte(FileName.Size);
 
             foreach(FilePage page in fileP)
             {
                 // Every page is requested with FileName's address and size, not the page's own.
-                txData = Int32ToByte(FileName.Address);
-                StartAddress = Int32ToByte(FileName.Size);
+                StartAddress = Int32ToByte(FileName.Address);
+                AddressLen = Int32ToByte(FileName.Size);
                 result = ErrorCode.请求下载;
-                if (CBCU3RequestDownload(txData, StartAddress, out ReturnByte) != ResponseError.成功)
+                if (CBCU3RequestDownload(StartAddress, AddressLen, out ReturnByte) != ResponseError.成功)
                 {
                     result = ErrorCode.请求下载失败;
                     return result;
@@ -1875,7 +1871,7 @@ namespace CAN_Center.Class
                     txData1[0] = ((byte)(0x10 | ((byte)((maxDataLen & 0xFFF) >> 8))));
                     txData1[1] = (byte)((maxDataLen & 255));
                     txData1[2] = ((0x36));
-                    CopyArray(page.Data, txData1, (uint)(i * ls_len), (uint)3);
+                    CopyArray(page.Data, txData1, (uint)(i * ls_len), 3);
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
                     byte[] ReturnByte1 = Main.jiankong.BeginReadSingleFrame(RecvID, 1, chn);
                     // Only a 0x7F reply counts as failure; any other first byte is taken as
@@ -1896,7 +1892,7 @@ namespace CAN_Center.Class
                     txData1[1] = (byte)((PackageLen + 1) & 0xFF);
                     txData1[2] = (0x36);
 
-                    CopyArray(page.Data, txData1, PackageCount * ls_len, (uint)3);
+                    CopyArray(page.Data, txData1, PackageCount * ls_len, 3);
                     // A rest of 6 bytes or fewer goes out as a single frame: length, 0x36, data.
                     if (PackageLen + 1 < 8) txData1 = txData1.Skip(1).ToArray();
                     VCUSendConsecutiveFrame(txData1, sleeps30, sleepSum);
@@ -2044,7 +2040,7 @@ namespace CAN_Center.Class
             byte[] m_bsGet = new byte[Size];
             int nhexAddress = Convert.ToInt32(address.Substring(2), 16);
             int hexAddress = 0;
-            int len64address = nhexAddress + (int)Size;
+            int endAddress = nhexAddress + (int)Size;
             int index = 0;
             int len = 0;                        ///数据长度
             string hexdata = "";
@@ -2062,7 +2058,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 3;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 4), 16);
                         hexdata = LIne.Substring(8, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)
@@ -2076,7 +2072,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 4;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 6), 16);
                         hexdata = LIne.Substring(10, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)
@@ -2090,7 +2086,7 @@ namespace CAN_Center.Class
                         len = Convert.ToInt32(LIne.Substring(2, 2), 16) - 5;
                         hexAddress = Convert.ToInt32(LIne.Substring(4, 8), 16);
                         hexdata = LIne.Substring(12, len * 2);
-                        if (hexAddress >= nhexAddress && hexAddress < len64address)
+                        if (hexAddress >= nhexAddress && hexAddress < endAddress)
                         {
                             index = hexAddress - nhexAddress;
                             for (int i = 0; i < len; i++)

@@ -235,11 +235,6 @@ namespace CAN_Center.Class
         {
             string str = "FC0002343255AAF0F800030121173C";
             byte[] data = ZQWL_Getbyte_ForStr(str);
-            uint Check = 0;
-            for (int i = 0; i < data.Length - 1; i++)
-            {
-                Check += data[i];
-            }
             this.Send(data);
             BeginReadSingleFrame(0xFF);
         }
@@ -330,12 +325,12 @@ namespace CAN_Center.Class
             }
             hardversiondate = ByteoAsiicString(hardbyte);
 
-            byte[] cpubyte = new byte[12];
+            byte[] psnbyte = new byte[12];
             for (int i = 0; i < 12; i++)
             {
-                cpubyte[i] = finaldata[22 + i];
+                psnbyte[i] = finaldata[22 + i];
             }
-            hardversionpsn = ByteoAsiicString( cpubyte);
+            hardversionpsn = ByteoAsiicString( psnbyte);
         }
 
         private void Send(byte[] data)
