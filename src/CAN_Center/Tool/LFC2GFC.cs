@@ -15,7 +15,7 @@ namespace CAN_Center.Tool
         public UpdatErrinfo uperr;//代理
         Hashtable filelist;
         FileStream fileStream;
-        System.Diagnostics.Stopwatch sw01;
+        System.Diagnostics.Stopwatch stopwatch;
 
         private Panel panel1;
         private Button button1;
@@ -162,9 +162,9 @@ namespace CAN_Center.Tool
             {
                 progressBar1.Value = per;
                 lb_pers.Text = per.ToString() + "%";
-                // sw01 is created by the worker before its first update, so it exists whenever a
+                // stopwatch is created by the worker before its first update, so it exists whenever a
                 // percentage arrives.
-                lb_times.Text = sw01.Elapsed.ToString("mm\\:ss");
+                lb_times.Text = stopwatch.Elapsed.ToString("mm\\:ss");
             }
             else
             {
@@ -291,22 +291,22 @@ namespace CAN_Center.Tool
         {
             try
             {
-                int ls = 0;
+                int percent = 0;
                 string id = "";
                 int LengthByte = 0;
                 double allength = 0;
-                double per = 16;//进度条显示数据
-                foreach (DictionaryEntry DictionaryEntry in filelist)
+                double bytesRead = 16;//进度条显示数据
+                foreach (DictionaryEntry entry in filelist)
                 {
-                    FileInfo fileInfo1 = new FileInfo(DictionaryEntry.Value.ToString());
-                    allength += fileInfo1.Length;
+                    FileInfo fileInfo = new FileInfo(entry.Value.ToString());
+                    allength += fileInfo.Length;
                 }
 
-                sw01 = new System.Diagnostics.Stopwatch();
-                sw01.Start();
-                double psTimes = 0;
+                stopwatch = new System.Diagnostics.Stopwatch();
+                stopwatch.Start();
+                double lastReport = 0;
                 int trows = 0;
-                foreach (DictionaryEntry DictionaryEntry in filelist)
+                foreach (DictionaryEntry entry in filelist)
                 {
                     StreamWriter fileStreamWriter = null;
                     try
@@ -314,13 +314,13 @@ namespace CAN_Center.Tool
                         // Every file restarts reading just past its 16-byte header.
                         OfflineIndex = 16;
                         //读取原始文件
-                        FileInfo lsfile = new FileInfo(DictionaryEntry.Value.ToString());
+                        FileInfo lsfile = new FileInfo(entry.Value.ToString());
                         if (lsfile.Extension.ToUpper() == ".ALOG")
                         {
                             // Output goes beside the source file, with its extension changed to .asc.
-                            string assFilePath = Path.ChangeExtension(lsfile.FullName, ".asc");
-                            FileStream fileStreamass = new FileStream(assFilePath, FileMode.Create);
-                            fileStreamWriter = new StreamWriter(fileStreamass, Encoding.Default);
+                            string ascFilePath = Path.ChangeExtension(lsfile.FullName, ".asc");
+                            FileStream ascStream = new FileStream(ascFilePath, FileMode.Create);
+                            fileStreamWriter = new StreamWriter(ascStream, Encoding.Default);
                             fileStreamWriter.AutoFlush = true;
                             // These are the two header lines of the text trace.
                             fileStreamWriter.WriteLine("base hex  timestamps absolute");
@@ -343,29 +343,29 @@ namespace CAN_Center.Tool
                                 OfflineIndex = i;
                                 // Progress counts bytes. The initial 16 stands for one header,
                                 // while allength sums every file. For example, two files of 2616
-                                // bytes each give 5232, and after all 200 records per is 5216,
+                                // bytes each give 5232, and after all 200 records bytesRead is 5216,
                                 // about 99%. The final 100 is sent after the loop.
-                                per += 26;
-                                byte[] content25 = new byte[26];
+                                bytesRead += 26;
+                                byte[] record = new byte[26];
                                 fileStream.Seek(i, SeekOrigin.Begin);
-                                fileStream.Read(content25, 0, 26);
+                                fileStream.Read(record, 0, 26);
                                 // Bytes 6..9 hold the ID least significant byte first. ByteToHex_U
                                 // reverses them, so 00 E9 FE 18 becomes "18FEE900".
-                                id = ByteToHex_U(content25, 6, 4);
+                                id = ByteToHex_U(record, 6, 4);
 
                                 // Bytes 18..21 form the low 32 bits of the timestamp, least
                                 // significant byte first. For example, 40 42 0F 00 gives 1000000,
                                 // which prints as 1.0000.
-                                UInt32 highBytes0 = (UInt32)content25[21] << 24 | (UInt32)content25[20] << 16 | (UInt32)content25[19] << 8 | (UInt32)content25[18];
-                                UInt64 lowBytes0 = (UInt64)((content25[25] << 24) | (content25[24] << 16) | (content25[23] << 8) | (content25[22]));
+                                UInt32 lowWord = (UInt32)record[21] << 24 | (UInt32)record[20] << 16 | (UInt32)record[19] << 8 | (UInt32)record[18];
+                                UInt64 highWord = (UInt64)((record[25] << 24) | (record[24] << 16) | (record[23] << 8) | (record[22]));
                                 // Bytes 22..25 form the high 32 bits. The text output prints
                                 // LStimes / 1,000,000.
-                                LStimes = (Int64)lowBytes0 << 32 | highBytes0;
+                                LStimes = (Int64)highWord << 32 | lowWord;
 
                                 byte[] canData = new byte[8];
                                 for (int nn = 10; nn < 18; nn++)
                                 {
-                                    canData[nn - 10] = content25[nn];
+                                    canData[nn - 10] = record[nn];
                                 }
                                 if (fileStreamWriter != null)
                                 {
@@ -395,7 +395,7 @@ namespace CAN_Center.Tool
                                             // Rows with ID 18FD2200 are not written, but the row
                                             // index still advances.
                                             if (li != "18FD2200")
-                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
+                                                fileStreamWriter.WriteLine("        " + ((LStimes + 1000) / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + record[0] + "  " + li + "x       Rx   d" + " " + 8 + " " + ld);
                                             trows++;
                                             // The companion rows are reused cyclically once the
                                             // recording holds more 18FEF101 records than there are
@@ -408,28 +408,28 @@ namespace CAN_Center.Tool
                                         if (id == "18FD2000") id = "18FD2200";
                                         // Byte 4 equal to zero marks a data frame. Any other value
                                         // is an error frame, looked up by its decimal text.
-                                        if (content25[4] == 0x00)
+                                        if (record[4] == 0x00)
                                         {
                                             // Byte 0 is printed in decimal before the increment.
                                             // The increment changes only the local buffer.
-                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
+                                            fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.0000", new System.Globalization.CultureInfo("en-US")) + " " + record[0]++ +
                                                                     "  " + id + "x       Rx   d" + " " + 8 + " " + datalog);
 
                                         }
                                         else
                                         {
-                                            if (CanErrCode.ContainsKey(content25[4].ToString()))
+                                            if (CanErrCode.ContainsKey(record[4].ToString()))
                                             {
-                                                CANErrCode cCondition = (CANErrCode)CanErrCode[content25[4].ToString()];
+                                                CANErrCode errCode = (CANErrCode)CanErrCode[record[4].ToString()];
 
                                                 // Error lines print the timestamp with five
                                                 // decimals, while data lines use four.
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
-                                                                          "  ErrorFrame\tFlags = 0xfffe   CodeExt = 0x" + cCondition.CodeExt.ToString("X4") + "  Code = 0x" + cCondition.Code.ToString("X2") + "\tID = 0\tDLC = 0\tPosition = 5 \tLength = " + cCondition.len.ToString());
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + record[0]++ +
+                                                                          "  ErrorFrame\tFlags = 0xfffe   CodeExt = 0x" + errCode.CodeExt.ToString("X4") + "  Code = 0x" + errCode.Code.ToString("X2") + "\tID = 0\tDLC = 0\tPosition = 5 \tLength = " + errCode.len.ToString());
                                             }
                                             else
                                             {
-                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + content25[0]++ +
+                                                fileStreamWriter.WriteLine("        " + (LStimes / 1000000.0).ToString("0.00000", new System.Globalization.CultureInfo("en-US")) + " " + record[0]++ +
                                                                           "  ErrorFrame\tFlags = 0xfffe   ");
                                             }
 
@@ -440,13 +440,13 @@ namespace CAN_Center.Tool
                                 }
 
 
-                                ls = (int)((per / allength) * 100);
+                                percent = (int)((bytesRead / allength) * 100);
                                 // Invoke blocks this thread until the UI has handled the update,
                                 // so updates are limited to one every 500 ms.
-                                if (sw01.ElapsedMilliseconds - psTimes > 500)
+                                if (stopwatch.ElapsedMilliseconds - lastReport > 500)
                                 {
-                                    this.Invoke(uperr, ls);
-                                    psTimes = sw01.ElapsedMilliseconds;
+                                    this.Invoke(uperr, percent);
+                                    lastReport = stopwatch.ElapsedMilliseconds;
                                 }
                             }
                             fileStream.Close();
