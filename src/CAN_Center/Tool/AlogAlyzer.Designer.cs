@@ -290,7 +290,7 @@ namespace CAN_Center.Tool
             this.Name = "AlogAlyzer";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "日志文件分析";
-            this.Load += new System.EventHandler(this.Alog2Asc_Load);
+            this.Load += new System.EventHandler(this.AlogAlyzer_Load);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panel3.ResumeLayout(false);

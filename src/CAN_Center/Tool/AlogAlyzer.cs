@@ -79,7 +79,7 @@ namespace CAN_Center.Tool
         /// creates its columns from the table. The column names are shared with LoadFile,
         /// button5_Click and button2_Click.
         /// </summary>
-        private void Alog2Asc_Load(object sender, EventArgs e)
+        private void AlogAlyzer_Load(object sender, EventArgs e)
         {
             DataColumn dc = new DataColumn("文件名");
             lsFileDt.Columns.Add(dc);
@@ -105,7 +105,6 @@ namespace CAN_Center.Tool
             {
                 LoadFile(lss);
             }
-            string lss01 = ini.GetValString("AMTPfileRoot", "saveroot", "", Application.StartupPath + "\\SaveCon.ini");
            
             // Each CANErrCode struct is copied into the Hashtable when added, so reusing ls for
             // the next entry leaves earlier entries unchanged.
@@ -183,9 +182,9 @@ namespace CAN_Center.Tool
                     dr["CANID"] = canid;
                     dr["Name"] = cs.J1939Name;
                     dr["条数"] = cs.Cnts;
-                    double bili = 0, fc = 0, acg = 0;
-                    fc = GetFangCha(CANAlyzeInfo[canid], ref bili, ref acg);
-                    dr["平均周期"] = acg.ToString("0.00");
+                    double bili = 0, fc = 0, avg = 0;
+                    fc = GetFangCha(CANAlyzeInfo[canid], ref bili, ref avg);
+                    dr["平均周期"] = avg.ToString("0.00");
                     dr["方差"] = fc.ToString("0.00");
                     dr["离散比值"] = bili.ToString("0.00");
                     dt.Rows.Add(dr);
@@ -214,7 +213,7 @@ namespace CAN_Center.Tool
                 valls += ds * (int)Data[ds];
                 lscnts += ((int)Data[ds]);
             }
-            if (lscnts > 0) xsum = (double)valls / lscnts;
+            if (lscnts > 0) xsum = valls / lscnts;
             else
                 return 0;
             valls = 0;
@@ -226,7 +225,7 @@ namespace CAN_Center.Tool
             {
                 asum = Math.Sqrt(valls / lscnts);
             }
-            if (xsum > 0) bili = (double)asum / xsum * 100;
+            if (xsum > 0) bili = asum / xsum * 100;
             else bili = 0;
             avg = xsum;
             return asum;
@@ -254,13 +253,13 @@ namespace CAN_Center.Tool
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
             // ShowPer.
-            th = new Thread(ReadDataFromAlog2Asc);
+            th = new Thread(ReadDataFromLogs);
             th.Start();
             button2.Enabled = false;
         }
         long LStimes = 0;
         //后台线程读取ALOG/ASC文件并统计周期
-        private void ReadDataFromAlog2Asc()
+        private void ReadDataFromLogs()
         {
             try
             {
@@ -378,11 +377,9 @@ namespace CAN_Center.Tool
                         }
                         else if (fileinfo.Extension.ToUpper() == ".ASC")
                         {
-                            double lbaseTime = 0;
                             sw = new StreamReader(fileinfo.FullName);
                             // The first ASC line is read and discarded before the loop.
                             string lscccs = sw.ReadLine();
-                            int cnt09 = 0;
                             // Reading stops at end of file or when Main.is_reccive is false; this
                             // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
@@ -618,8 +615,7 @@ namespace CAN_Center.Tool
             dt.Columns.Add(dc);
             dc = new DataColumn("占比", System.Type.GetType("System.Double"));
             dt.Columns.Add(dc);
-            DataTable dtall = new DataTable();
-            dtall = dt.Clone();
+            DataTable dtall = dt.Clone();
             string canid = dataGridView22.CurrentRow.Cells["CANID"].Value.ToString();
             if (CANAlyzeInfo.ContainsKey(canid))
             {
@@ -648,10 +644,9 @@ namespace CAN_Center.Tool
                     dtall.Rows.Add(drall);
                 }
 
-                DataTable newdt = dt.Copy();
                 DataView dvIndex = dt.DefaultView;
                 dvIndex.Sort = "周期 asc";
-                newdt = dvIndex.ToTable();
+                DataTable newdt = dvIndex.ToTable();
                 chart1.DataSource = newdt;
                 chart1.Invalidate();
 
