@@ -31,7 +31,7 @@ namespace CAN_Center.Tool
         DataTable lsFileDt = new DataTable();
         int OfflineIndex = 16;
         bool is_reccive = true; 
-        Stopwatch sw01;
+        Stopwatch stopwatch;
         private void button1_Click(object sender, EventArgs e)
         {
             //浏览文件夹
@@ -149,7 +149,7 @@ namespace CAN_Center.Tool
             {
                 progressBar1.Value = per;
                 lb_pers.Text = per.ToString() + "%";
-                lb_times.Text = sw01.Elapsed.ToString("mm\\:ss");
+                lb_times.Text = stopwatch.Elapsed.ToString("mm\\:ss");
             }
 
         }
@@ -266,20 +266,20 @@ namespace CAN_Center.Tool
                 int bili = 0;
                 string id = "";
                 int lscnts = 0;
-                double pers = 0;
+                double totalBytes = 0;
                 double offsetIndex = 16;
 
                 foreach (DictionaryEntry dr in filelist)
                 {
                     FileInfo fileinfo = new FileInfo(dr.Value.ToString());
-                    pers += fileinfo.Length;
+                    totalBytes += fileinfo.Length;
                 }
-                sw01 = new Stopwatch();
-                sw01.Start();
-                double lsi = 0;
+                stopwatch = new Stopwatch();
+                stopwatch.Start();
+                double lastReport = 0;
                 foreach (DictionaryEntry dr in filelist)
                 {
-                    StreamReader sw = null;
+                    StreamReader reader = null;
                     try
                     {
                         OfflineIndex = 16;
@@ -290,27 +290,27 @@ namespace CAN_Center.Tool
                             // ALOG files are read as fixed 26-byte records, starting at byte
                             // offset 16. A last record shorter than 26 bytes is still read, and
                             // its missing bytes stay zero.
-                            for (int lss = OfflineIndex; lss < fileinfo.Length; lss += 26)
+                            for (int offset = OfflineIndex; offset < fileinfo.Length; offset += 26)
                             {
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
                                     return;
                                 }
-                                OfflineIndex = lss;
+                                OfflineIndex = offset;
                                 offsetIndex += 26;
-                                byte[] lbyte = new byte[26];
-                                fileStream.Seek(lss, SeekOrigin.Begin);
-                                fileStream.Read(lbyte, 0, 26);
+                                byte[] record = new byte[26];
+                                fileStream.Seek(offset, SeekOrigin.Begin);
+                                fileStream.Read(record, 0, 26);
                                 // Bytes 6 to 9 hold the ID. ByteToHex_U reverses them, so the key
                                 // is an 8-digit hex string.
-                                id = ByteToHex_U(lbyte, 6, 4);
+                                id = ByteToHex_U(record, 6, 4);
                                 // Each ALOG record holds a 64-bit little-endian timestamp in bytes
                                 // 18 to 25. Bytes 18..21 form the low word and bytes 22..25 the
                                 // high word, and the two are joined two lines below.
-                                uint lt01 = (uint)(lbyte[21] << 24 | lbyte[20] << 16 | lbyte[19] << 8 | lbyte[18]);
-                                ulong  lt02 = (uint)(lbyte[25] << 24 | lbyte[24] << 16 | lbyte[23] << 8 | lbyte[22]);
-                                LStimes = ((long)lt02 << 32 | lt01);
+                                uint lowWord = (uint)(record[21] << 24 | record[20] << 16 | record[19] << 8 | record[18]);
+                                ulong  highWord = (uint)(record[25] << 24 | record[24] << 16 | record[23] << 8 | record[22]);
+                                LStimes = ((long)highWord << 32 | lowWord);
                                 if (CanDataArry.ContainsKey(id))
                                 {
                                     CANIDS cs = CanDataArry[id];
@@ -318,9 +318,9 @@ namespace CAN_Center.Tool
                                     // rounded to a whole number. For stamps 5,000,000 and
                                     // 5,010,000 it is 10. It is also the Hashtable key, so
                                     // intervals that round to the same value share one bin.
-                                    double lss01 = Math.Round((double)(LStimes - cs.TimeStamp) / 1000, 0);
+                                    double interval = Math.Round((double)(LStimes - cs.TimeStamp) / 1000, 0);
                                     cs = CanDataArry[id];
-                                    cs.tTime = lss01;
+                                    cs.tTime = interval;
                                     cs.TimeStamp = LStimes;
                                     cs.chn = 1;
                                     cs.TxRx = "Rx";
@@ -329,19 +329,19 @@ namespace CAN_Center.Tool
                                     if (CANAlyzeInfo.ContainsKey(id))
                                     {
                                         Hashtable htls = CANAlyzeInfo[id];
-                                        if (htls.ContainsKey(lss01))
+                                        if (htls.ContainsKey(interval))
                                         {
-                                            htls[lss01] = (int)htls[lss01] + 1;
+                                            htls[interval] = (int)htls[interval] + 1;
                                         }
                                         else
                                         {
-                                            htls.Add(lss01, 1);
+                                            htls.Add(interval, 1);
                                         }
                                     }
                                     else
                                     {
                                         Hashtable htt = new Hashtable();
-                                        htt.Add(lss01, 1);
+                                        htt.Add(interval, 1);
                                         CANAlyzeInfo.TryAdd(id, htt);
                                     }
                                 }
@@ -362,34 +362,34 @@ namespace CAN_Center.Tool
                                 }
 
                                 // offsetIndex grows by 26 for each ALOG record across all files,
-                                // while pers is the byte total of every listed file. bili is
+                                // while totalBytes is the byte total of every listed file. bili is
                                 // therefore a running percentage of the whole batch.
-                                bili = (int)(offsetIndex / pers * 100);
+                                bili = (int)(offsetIndex / totalBytes * 100);
                                 // The UI is updated at most every 500 ms. Invoke runs ShowPer on
                                 // the UI thread and blocks this worker until it returns.
-                                if (sw01.ElapsedMilliseconds - lsi > 500)
+                                if (stopwatch.ElapsedMilliseconds - lastReport > 500)
                                 {
                                     Invoke(uperr, new object[] { bili });
-                                    lsi = sw01.ElapsedMilliseconds;
+                                    lastReport = stopwatch.ElapsedMilliseconds;
                                 }
                             }
                             fileStream.Close();
                         }
                         else if (fileinfo.Extension.ToUpper() == ".ASC")
                         {
-                            sw = new StreamReader(fileinfo.FullName);
+                            reader = new StreamReader(fileinfo.FullName);
                             // The first ASC line is read and discarded before the loop.
-                            string lscccs = sw.ReadLine();
+                            string lscccs = reader.ReadLine();
                             // Reading stops at end of file or when Main.is_reccive is false; this
                             // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
                             {
                                 if (!is_reccive)
                                 {
-                                    sw.Close();
+                                    reader.Close();
                                     return;
                                 }
-                                lscccs = sw.ReadLine();
+                                lscccs = reader.ReadLine();
                                 if (lscccs == null)
                                 {
                                     break;
@@ -504,13 +504,13 @@ namespace CAN_Center.Tool
                                     }
                                 }
                             }
-                            sw.Close();
+                            reader.Close();
                         }                        
                     }
                     catch (Exception ex)
                     {
                         // The file being read is closed on the error path too.
-                        if (sw != null) sw.Close();
+                        if (reader != null) reader.Close();
                         if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         Invoke(uperr, new object[] { -1 });
