@@ -265,7 +265,7 @@ namespace CAN_Center.Tool
             {
                 int bili = 0;
                 string id = "";
-                int lscnts = 0;
+                int dlc = 0;
                 double totalBytes = 0;
                 double offsetIndex = 16;
 
@@ -379,7 +379,7 @@ namespace CAN_Center.Tool
                         {
                             reader = new StreamReader(fileinfo.FullName);
                             // The first ASC line is read and discarded before the loop.
-                            string lscccs = reader.ReadLine();
+                            string line = reader.ReadLine();
                             // Reading stops at end of file or when Main.is_reccive is false; this
                             // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
@@ -389,43 +389,43 @@ namespace CAN_Center.Tool
                                     reader.Close();
                                     return;
                                 }
-                                lscccs = reader.ReadLine();
-                                if (lscccs == null)
+                                line = reader.ReadLine();
+                                if (line == null)
                                 {
                                     break;
                                 }
                                 // Lines containing "ErrorFrame" are skipped.
-                                if (lscccs.Contains("ErrorFrame"))
+                                if (line.Contains("ErrorFrame"))
                                 {
                                 }
                                 else
                                 {
-                                    // lccs has its spaces removed and is used only for the length
-                                    // and keyword test. lsacc splits the original line so the
+                                    // compact has its spaces removed and is used only for the length
+                                    // and keyword test. parts splits the original line so the
                                     // fields stay separate.
-                                    string lccs = lscccs.Replace(" ", "");
-                                    string[] lsacc = lscccs.Split(' ');
+                                    string compact = line.Replace(" ", "");
+                                    string[] parts = line.Split(' ');
                                     // A line whose compacted text is longer than 40 characters is
                                     // skipped unless it contains "Length" or "BitCount".
-                                    if (!lccs.Contains("Length") && !lccs.Contains("BitCount")
-                                        && lccs.Length > 40)
+                                    if (!compact.Contains("Length") && !compact.Contains("BitCount")
+                                        && compact.Length > 40)
                                     {
                                         continue;
                                     }
-                                    string[] lss01 = new string[14];
-                                    int lss02 = 0;
-                                    foreach (string sss in lsacc)
+                                    string[] fields = new string[14];
+                                    int count = 0;
+                                    foreach (string part in parts)
                                     {
-                                        if (sss.Trim() != "")
+                                        if (part.Trim() != "")
                                         {
-                                            lss01[lss02] = sss.Trim(); lss02++;
+                                            fields[count] = part.Trim(); count++;
                                         }
-                                        if (lss02 >= 14) break;
+                                        if (count >= 14) break;
                                     }
                                     // Only lines with at least 14 non-empty fields are parsed, and
                                     // fields past the 14th are ignored.
-                                    if (lss02 != 14) continue;
-                                    if (lss01[2] == "Statistic:")
+                                    if (count != 14) continue;
+                                    if (fields[2] == "Statistic:")
                                     {
                                         continue;
                                     }
@@ -433,58 +433,58 @@ namespace CAN_Center.Tool
                                     // Field 5 is the data length. Data fields 6 to 13 past that
                                     // length are filled with "FF". If the field is not a number,
                                     // Parse throws, and the file ends in the per-file catch.
-                                    lscnts = int.Parse(lss01[5]);
-                                    if (lscnts < 8)
+                                    dlc = int.Parse(fields[5]);
+                                    if (dlc < 8)
                                     {
-                                        for (int i = lscnts; i < 8; i++)
+                                        for (int i = dlc; i < 8; i++)
                                         {
-                                            lss01[6 + i] = "FF";
+                                            fields[6 + i] = "FF";
                                         }
                                     }
                                     // Field 0 is the time in seconds with a decimal point, and
                                     // multiplying by 1000 gives milliseconds.
-                                    double ddlt = double.Parse(lss01[0], new System.Globalization.CultureInfo("en-US"))*1000;
+                                    double timeMs = double.Parse(fields[0], new System.Globalization.CultureInfo("en-US"))*1000;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
-                                        id = lss01[2].Replace("x", "");
+                                        id = fields[2].Replace("x", "");
                                         if (CanDataArry.ContainsKey(id))
                                         {
                                             CANIDS cs = CanDataArry[id];
                                             // The interval is in whole milliseconds, so 0.1234 s
                                             // and 0.1334 s give 10.
-                                            double lss02s = Math.Round(ddlt - cs.TimeStamp / 1000.0, 0);
+                                            double interval = Math.Round(timeMs - cs.TimeStamp / 1000.0, 0);
                                             cs = CanDataArry[id];
-                                            cs.tTime = lss02s;
-                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
+                                            cs.tTime = interval;
+                                            cs.TimeStamp = (long)Math.Round(timeMs * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts++;
-                                            cs.avg = ddlt / cs.Cnts;
+                                            cs.avg = timeMs / cs.Cnts;
                                             CanDataArry[id] = cs;
                                             // Only intervals under 10000 ms are binned, and new
                                             // bins are created only for positive intervals. ASC
                                             // histograms therefore hold keys from 1 to 9999.
-                                            if (lss02s < 10000)
+                                            if (interval < 10000)
                                             {
                                                 if (CANAlyzeInfo.ContainsKey(id))
                                                 {
                                                     Hashtable htls = CANAlyzeInfo[id];
-                                                    if (htls.ContainsKey(lss02s))
+                                                    if (htls.ContainsKey(interval))
                                                     {
-                                                        htls[lss02s] = (int)htls[lss02s] + 1;
+                                                        htls[interval] = (int)htls[interval] + 1;
                                                     }
                                                     else
                                                     {
-                                                        if(lss02s>0)
-                                                        htls.Add(lss02s, 1);
+                                                        if(interval>0)
+                                                        htls.Add(interval, 1);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    if (lss02s > 0)
+                                                    if (interval > 0)
                                                     {
                                                         Hashtable htt = new Hashtable();
-                                                        htt.Add(lss02s, 1);
+                                                        htt.Add(interval, 1);
                                                         CANAlyzeInfo.TryAdd(id, htt);
                                                     }
                                                 }
@@ -494,7 +494,7 @@ namespace CAN_Center.Tool
                                         {
                                             CANIDS cs = new CANIDS();
                                             cs.tTime =0;
-                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
+                                            cs.TimeStamp = (long)Math.Round(timeMs * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts = 1;
