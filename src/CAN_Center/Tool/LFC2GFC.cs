@@ -222,7 +222,7 @@ namespace CAN_Center.Tool
             string buffer1 = sread1.ReadLine();
             int LengthByte = 0;
 
-            string ss1 = "";
+            string id = "";
 
             while (Main.is_reccive)
             {
@@ -240,47 +240,47 @@ namespace CAN_Center.Tool
                 // After spaces are removed, lines longer than 40 characters are skipped unless
                 // they contain Length or BitCount.
                 if (!buffer2.Contains("Length") && !buffer2.Contains("BitCount") && buffer2.Length > 40) continue;
-                string[] ss2 = new string[14];
-                int ss0 = 0;
+                string[] fields = new string[14];
+                int count = 0;
                 foreach (string item in lx)
                 {
                     if (item.Trim() != "")
                     {
-                        ss2[ss0] = item.Trim();
-                        ss0++;
+                        fields[count] = item.Trim();
+                        count++;
                     }
-                    if (ss0 >= 14) break;
+                    if (count >= 14) break;
                 }
 
                 // Only lines with at least 14 tokens are kept. Token 2 is the ID, 5 is the DLC and
                 // 6..13 are data bytes.
-                if (ss0 != 14) continue;
-                if (ss2[2] == "Statistic:") continue;
+                if (count != 14) continue;
+                if (fields[2] == "Statistic:") continue;
 
                 // A non-numeric DLC token throws out of this method to the click handler.
-                LengthByte = int.Parse(ss2[5]);
+                LengthByte = int.Parse(fields[5]);
                 // Bytes beyond the DLC are filled with FF. For example, a DLC of 3 sets tokens
                 // 9..13 to FF.
                 if (LengthByte < 8)
                 {
                     for (int l = LengthByte; l < 8; l++)
                     {
-                        ss2[6 + l] = "FF";
+                        fields[6 + l] = "FF";
                     }
                 }
 
                 // The trailing "x" of the ID token is removed so it matches the IDs built from the
                 // recording.
-                ss1 = ss2[2].Replace("x", "");
+                id = fields[2].Replace("x", "");
                 {
 
                     DataRow drnew1 = TwDts.NewRow();
 
-                    drnew1["ID"] = ss1;
-                    if (ss1 == "1CFFC100")
-                        drnew1["Data"] = ss2[6] + " " + ss2[7] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
+                    drnew1["ID"] = id;
+                    if (id == "1CFFC100")
+                        drnew1["Data"] = fields[6] + " " + fields[7] + " " + fields[8] + " " + fields[9] + " " + fields[10] + " " + fields[11] + " " + fields[12] + " " + fields[13];
                     else
-                        drnew1["Data"] = ss2[6] + " " + ss2[7] + " " + ss2[8] + " " + ss2[9] + " " + ss2[10] + " " + ss2[11] + " " + ss2[12] + " " + ss2[13];
+                        drnew1["Data"] = fields[6] + " " + fields[7] + " " + fields[8] + " " + fields[9] + " " + fields[10] + " " + fields[11] + " " + fields[12] + " " + fields[13];
                     TwDts.Rows.Add(drnew1);
                 }
             }
@@ -471,37 +471,37 @@ namespace CAN_Center.Tool
                                 string buffer1 = buffer.Replace(" ", "");
                                 string[] lx = buffer.Split(' ');
                                 if (!buffer1.Contains("Length") && !buffer1.Contains("BitCount") && buffer1.Length > 40) continue;
-                                string[] ss1 = new string[14];
-                                int ss0 = 0;
+                                string[] fields = new string[14];
+                                int count = 0;
                                 foreach (string item in lx)
                                 {
                                     if (item.Trim() != "")
                                     {
-                                        ss1[ss0] = item.Trim();
-                                        ss0++;
+                                        fields[count] = item.Trim();
+                                        count++;
                                     }
-                                    if (ss0 >= 14) break;
+                                    if (count >= 14) break;
                                 }
 
-                                if (ss0 != 14) continue;
-                                if (ss1[2] == "Statistic:") continue;
+                                if (count != 14) continue;
+                                if (fields[2] == "Statistic:") continue;
 
-                                LengthByte = int.Parse(ss1[5]);
+                                LengthByte = int.Parse(fields[5]);
                                 if (LengthByte < 8)
                                 {
                                     for (int l = LengthByte; l < 8; l++)
                                     {
-                                        ss1[6 + l] = "FF";
+                                        fields[6 + l] = "FF";
                                     }
                                 }
 
-                                double ctimestar = double.Parse(ss1[0], new System.Globalization.CultureInfo("en-US"));
+                                double ctimestar = double.Parse(fields[0], new System.Globalization.CultureInfo("en-US"));
                                 if (ccTimeStar == 0)
                                 {
                                     ccTimeStar = ctimestar; continue;
                                 }
 
-                                id = ss1[2].Replace("x", "");
+                                id = fields[2].Replace("x", "");
                             }
 
                         }
