@@ -31,7 +31,7 @@ namespace CAN_Center.Tool
         DataTable lsFileDt = new DataTable();
         int OfflineIndex = 16;
         bool is_reccive = true; 
-        Stopwatch sw01;
+        Stopwatch stopwatch;
         private void button1_Click(object sender, EventArgs e)
         {
             //浏览文件夹
@@ -79,7 +79,7 @@ namespace CAN_Center.Tool
         /// creates its columns from the table. The column names are shared with LoadFile,
         /// button5_Click and button2_Click.
         /// </summary>
-        private void Alog2Asc_Load(object sender, EventArgs e)
+        private void AlogAlyzer_Load(object sender, EventArgs e)
         {
             DataColumn dc = new DataColumn("文件名");
             lsFileDt.Columns.Add(dc);
@@ -105,7 +105,6 @@ namespace CAN_Center.Tool
             {
                 LoadFile(lss);
             }
-            string lss01 = ini.GetValString("AMTPfileRoot", "saveroot", "", Application.StartupPath + "\\SaveCon.ini");
            
             // Each CANErrCode struct is copied into the Hashtable when added, so reusing ls for
             // the next entry leaves earlier entries unchanged.
@@ -150,7 +149,7 @@ namespace CAN_Center.Tool
             {
                 progressBar1.Value = per;
                 lb_pers.Text = per.ToString() + "%";
-                lb_times.Text = sw01.Elapsed.ToString("mm\\:ss");
+                lb_times.Text = stopwatch.Elapsed.ToString("mm\\:ss");
             }
 
         }
@@ -183,9 +182,9 @@ namespace CAN_Center.Tool
                     dr["CANID"] = canid;
                     dr["Name"] = cs.J1939Name;
                     dr["条数"] = cs.Cnts;
-                    double bili = 0, fc = 0, acg = 0;
-                    fc = GetFangCha(CANAlyzeInfo[canid], ref bili, ref acg);
-                    dr["平均周期"] = acg.ToString("0.00");
+                    double bili = 0, fc = 0, avg = 0;
+                    fc = GetFangCha(CANAlyzeInfo[canid], ref bili, ref avg);
+                    dr["平均周期"] = avg.ToString("0.00");
                     dr["方差"] = fc.ToString("0.00");
                     dr["离散比值"] = bili.ToString("0.00");
                     dt.Rows.Add(dr);
@@ -214,7 +213,7 @@ namespace CAN_Center.Tool
                 valls += ds * (int)Data[ds];
                 lscnts += ((int)Data[ds]);
             }
-            if (lscnts > 0) xsum = (double)valls / lscnts;
+            if (lscnts > 0) xsum = valls / lscnts;
             else
                 return 0;
             valls = 0;
@@ -226,7 +225,7 @@ namespace CAN_Center.Tool
             {
                 asum = Math.Sqrt(valls / lscnts);
             }
-            if (xsum > 0) bili = (double)asum / xsum * 100;
+            if (xsum > 0) bili = asum / xsum * 100;
             else bili = 0;
             avg = xsum;
             return asum;
@@ -254,33 +253,33 @@ namespace CAN_Center.Tool
             Thread th;
             // Reading runs on its own thread, and all control updates go through Invoke into
             // ShowPer.
-            th = new Thread(ReadDataFromAlog2Asc);
+            th = new Thread(ReadDataFromLogs);
             th.Start();
             button2.Enabled = false;
         }
         long LStimes = 0;
         //后台线程读取ALOG/ASC文件并统计周期
-        private void ReadDataFromAlog2Asc()
+        private void ReadDataFromLogs()
         {
             try
             {
                 int bili = 0;
                 string id = "";
-                int lscnts = 0;
-                double pers = 0;
+                int dlc = 0;
+                double totalBytes = 0;
                 double offsetIndex = 16;
 
                 foreach (DictionaryEntry dr in filelist)
                 {
                     FileInfo fileinfo = new FileInfo(dr.Value.ToString());
-                    pers += fileinfo.Length;
+                    totalBytes += fileinfo.Length;
                 }
-                sw01 = new Stopwatch();
-                sw01.Start();
-                double lsi = 0;
+                stopwatch = new Stopwatch();
+                stopwatch.Start();
+                double lastReport = 0;
                 foreach (DictionaryEntry dr in filelist)
                 {
-                    StreamReader sw = null;
+                    StreamReader reader = null;
                     try
                     {
                         OfflineIndex = 16;
@@ -291,27 +290,27 @@ namespace CAN_Center.Tool
                             // ALOG files are read as fixed 26-byte records, starting at byte
                             // offset 16. A last record shorter than 26 bytes is still read, and
                             // its missing bytes stay zero.
-                            for (int lss = OfflineIndex; lss < fileinfo.Length; lss += 26)
+                            for (int offset = OfflineIndex; offset < fileinfo.Length; offset += 26)
                             {
                                 if (!is_reccive)
                                 {
                                     fileStream.Close();
                                     return;
                                 }
-                                OfflineIndex = lss;
+                                OfflineIndex = offset;
                                 offsetIndex += 26;
-                                byte[] lbyte = new byte[26];
-                                fileStream.Seek(lss, SeekOrigin.Begin);
-                                fileStream.Read(lbyte, 0, 26);
+                                byte[] record = new byte[26];
+                                fileStream.Seek(offset, SeekOrigin.Begin);
+                                fileStream.Read(record, 0, 26);
                                 // Bytes 6 to 9 hold the ID. ByteToHex_U reverses them, so the key
                                 // is an 8-digit hex string.
-                                id = ByteToHex_U(lbyte, 6, 4);
+                                id = ByteToHex_U(record, 6, 4);
                                 // Each ALOG record holds a 64-bit little-endian timestamp in bytes
                                 // 18 to 25. Bytes 18..21 form the low word and bytes 22..25 the
                                 // high word, and the two are joined two lines below.
-                                uint lt01 = (uint)(lbyte[21] << 24 | lbyte[20] << 16 | lbyte[19] << 8 | lbyte[18]);
-                                ulong  lt02 = (uint)(lbyte[25] << 24 | lbyte[24] << 16 | lbyte[23] << 8 | lbyte[22]);
-                                LStimes = ((long)lt02 << 32 | lt01);
+                                uint lowWord = (uint)(record[21] << 24 | record[20] << 16 | record[19] << 8 | record[18]);
+                                ulong  highWord = (uint)(record[25] << 24 | record[24] << 16 | record[23] << 8 | record[22]);
+                                LStimes = ((long)highWord << 32 | lowWord);
                                 if (CanDataArry.ContainsKey(id))
                                 {
                                     CANIDS cs = CanDataArry[id];
@@ -319,9 +318,9 @@ namespace CAN_Center.Tool
                                     // rounded to a whole number. For stamps 5,000,000 and
                                     // 5,010,000 it is 10. It is also the Hashtable key, so
                                     // intervals that round to the same value share one bin.
-                                    double lss01 = Math.Round((double)(LStimes - cs.TimeStamp) / 1000, 0);
+                                    double interval = Math.Round((double)(LStimes - cs.TimeStamp) / 1000, 0);
                                     cs = CanDataArry[id];
-                                    cs.tTime = lss01;
+                                    cs.tTime = interval;
                                     cs.TimeStamp = LStimes;
                                     cs.chn = 1;
                                     cs.TxRx = "Rx";
@@ -330,19 +329,19 @@ namespace CAN_Center.Tool
                                     if (CANAlyzeInfo.ContainsKey(id))
                                     {
                                         Hashtable htls = CANAlyzeInfo[id];
-                                        if (htls.ContainsKey(lss01))
+                                        if (htls.ContainsKey(interval))
                                         {
-                                            htls[lss01] = (int)htls[lss01] + 1;
+                                            htls[interval] = (int)htls[interval] + 1;
                                         }
                                         else
                                         {
-                                            htls.Add(lss01, 1);
+                                            htls.Add(interval, 1);
                                         }
                                     }
                                     else
                                     {
                                         Hashtable htt = new Hashtable();
-                                        htt.Add(lss01, 1);
+                                        htt.Add(interval, 1);
                                         CANAlyzeInfo.TryAdd(id, htt);
                                     }
                                 }
@@ -363,72 +362,70 @@ namespace CAN_Center.Tool
                                 }
 
                                 // offsetIndex grows by 26 for each ALOG record across all files,
-                                // while pers is the byte total of every listed file. bili is
+                                // while totalBytes is the byte total of every listed file. bili is
                                 // therefore a running percentage of the whole batch.
-                                bili = (int)(offsetIndex / pers * 100);
+                                bili = (int)(offsetIndex / totalBytes * 100);
                                 // The UI is updated at most every 500 ms. Invoke runs ShowPer on
                                 // the UI thread and blocks this worker until it returns.
-                                if (sw01.ElapsedMilliseconds - lsi > 500)
+                                if (stopwatch.ElapsedMilliseconds - lastReport > 500)
                                 {
                                     Invoke(uperr, new object[] { bili });
-                                    lsi = sw01.ElapsedMilliseconds;
+                                    lastReport = stopwatch.ElapsedMilliseconds;
                                 }
                             }
                             fileStream.Close();
                         }
                         else if (fileinfo.Extension.ToUpper() == ".ASC")
                         {
-                            double lbaseTime = 0;
-                            sw = new StreamReader(fileinfo.FullName);
+                            reader = new StreamReader(fileinfo.FullName);
                             // The first ASC line is read and discarded before the loop.
-                            string lscccs = sw.ReadLine();
-                            int cnt09 = 0;
+                            string line = reader.ReadLine();
                             // Reading stops at end of file or when Main.is_reccive is false; this
                             // form's is_reccive false (the window closing) ends the whole analysis.
                             while (CAN_Center.Main.is_reccive)
                             {
                                 if (!is_reccive)
                                 {
-                                    sw.Close();
+                                    reader.Close();
                                     return;
                                 }
-                                lscccs = sw.ReadLine();
-                                if (lscccs == null)
+                                line = reader.ReadLine();
+                                if (line == null)
                                 {
                                     break;
                                 }
                                 // Lines containing "ErrorFrame" are skipped.
-                                if (lscccs.Contains("ErrorFrame"))
+                                if (line.Contains("ErrorFrame"))
                                 {
                                 }
                                 else
                                 {
-                                    // lccs has its spaces removed and is used only for the length
-                                    // and keyword test. lsacc splits the original line so the
+                                    // compact has its spaces removed and is used only for the length
+                                    // and keyword test. parts splits the original line so the
                                     // fields stay separate.
-                                    string lccs = lscccs.Replace(" ", "");
-                                    string[] lsacc = lscccs.Split(' ');
+                                    string compact = line.Replace(" ", "");
+                                    string[] parts = line.Split(' ');
                                     // A line whose compacted text is longer than 40 characters is
                                     // skipped unless it contains "Length" or "BitCount".
-                                    if (!lccs.Contains("Length") && !lccs.Contains("BitCount")
-                                        && lccs.Length > 40)
+                                    if (!compact.Contains("Length") && !compact.Contains("BitCount")
+                                        && compact.Length > 40)
                                     {
                                         continue;
                                     }
-                                    string[] lss01 = new string[14];
-                                    int lss02 = 0;
-                                    foreach (string sss in lsacc)
+                                    string[] fields = new string[14];
+                                    int count = 0;
+                                    foreach (string part in parts)
                                     {
-                                        if (sss.Trim() != "")
+                                        if (part.Trim() != "")
                                         {
-                                            lss01[lss02] = sss.Trim(); lss02++;
+                                            fields[count] = part.Trim(); count++;
                                         }
-                                        if (lss02 >= 14) break;
+                                        if (count >= 14) break;
                                     }
                                     // Only lines with at least 14 non-empty fields are parsed, and
                                     // fields past the 14th are ignored.
-                                    if (lss02 != 14) continue;
-                                    if (lss01[2] == "Statistic:")
+                                    if (count != 14) continue;
+                                    if (fields[2] == "Statistic:")
                                     {
                                         continue;
                                     }
@@ -436,58 +433,58 @@ namespace CAN_Center.Tool
                                     // Field 5 is the data length. Data fields 6 to 13 past that
                                     // length are filled with "FF". If the field is not a number,
                                     // Parse throws, and the file ends in the per-file catch.
-                                    lscnts = int.Parse(lss01[5]);
-                                    if (lscnts < 8)
+                                    dlc = int.Parse(fields[5]);
+                                    if (dlc < 8)
                                     {
-                                        for (int i = lscnts; i < 8; i++)
+                                        for (int i = dlc; i < 8; i++)
                                         {
-                                            lss01[6 + i] = "FF";
+                                            fields[6 + i] = "FF";
                                         }
                                     }
                                     // Field 0 is the time in seconds with a decimal point, and
                                     // multiplying by 1000 gives milliseconds.
-                                    double ddlt = double.Parse(lss01[0], new System.Globalization.CultureInfo("en-US"))*1000;
+                                    double timeMs = double.Parse(fields[0], new System.Globalization.CultureInfo("en-US"))*1000;
                                     {
                                         // Removing every "x" turns a token such as 1A2x into 1A2.
-                                        id = lss01[2].Replace("x", "");
+                                        id = fields[2].Replace("x", "");
                                         if (CanDataArry.ContainsKey(id))
                                         {
                                             CANIDS cs = CanDataArry[id];
                                             // The interval is in whole milliseconds, so 0.1234 s
                                             // and 0.1334 s give 10.
-                                            double lss02s = Math.Round(ddlt - cs.TimeStamp / 1000.0, 0);
+                                            double interval = Math.Round(timeMs - cs.TimeStamp / 1000.0, 0);
                                             cs = CanDataArry[id];
-                                            cs.tTime = lss02s;
-                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
+                                            cs.tTime = interval;
+                                            cs.TimeStamp = (long)Math.Round(timeMs * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts++;
-                                            cs.avg = ddlt / cs.Cnts;
+                                            cs.avg = timeMs / cs.Cnts;
                                             CanDataArry[id] = cs;
                                             // Only intervals under 10000 ms are binned, and new
                                             // bins are created only for positive intervals. ASC
                                             // histograms therefore hold keys from 1 to 9999.
-                                            if (lss02s < 10000)
+                                            if (interval < 10000)
                                             {
                                                 if (CANAlyzeInfo.ContainsKey(id))
                                                 {
                                                     Hashtable htls = CANAlyzeInfo[id];
-                                                    if (htls.ContainsKey(lss02s))
+                                                    if (htls.ContainsKey(interval))
                                                     {
-                                                        htls[lss02s] = (int)htls[lss02s] + 1;
+                                                        htls[interval] = (int)htls[interval] + 1;
                                                     }
                                                     else
                                                     {
-                                                        if(lss02s>0)
-                                                        htls.Add(lss02s, 1);
+                                                        if(interval>0)
+                                                        htls.Add(interval, 1);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    if (lss02s > 0)
+                                                    if (interval > 0)
                                                     {
                                                         Hashtable htt = new Hashtable();
-                                                        htt.Add(lss02s, 1);
+                                                        htt.Add(interval, 1);
                                                         CANAlyzeInfo.TryAdd(id, htt);
                                                     }
                                                 }
@@ -497,7 +494,7 @@ namespace CAN_Center.Tool
                                         {
                                             CANIDS cs = new CANIDS();
                                             cs.tTime =0;
-                                            cs.TimeStamp = (long)Math.Round(ddlt * 1000);
+                                            cs.TimeStamp = (long)Math.Round(timeMs * 1000);
                                             cs.chn = 1;
                                             cs.TxRx = "Rx";
                                             cs.Cnts = 1;
@@ -507,13 +504,13 @@ namespace CAN_Center.Tool
                                     }
                                 }
                             }
-                            sw.Close();
+                            reader.Close();
                         }                        
                     }
                     catch (Exception ex)
                     {
                         // The file being read is closed on the error path too.
-                        if (sw != null) sw.Close();
+                        if (reader != null) reader.Close();
                         if (fileStream != null) fileStream.Close();
                         Console.WriteLine("ASC错误0：" + DateTime.Now.ToString("HH:mm:ss fff") + "," + ex.Message);
                         Invoke(uperr, new object[] { -1 });
@@ -618,8 +615,7 @@ namespace CAN_Center.Tool
             dt.Columns.Add(dc);
             dc = new DataColumn("占比", System.Type.GetType("System.Double"));
             dt.Columns.Add(dc);
-            DataTable dtall = new DataTable();
-            dtall = dt.Clone();
+            DataTable dtall = dt.Clone();
             string canid = dataGridView22.CurrentRow.Cells["CANID"].Value.ToString();
             if (CANAlyzeInfo.ContainsKey(canid))
             {
@@ -648,10 +644,9 @@ namespace CAN_Center.Tool
                     dtall.Rows.Add(drall);
                 }
 
-                DataTable newdt = dt.Copy();
                 DataView dvIndex = dt.DefaultView;
                 dvIndex.Sort = "周期 asc";
-                newdt = dvIndex.ToTable();
+                DataTable newdt = dvIndex.ToTable();
                 chart1.DataSource = newdt;
                 chart1.Invalidate();
 
