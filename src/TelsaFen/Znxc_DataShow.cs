@@ -51,7 +51,7 @@ namespace TelsaFen
         private void Znxc_DataShow_Load(object sender, EventArgs e)
         {
             alyzer.ProjectID = ProjectID;
-            alyzer.GetChartDataTabke();
+            alyzer.GetChartDataTable();
             List<string> names = new List<string> { "汇总数据" };
             names.AddRange(Titles.Keys);
             names.AddRange(Distributions);

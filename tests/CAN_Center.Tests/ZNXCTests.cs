@@ -159,7 +159,7 @@ namespace CAN_Center.Tests
             string id = "P" + Guid.NewGuid().ToString("N");
             using (ZNXCAlog d = new ZNXCAlog()) Call(d, "BuildProject", dt, id);
             ZNXCDataAlyzer a = new ZNXCDataAlyzer { ProjectID = id };
-            a.GetChartDataTabke();
+            a.GetChartDataTable();
             Assert.Equal(new[] { "62:0,1,1", "60:1,2,4", "-1:,," },
                 a.HT_Datatable["转速车速"].Rows.Cast<DataRow>().Select(r => r["yy"] + ":" + r["1200"] + "," + r["1250"] + "," + r["合计"]));
             new SQLite().ExecuteSql("drop table " + id, new Hashtable(), "CanData");

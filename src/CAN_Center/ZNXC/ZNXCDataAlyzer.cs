@@ -7,7 +7,7 @@ namespace CAN_Center.ZNXC
 {
     /// <summary>
     /// Builds the chart and summary tables for one project into HT_Datatable. Set ProjectID before
-    /// calling GetChartDataTabke.
+    /// calling GetChartDataTable.
     /// </summary>
     public class ZNXCDataAlyzer
     {
@@ -277,7 +277,7 @@ namespace CAN_Center.ZNXC
         /// <summary>
         /// 生成分析用的图形-数据库版
         /// </summary>
-        public void GetChartDataTabke()
+        public void GetChartDataTable()
         {
             // GetSumData sits outside the try and catches its own errors, so a summary failure
             // does not stop the charts.
@@ -353,8 +353,8 @@ namespace CAN_Center.ZNXC
                 HT_Datatable.TryAdd("燃油车速尿素",sQLite.GetData(sql, "CanData").Tables[0]);
 
                 // "zh-CN" reads table datadc and "en-US" reads datadcen.
-                string znxcinfo = Main.languageType.Substring(0, Main.languageType.IndexOf("-"));
-                string datadc = "datadc" + (znxcinfo == "zh" ? "" : znxcinfo);
+                string lang = Main.languageType.Substring(0, Main.languageType.IndexOf("-"));
+                string datadc = "datadc" + (lang == "zh" ? "" : lang);
                 sql = "select revdatetime ";
                 DataTable dt_dc = sQLite.GetData("select * from "+ datadc).Tables[0];
                 foreach (DataRow dr in dt_dc.Rows)
@@ -378,7 +378,7 @@ namespace CAN_Center.ZNXC
             {
 
                 // A failure stops the remaining steps. Tables already added stay in HT_Datatable.
-                Console.WriteLine("GetChartDataTabke:" + ex.ToString());
+                Console.WriteLine("GetChartDataTable:" + ex.ToString());
             }
 
 
