@@ -400,22 +400,22 @@ namespace TelsaFen.ZNXC
                     JGP.DashPattern = dashValues; 
 
                     // Yi is the margin. The usable width is split into Columns.Count - 1 slots of
-                    // width ziti and the height into Rows.Count slots of height ziti1, each
-                    // rounded to whole pixels. Column i starts at Yi + i * ziti, so slot 0 lies
+                    // width cellWidth and the height into Rows.Count slots of height cellHeight, each
+                    // rounded to whole pixels. Column i starts at Yi + i * cellWidth, so slot 0 lies
                     // left of the grid and holds the row labels. Example: width 840 with 21
                     // columns gives (840 - 80) / 20 = 38 px.
-                    decimal mlx = (decimal)(tw - Yi * 2) / (Data.Columns.Count - 1);
+                    decimal exactCellWidth = (decimal)(tw - Yi * 2) / (Data.Columns.Count - 1);
 
-                    decimal mlx1;
-                    mlx1 = 0;
+                    decimal exactCellHeight;
+                    exactCellHeight = 0;
                     if (Data.Rows.Count > 0)
                     {
-                        mlx1 = (decimal)(th - Yi * 2) / Data.Rows.Count;
+                        exactCellHeight = (decimal)(th - Yi * 2) / Data.Rows.Count;
                     }
                     else
                         return;
-                    int ziti1 = (int)Math.Round(mlx1, 0);
-                    int ziti = (int)Math.Round(mlx, 0);
+                    int cellHeight = (int)Math.Round(exactCellHeight, 0);
+                    int cellWidth = (int)Math.Round(exactCellWidth, 0);
                     int max = 0;
                     
                     // The totals are kept out of the body scale. max covers only body cells, while
@@ -465,9 +465,9 @@ namespace TelsaFen.ZNXC
                             if (Data.Rows[j][i].ToString() != "")
                             {
                                 brs = new SolidBrush(GetColorRed(int.Parse(Data.Rows[j][i].ToString()),max));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
 
-                                Rectangle Tsnt1 = new Rectangle(Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                Rectangle Tsnt1 = new Rectangle(Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                                 // Zero counts are left blank. Empty cells are neither filled nor
                                 // labelled.
                                 if (ShowNum)
@@ -482,7 +482,7 @@ namespace TelsaFen.ZNXC
                             formatTop1.Alignment = StringAlignment.Near;
 
                             brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[Data.Rows.Count - 1][i].ToString()), maxh));
-                            Rectangle R1 = new Rectangle(Yi + i * ziti, Yi + (Data.Rows.Count - 1) * ziti1, ziti, ziti1);
+                            Rectangle R1 = new Rectangle(Yi + i * cellWidth, Yi + (Data.Rows.Count - 1) * cellHeight, cellWidth, cellHeight);
                             gra.FillRectangle(brsxy, R1);
                             gra.DrawString(Data.Rows[Data.Rows.Count - 1][i].ToString(), font, tb, R1, formatTop1);
                         }
@@ -490,7 +490,7 @@ namespace TelsaFen.ZNXC
                         brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[j][Data.Columns.Count -1].ToString()), maxv));
 
                         formatTop1.Alignment = StringAlignment.Far;
-                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * ziti, Yi + j * ziti1, ziti, ziti1);
+                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                         gra.FillRectangle(brsxy, R2);
                         gra.DrawString(Data.Rows[j][Data.Columns.Count - 1].ToString(), font, tb, R2, formatTop1);
                     }
@@ -512,7 +512,7 @@ namespace TelsaFen.ZNXC
                             {
                                 if (dangwei > 5)
                                 {
-                                    Rectangle Ray = new Rectangle(Yi + 7 * ziti, Yi + i * ziti1, ziti, (int)(ziti1 * 1.5));
+                                    Rectangle Ray = new Rectangle(Yi + 7 * cellWidth, Yi + i * cellHeight, cellWidth, (int)(cellHeight * 1.5));
                                     gra.DrawEllipse(JGPHong, Ray);
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
                                     int moneisuxu = 0;
@@ -536,7 +536,7 @@ namespace TelsaFen.ZNXC
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + ziti1, Yi + (Data.Columns.Count - 2) * ziti, Yi + moneisuxu * ziti1);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + moneisuxu * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -560,13 +560,13 @@ namespace TelsaFen.ZNXC
 
                     for (int h = 0; h < Data.Rows.Count + 1; h++)
                     {
-                        gra.DrawLine(JGP, Yi + ziti, Yi + ziti1 * h, Yi + ziti * (Data.Columns.Count), Yi + ziti1 * h);
+                        gra.DrawLine(JGP, Yi + cellWidth, Yi + cellHeight * h, Yi + cellWidth * (Data.Columns.Count), Yi + cellHeight * h);
                     }
 
                     
                     // This red line runs along the bottom of the totals row. Its partner at the
                     // left edge of column 1 is drawn after the headers.
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi + ziti1 * Data.Rows.Count, Yi + ziti * (Data.Columns.Count + 1), Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count, Yi + cellWidth * (Data.Columns.Count + 1), Yi + cellHeight * Data.Rows.Count);
 
 
                     formatTop1.Alignment = StringAlignment.Center;
@@ -574,7 +574,7 @@ namespace TelsaFen.ZNXC
                     for (int h = 1; h < Data.Columns.Count + 2; h++)
                     {
                         // The vertical line at h == Columns.Count is skipped.
-                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + ziti * h, Yi, Yi + ziti * h, Yi + ziti1 * Data.Rows.Count);
+                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + cellWidth * h, Yi, Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count);
                        
                         // Only headers that pass IsNum are labelled, once above the grid and once
                         // under it. A header that passes IsNum but is not an integer, such as
@@ -588,16 +588,16 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
+                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
+                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
+                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
+                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
                                 }
                             }
@@ -611,7 +611,7 @@ namespace TelsaFen.ZNXC
                     }
                     formatTop1.Alignment = StringAlignment.Near;
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi, Yi + ziti, Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count);
 
 
                   
@@ -628,17 +628,17 @@ namespace TelsaFen.ZNXC
                         if (t % 2 == 0)
                         {
 
-                            Rectangle Tsnt1X = new Rectangle(Yi - 5 , Yi + h * ziti1, ziti*2, ziti1);
+                            Rectangle Tsnt1X = new Rectangle(Yi - 5 , Yi + h * cellHeight, cellWidth*2, cellHeight);
                             gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
                         }
                         t++;
                     }
                     formatTop1.Alignment = StringAlignment.Near;
-                    Rectangle R = new Rectangle(0, Yi, Yi, ziti1 * Data.Rows.Count);
+                    Rectangle R = new Rectangle(0, Yi, Yi, cellHeight * Data.Rows.Count);
                     gra.DrawString(YTitle, Tfont, tb, R, formatTop1);
 
                     formatTop1.Alignment = StringAlignment.Near;
-                    R = new Rectangle(Yi, pb.Height - 25, ziti * Data.Columns.Count, 25);
+                    R = new Rectangle(Yi, pb.Height - 25, cellWidth * Data.Columns.Count, 25);
                     gra.DrawString(XTitle, Tfont, tb, R, formatTop1);
 
                     
@@ -687,14 +687,14 @@ namespace TelsaFen.ZNXC
                                 int tejZD = 500;
                                 int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                                 //计算最上面速度和 最下面管位区域，
-                                double tly = (double)((ziti1 * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
+                                double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
                                 // mbjzz is the number of pixels per unit of zhuansu. It maps tejZD
                                 // (500) to the left edge of column 1, and mss, the header of the
-                                // second-to-last column, to the left edge of that column, mlx *
-                                // (Columns.Count - 3) pixels further right. Example: mlx 40, 21
+                                // second-to-last column, to the left edge of that column, exactCellWidth *
+                                // (Columns.Count - 3) pixels further right. Example: exactCellWidth 40, 21
                                 // columns and mss 2100 give 720 / 1600 = 0.45 px, so zhuansu 1300
                                 // lands 360 px right of column 1.
-                                double mbjzz = (double)mlx * (Data.Columns.Count - 3) / ((double)mss - tejZD);
+                                double mbjzz = (double)exactCellWidth * (Data.Columns.Count - 3) / ((double)mss - tejZD);
 
                                 Point Tlsd = new Point(0, 0);//循环点，
                                 Point Tlsd1 = new Point();
@@ -748,12 +748,12 @@ namespace TelsaFen.ZNXC
                                     // level is written at that point. Rows[0] exists because every
                                     // level was taken from a row of the same table.
                                     jinzhi = Convert.ToDouble(dtips.Rows[0]["niuju"].ToString())+ dlz;
-                                    // Y is measured upward from th - Yi - ziti1, and MoCaNiuJu
+                                    // Y is measured upward from th - Yi - cellHeight, and MoCaNiuJu
                                     // (dlz) is added to every niuju before scaling. Example: th
                                     // 700, tly 0.3 and niuju + dlz = 1000 give 700 - 300 - 20 - 40
                                     // = 340.
-                                    jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                    jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                    jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                    jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
                                     gra.DrawString(dtips.TableName, new Font("宋体", 11, FontStyle.Bold), tb, Tlsd1);
@@ -762,8 +762,8 @@ namespace TelsaFen.ZNXC
                                     {
 
                                         jinzhi = Convert.ToDouble(dr["niuju"].ToString())+ dlz;
-                                        jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                        jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                        jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                        jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                         Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                         Tlst.Add(Tlsd1);
 
@@ -858,18 +858,18 @@ namespace TelsaFen.ZNXC
                     // This divides the width by Columns.Count instead of Columns.Count - 1, so the
                     // slots are narrower than in DrawAllChart. mbjzz below spreads over
                     // Columns.Count - 3 slots to match.
-                    decimal mlx = (decimal)(tw - Yi * 2) / (Data.Columns.Count);
+                    decimal exactCellWidth = (decimal)(tw - Yi * 2) / (Data.Columns.Count);
 
-                    decimal mlx1;
-                    mlx1 = 0;
+                    decimal exactCellHeight;
+                    exactCellHeight = 0;
                     if (Data.Rows.Count > 0)
                     {
-                        mlx1 = (decimal)(th - Yi * 2) / Data.Rows.Count;
+                        exactCellHeight = (decimal)(th - Yi * 2) / Data.Rows.Count;
                     }
                     else
                         return;
-                    int ziti1 = (int)Math.Round(mlx1, 0);
-                    int ziti = (int)Math.Round(mlx, 0);
+                    int cellHeight = (int)Math.Round(exactCellHeight, 0);
+                    int cellWidth = (int)Math.Round(exactCellWidth, 0);
                     int max = 0;
 
                     for (int i = 0; i < Data.Rows.Count - 1; i++)
@@ -939,14 +939,14 @@ namespace TelsaFen.ZNXC
                             if (Data.Rows[j][i].ToString() != "")
                             {
                                 brs = new SolidBrush(GetColorRed(int.Parse(Data.Rows[j][i].ToString()), max));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                             }
 
                             formatTop1.Alignment = StringAlignment.Near;
 
 
                             brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[Data.Rows.Count - 1][i].ToString()), maxh));
-                            Rectangle R1 = new Rectangle(Yi + i * ziti, Yi + (Data.Rows.Count - 1) * ziti1, ziti, ziti1);
+                            Rectangle R1 = new Rectangle(Yi + i * cellWidth, Yi + (Data.Rows.Count - 1) * cellHeight, cellWidth, cellHeight);
                             gra.FillRectangle(brsxy, R1);
                             gra.DrawString(Data.Rows[Data.Rows.Count - 1][i].ToString(), font, tb, R1, formatTop1);
                         }
@@ -954,7 +954,7 @@ namespace TelsaFen.ZNXC
                         brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[j][Data.Columns.Count - 1].ToString()), maxv));
 
                         formatTop1.Alignment = StringAlignment.Far;
-                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * ziti, Yi + j * ziti1, ziti, ziti1);
+                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                         gra.FillRectangle(brsxy, R2);
                         gra.DrawString(Data.Rows[j][Data.Columns.Count - 1].ToString(), font, tb, R2, formatTop1);
                     }
@@ -969,7 +969,7 @@ namespace TelsaFen.ZNXC
                             if (Data2.Rows[j][i].ToString() != "")
                             { 
                                 brs = new SolidBrush(GetColorblue(int.Parse(Data2.Rows[j][i].ToString()), maxd));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                             }
                         }
                     }
@@ -986,7 +986,7 @@ namespace TelsaFen.ZNXC
                             {
                                 if (dangwei > 5)
                                 {
-                                    Rectangle Ray = new Rectangle(Yi + 5 * ziti, Yi + i * ziti1, ziti, (int)(ziti1 * 1.5));
+                                    Rectangle Ray = new Rectangle(Yi + 5 * cellWidth, Yi + i * cellHeight, cellWidth, (int)(cellHeight * 1.5));
                                     gra.DrawEllipse(JGPHong, Ray);
 
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
@@ -1005,7 +1005,7 @@ namespace TelsaFen.ZNXC
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + ziti1, Yi + (Data.Columns.Count - 2) * ziti, Yi + moneisuxu * ziti1);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + moneisuxu * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -1026,18 +1026,18 @@ namespace TelsaFen.ZNXC
 
                     for (int h = 0; h < Data.Rows.Count + 1; h++)
                     {
-                        gra.DrawLine(JGP, Yi + ziti, Yi + ziti1 * h, Yi + ziti * (Data.Columns.Count), Yi + ziti1 * h);
+                        gra.DrawLine(JGP, Yi + cellWidth, Yi + cellHeight * h, Yi + cellWidth * (Data.Columns.Count), Yi + cellHeight * h);
                     }
 
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi + ziti1 * Data.Rows.Count, Yi + ziti * (Data.Columns.Count + 1), Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count, Yi + cellWidth * (Data.Columns.Count + 1), Yi + cellHeight * Data.Rows.Count);
 
 
                     formatTop1.Alignment = StringAlignment.Center;
 
                     for (int h = 1; h < Data.Columns.Count + 2; h++)
                     {
-                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + ziti * h, Yi, Yi + ziti * h, Yi + ziti1 * Data.Rows.Count);
+                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + cellWidth * h, Yi, Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count);
 
                         if (h < Data.Columns.Count)
                         {
@@ -1047,16 +1047,16 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
+                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
+                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
+                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
+                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
                                     gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
                                 }
                             }
@@ -1070,7 +1070,7 @@ namespace TelsaFen.ZNXC
                     }
                     formatTop1.Alignment = StringAlignment.Near;
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi, Yi + ziti, Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count);
 
 
 
@@ -1085,17 +1085,17 @@ namespace TelsaFen.ZNXC
                         {
 
                             // Row labels here are two rows high and shifted 10 px left.
-                            Rectangle Tsnt1X = new Rectangle(Yi - 10, Yi + h * ziti1, ziti * 2, ziti1 * 2);
+                            Rectangle Tsnt1X = new Rectangle(Yi - 10, Yi + h * cellHeight, cellWidth * 2, cellHeight * 2);
                             gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
                         }
                         t++;
                     }
                     formatTop1.Alignment = StringAlignment.Near;
-                    Rectangle R = new Rectangle(0, Yi, Yi, ziti1 * Data.Rows.Count);
+                    Rectangle R = new Rectangle(0, Yi, Yi, cellHeight * Data.Rows.Count);
                     gra.DrawString(YTitle, Tfont, tb, R, formatTop1);
 
                     formatTop1.Alignment = StringAlignment.Near;
-                    R = new Rectangle(Yi, pb.Height - 25, ziti * Data.Columns.Count, 25);
+                    R = new Rectangle(Yi, pb.Height - 25, cellWidth * Data.Columns.Count, 25);
                     gra.DrawString(XTitle, Tfont, tb, R, formatTop1);
 
 
@@ -1139,8 +1139,8 @@ namespace TelsaFen.ZNXC
                             int tejZD = 500;
                             int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                             //计算最上面速度和 最下面管位区域，
-                            double tly = (double)((ziti1 * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                            double mbjzz = (double)mlx * (Data.Columns.Count-3) / ((double)mss - tejZD);
+                            double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
+                            double mbjzz = (double)exactCellWidth * (Data.Columns.Count-3) / ((double)mss - tejZD);
 
                             Point Tlsd = new Point(0, 0);//循环点，
                             Point Tlsd1 = new Point();
@@ -1187,8 +1187,8 @@ namespace TelsaFen.ZNXC
                                 Tlsd = new Point(0, 0);
                                 List<Point> Tlst = new List<Point>();
                                 jinzhi = Convert.ToDouble(dtips.Rows[0]["niuju"].ToString()) + dlz;
-                                jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                 Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                 Tlst.Add(Tlsd1);
                                 gra.DrawString(dtips.TableName, new Font("宋体",11,FontStyle.Bold), tb, Tlsd1);
@@ -1197,8 +1197,8 @@ namespace TelsaFen.ZNXC
                                 {
 
                                     jinzhi = Convert.ToDouble(dr["niuju"].ToString()) + dlz;
-                                    jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                    jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                    jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                    jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
 
