@@ -216,7 +216,7 @@ namespace TelsaFen.ZNXC
         public  double  qiaosibi { get; set; }
         int getdangwei(int zhuansu,double  chesu)
         {
-            int  dagnwei = 0;
+            int  dangwei = 0;
             // A row's gear is found by dividing the engine speed by zhouzhuansu and looking for
             // the first bsxdt row whose mins and maxs lie strictly on either side of that ratio.
             // Example: chesu 60, zhouchang 3 and qiaosibi 4 give 60*1000/60/3*4 ≈ 1333.3, so
@@ -226,20 +226,20 @@ namespace TelsaFen.ZNXC
             // does a ratio that equals a boundary or lies outside every row.
             if (zhouzhuansu > 0)
             {
-                double jianzuibi = zhuansu / zhouzhuansu;
+                double subi = zhuansu / zhouzhuansu;
                 foreach (DataRow r in bsxdt.Rows)
                 {
-                    if (double.Parse(r["mins"].ToString()) < jianzuibi && double.Parse(r["maxs"].ToString()) > jianzuibi)
+                    if (double.Parse(r["mins"].ToString()) < subi && double.Parse(r["maxs"].ToString()) > subi)
                     {
-                        dagnwei = int.Parse(r["dangwei"].ToString());
+                        dangwei = int.Parse(r["dangwei"].ToString());
                         break;
                     }
                 }
             }
-            return dagnwei;
+            return dangwei;
         }
 
-        int getdangweiSuBi(int zhuansu, int dangweo)
+        int getdangweiSuBi(int zhuansu, int dangwei)
         {
             double subi = 0;
             int chesu = 0;
@@ -247,7 +247,7 @@ namespace TelsaFen.ZNXC
             // subi stays 0.
             foreach (DataRow r in bsxdt.Rows)
             {
-                if (dangweo == int.Parse(r["dangwei"].ToString()))
+                if (dangwei == int.Parse(r["dangwei"].ToString()))
                 {
                     subi = double.Parse(r["subi"].ToString());
                     break;
