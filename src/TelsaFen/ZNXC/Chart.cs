@@ -271,14 +271,14 @@ namespace TelsaFen.ZNXC
        public bool IsNum(string strNumber)
         {
             Regex notNumberReg = new Regex("[^0-9.-]");
-            Regex num18Reg = new Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
-            Regex maohaoReg = new Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
+            Regex twoDotsReg = new Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
+            Regex twoDashesReg = new Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
             string pointVailDate = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";
             string intVailDate = @"^([-]|[0-9])[0-9]*$";
             Regex numberReg = new Regex("(" + pointVailDate + ")|(" + intVailDate + ")");
             return !notNumberReg.IsMatch(strNumber) &&
-                !num18Reg.IsMatch(strNumber) &&
-                !maohaoReg.IsMatch(strNumber) &&
+                !twoDotsReg.IsMatch(strNumber) &&
+                !twoDashesReg.IsMatch(strNumber) &&
                 numberReg.IsMatch(strNumber);
         }
         /// <summary>
