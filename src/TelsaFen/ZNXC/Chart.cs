@@ -391,7 +391,7 @@ namespace TelsaFen.ZNXC
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
                     Pen p = new Pen(Color.Green, 2);
-                    Pen LearPan = new Pen(Color.Blue, 1);
+                    Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
                     Pen JGPMoCa = new Pen(Color.Blue, 1);
@@ -467,13 +467,13 @@ namespace TelsaFen.ZNXC
                                 brs = new SolidBrush(GetColorRed(int.Parse(Data.Rows[j][i].ToString()),max));
                                 gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
 
-                                Rectangle Tsnt1 = new Rectangle(Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
+                                Rectangle cellRect = new Rectangle(Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                                 // Zero counts are left blank. Empty cells are neither filled nor
                                 // labelled.
                                 if (ShowNum)
                                 {
                                     if (Data.Rows[j][i].ToString() != "0")
-                                        gra.DrawString(Data.Rows[j][i].ToString(), font, tb, Tsnt1, formatTop1);
+                                        gra.DrawString(Data.Rows[j][i].ToString(), font, tb, cellRect, formatTop1);
                                 }
                             }
                             // formatTop1 is shared and reassigned throughout the loop. Each string
@@ -515,16 +515,16 @@ namespace TelsaFen.ZNXC
                                     Rectangle Ray = new Rectangle(Yi + 7 * cellWidth, Yi + i * cellHeight, cellWidth, (int)(cellHeight * 1.5));
                                     gra.DrawEllipse(JGPHong, Ray);
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
-                                    int moneisuxu = 0;
+                                    int lineEndRow = 0;
                                     for (int d = 0; d < Data.Rows.Count - 1; d++)
                                     {
                                         if (chesu == int.Parse(Data.Rows[d][0].ToString()))
                                         {
-                                            moneisuxu = d;
+                                            lineEndRow = d;
                                             break;
                                         }
                                     }
-                                    if (moneisuxu == 0)
+                                    if (lineEndRow == 0)
                                     {
                                         // If there is no exact match, or the match is row 0, the
                                         // row index is computed on the assumption that row values
@@ -532,11 +532,11 @@ namespace TelsaFen.ZNXC
                                         // first row of 100 and chesu 60 give (100 - 60) / 2 = 20.
                                         // A chesu above the first row gives a negative index,
                                         // which ends the line above the grid.
-                                        moneisuxu = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
+                                        lineEndRow = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + moneisuxu * cellHeight);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + lineEndRow * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -588,17 +588,17 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                             }
                            
@@ -628,8 +628,8 @@ namespace TelsaFen.ZNXC
                         if (t % 2 == 0)
                         {
 
-                            Rectangle Tsnt1X = new Rectangle(Yi - 5 , Yi + h * cellHeight, cellWidth*2, cellHeight);
-                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
+                            Rectangle labelRect = new Rectangle(Yi - 5 , Yi + h * cellHeight, cellWidth*2, cellHeight);
+                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, labelRect, formatTop1);
                         }
                         t++;
                     }
@@ -688,13 +688,13 @@ namespace TelsaFen.ZNXC
                                 int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                                 //计算最上面速度和 最下面管位区域，
                                 double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                                // mbjzz is the number of pixels per unit of zhuansu. It maps tejZD
+                                // pxPerRpm is the number of pixels per unit of zhuansu. It maps tejZD
                                 // (500) to the left edge of column 1, and mss, the header of the
                                 // second-to-last column, to the left edge of that column, exactCellWidth *
                                 // (Columns.Count - 3) pixels further right. Example: exactCellWidth 40, 21
                                 // columns and mss 2100 give 720 / 1600 = 0.45 px, so zhuansu 1300
                                 // lands 360 px right of column 1.
-                                double mbjzz = (double)exactCellWidth * (Data.Columns.Count - 3) / ((double)mss - tejZD);
+                                double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count - 3) / ((double)mss - tejZD);
 
                                 Point Tlsd = new Point(0, 0);//循环点，
                                 Point Tlsd1 = new Point();
@@ -753,7 +753,7 @@ namespace TelsaFen.ZNXC
                                     // 700, tly 0.3 and niuju + dlz = 1000 give 700 - 300 - 20 - 40
                                     // = 340.
                                     jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
-                                    jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                    jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
                                     gra.DrawString(dtips.TableName, new Font("宋体", 11, FontStyle.Bold), tb, Tlsd1);
@@ -763,7 +763,7 @@ namespace TelsaFen.ZNXC
 
                                         jinzhi = Convert.ToDouble(dr["niuju"].ToString())+ dlz;
                                         jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
-                                        jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                        jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                         Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                         Tlst.Add(Tlsd1);
 
@@ -775,7 +775,7 @@ namespace TelsaFen.ZNXC
                                         }
                                     }
 
-                                    gra.DrawCurve(LearPan, Tlst.ToArray());
+                                    gra.DrawCurve(curvePen, Tlst.ToArray());
                                 }
                             }
                         }
@@ -846,7 +846,7 @@ namespace TelsaFen.ZNXC
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
                     Pen p = new Pen(Color.Green, 2);
-                    Pen LearPan = new Pen(Color.Blue, 1);
+                    Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
                     Pen JGPMoCa = new Pen(Color.Blue, 1);
@@ -856,7 +856,7 @@ namespace TelsaFen.ZNXC
 
 
                     // This divides the width by Columns.Count instead of Columns.Count - 1, so the
-                    // slots are narrower than in DrawAllChart. mbjzz below spreads over
+                    // slots are narrower than in DrawAllChart. pxPerRpm below spreads over
                     // Columns.Count - 3 slots to match.
                     decimal exactCellWidth = (decimal)(tw - Yi * 2) / (Data.Columns.Count);
 
@@ -990,22 +990,22 @@ namespace TelsaFen.ZNXC
                                     gra.DrawEllipse(JGPHong, Ray);
 
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
-                                    int moneisuxu = 0;
+                                    int lineEndRow = 0;
                                     for (int d = 0; d < Data.Rows.Count - 1; d++)
                                     {
                                         if (chesu == int.Parse(Data.Rows[d][0].ToString()))
                                         {
-                                            moneisuxu = d;
+                                            lineEndRow = d;
                                             break;
                                         }
                                     }
-                                    if (moneisuxu == 0)
+                                    if (lineEndRow == 0)
                                     {
-                                        moneisuxu = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
+                                        lineEndRow = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + moneisuxu * cellHeight);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + lineEndRow * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -1047,17 +1047,17 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                             }
 
@@ -1085,8 +1085,8 @@ namespace TelsaFen.ZNXC
                         {
 
                             // Row labels here are two rows high and shifted 10 px left.
-                            Rectangle Tsnt1X = new Rectangle(Yi - 10, Yi + h * cellHeight, cellWidth * 2, cellHeight * 2);
-                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
+                            Rectangle labelRect = new Rectangle(Yi - 10, Yi + h * cellHeight, cellWidth * 2, cellHeight * 2);
+                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, labelRect, formatTop1);
                         }
                         t++;
                     }
@@ -1140,7 +1140,7 @@ namespace TelsaFen.ZNXC
                             int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                             //计算最上面速度和 最下面管位区域，
                             double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                            double mbjzz = (double)exactCellWidth * (Data.Columns.Count-3) / ((double)mss - tejZD);
+                            double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count-3) / ((double)mss - tejZD);
 
                             Point Tlsd = new Point(0, 0);//循环点，
                             Point Tlsd1 = new Point();
@@ -1188,7 +1188,7 @@ namespace TelsaFen.ZNXC
                                 List<Point> Tlst = new List<Point>();
                                 jinzhi = Convert.ToDouble(dtips.Rows[0]["niuju"].ToString()) + dlz;
                                 jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
-                                jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                 Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                 Tlst.Add(Tlsd1);
                                 gra.DrawString(dtips.TableName, new Font("宋体",11,FontStyle.Bold), tb, Tlsd1);
@@ -1198,7 +1198,7 @@ namespace TelsaFen.ZNXC
 
                                     jinzhi = Convert.ToDouble(dr["niuju"].ToString()) + dlz;
                                     jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
-                                    jinzhi2 = cellWidth + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                    jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
 
@@ -1210,7 +1210,7 @@ namespace TelsaFen.ZNXC
                                     }
                                 }
 
-                                gra.DrawCurve(LearPan, Tlst.ToArray());
+                                gra.DrawCurve(curvePen, Tlst.ToArray());
                             }
 
 
