@@ -374,8 +374,6 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    decimal ls;
-                    ls = 0;
                     int w=0;
 
                     ClearNullRows(Data,WTX);
@@ -390,7 +388,6 @@ namespace TelsaFen.ZNXC
                     Brush brs = new SolidBrush(Color.FromArgb(80,255,80));
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
-                    Pen p = new Pen(Color.Green, 2);
                     Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
@@ -701,12 +698,10 @@ namespace TelsaFen.ZNXC
                                 double jinzhi = 0;//先计算出来的近似值。
                                 double jinzhi1 = 0;
                                 double jinzhi2 = 0;
-                                int ppa = 0;
                                 List<DataTable> DTL = new List<DataTable>();
                                 foreach (int youliang in ycsz)
                                 {
                                     Tlsd = new Point(0, 0);
-                                    ppa = 0;
                                     DataTable dt = new DataTable();
                                     DataColumn column = new DataColumn("zhuansu");
                                     dt.Columns.Add(column);
@@ -784,10 +779,6 @@ namespace TelsaFen.ZNXC
                     pb.Image = img;
                     pb.OnloadImage();
                 }
-                else
-                {
-                    Bitmap b = new Bitmap(20, 20);
-                }
            
             
             }
@@ -825,8 +816,6 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    decimal ls;
-                    ls = 0;
                     int w = 0;
                     ClearNullRows(Data, WTX);
                     // Data2 is totalled too. It must share Data's layout, because its cells are
@@ -845,7 +834,6 @@ namespace TelsaFen.ZNXC
                     Brush brs = new SolidBrush(Color.FromArgb(80, 255, 80));
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
-                    Pen p = new Pen(Color.Green, 2);
                     Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
@@ -1147,12 +1135,10 @@ namespace TelsaFen.ZNXC
                             double jinzhi = 0;//先计算出来的近似值。
                             double jinzhi1 = 0;
                             double jinzhi2 = 0;
-                            int ppa = 0;
                             List<DataTable> DTL = new List<DataTable>();
                             foreach (int youliang in ycsz)
                             {
                                 Tlsd = new Point(0, 0);
-                                ppa = 0;
                                 DataTable dt = new DataTable();
                                 DataColumn column = new DataColumn("zhuansu");
                                 dt.Columns.Add(column);
@@ -1221,10 +1207,6 @@ namespace TelsaFen.ZNXC
                     }
                     pb.Image = img;
                     pb.OnloadImage();
-                }
-                else
-                {
-                    Bitmap b = new Bitmap(20, 20);
                 }
 
 
