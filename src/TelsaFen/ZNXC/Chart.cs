@@ -196,10 +196,9 @@ namespace TelsaFen.ZNXC
                 // maxcount 4 and count 1 give d = 16383.75 and a = 65535 - 16383 = 49152 (0xC000),
                 // so red and green are 192 and blue 255. Count 0 gives white, and count equal to
                 // maxcount gives pure blue.
-                uint a = (uint)65535 - (uint)((d) * (count));
+                uint a = 65535 - (uint)(d * count);
                 byte b = (byte)(a >> 8);
-                byte b1 = (byte)(a >> 8);
-                int rgb = unchecked((int)0xFF000000) | (b << 16) | (b1 << 8) | 0xFF;
+                int rgb = unchecked((int)0xFF000000) | (b << 16) | (b << 8) | 0xFF;
                 c = Color.FromArgb(rgb);
 
             }
@@ -374,12 +373,10 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    int w=0;
 
                     ClearNullRows(Data,WTX);
-                    w = pb.Width;
                     Bitmap img =
-                    new Bitmap(w, pb.Height);
+                    new Bitmap(pb.Width, pb.Height);
 
                     int tw = img.Width;
                     int th = img.Height;
@@ -684,14 +681,14 @@ namespace TelsaFen.ZNXC
                                 int tejZD = 500;
                                 int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                                 //计算最上面速度和 最下面管位区域，
-                                double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
+                                double tly = cellHeight * (Data.Rows.Count - 1) / (double)CanKaoNiuju;
                                 // pxPerRpm is the number of pixels per unit of zhuansu. It maps tejZD
                                 // (500) to the left edge of column 1, and mss, the header of the
                                 // second-to-last column, to the left edge of that column, exactCellWidth *
                                 // (Columns.Count - 3) pixels further right. Example: exactCellWidth 40, 21
                                 // columns and mss 2100 give 720 / 1600 = 0.45 px, so zhuansu 1300
                                 // lands 360 px right of column 1.
-                                double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count - 3) / ((double)mss - tejZD);
+                                double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count - 3) / (mss - tejZD);
 
                                 Point Tlsd = new Point(0, 0);//循环点，
                                 Point Tlsd1 = new Point();
@@ -816,15 +813,13 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    int w = 0;
                     ClearNullRows(Data, WTX);
                     // Data2 is totalled too. It must share Data's layout, because its cells are
                     // placed by the same row and column indexes. A null Data2 throws, and the
                     // outer catch leaves pb unchanged.
                     ClearNullRows(Data2, WTX);
-                    w = pb.Width;
                     Bitmap img =
-                    new Bitmap(w, pb.Height);
+                    new Bitmap(pb.Width, pb.Height);
 
                     int tw = img.Width;
                     int th = img.Height;
@@ -1127,8 +1122,8 @@ namespace TelsaFen.ZNXC
                             int tejZD = 500;
                             int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                             //计算最上面速度和 最下面管位区域，
-                            double tly = (double)((cellHeight * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                            double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count-3) / ((double)mss - tejZD);
+                            double tly = cellHeight * (Data.Rows.Count - 1) / (double)CanKaoNiuju;
+                            double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count-3) / (mss - tejZD);
 
                             Point Tlsd = new Point(0, 0);//循环点，
                             Point Tlsd1 = new Point();
