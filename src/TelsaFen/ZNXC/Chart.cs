@@ -196,10 +196,9 @@ namespace TelsaFen.ZNXC
                 // maxcount 4 and count 1 give d = 16383.75 and a = 65535 - 16383 = 49152 (0xC000),
                 // so red and green are 192 and blue 255. Count 0 gives white, and count equal to
                 // maxcount gives pure blue.
-                uint a = (uint)65535 - (uint)((d) * (count));
+                uint a = 65535 - (uint)(d * count);
                 byte b = (byte)(a >> 8);
-                byte b1 = (byte)(a >> 8);
-                int rgb = unchecked((int)0xFF000000) | (b << 16) | (b1 << 8) | 0xFF;
+                int rgb = unchecked((int)0xFF000000) | (b << 16) | (b << 8) | 0xFF;
                 c = Color.FromArgb(rgb);
 
             }
@@ -216,7 +215,7 @@ namespace TelsaFen.ZNXC
         public  double  qiaosibi { get; set; }
         int getdangwei(int zhuansu,double  chesu)
         {
-            int  dagnwei = 0;
+            int  dangwei = 0;
             // A row's gear is found by dividing the engine speed by zhouzhuansu and looking for
             // the first bsxdt row whose mins and maxs lie strictly on either side of that ratio.
             // Example: chesu 60, zhouchang 3 and qiaosibi 4 give 60*1000/60/3*4 ≈ 1333.3, so
@@ -226,20 +225,20 @@ namespace TelsaFen.ZNXC
             // does a ratio that equals a boundary or lies outside every row.
             if (zhouzhuansu > 0)
             {
-                double jianzuibi = zhuansu / zhouzhuansu;
+                double subi = zhuansu / zhouzhuansu;
                 foreach (DataRow r in bsxdt.Rows)
                 {
-                    if (double.Parse(r["mins"].ToString()) < jianzuibi && double.Parse(r["maxs"].ToString()) > jianzuibi)
+                    if (double.Parse(r["mins"].ToString()) < subi && double.Parse(r["maxs"].ToString()) > subi)
                     {
-                        dagnwei = int.Parse(r["dangwei"].ToString());
+                        dangwei = int.Parse(r["dangwei"].ToString());
                         break;
                     }
                 }
             }
-            return dagnwei;
+            return dangwei;
         }
 
-        int getdangweiSuBi(int zhuansu, int dangweo)
+        int getdangweiSuBi(int zhuansu, int dangwei)
         {
             double subi = 0;
             int chesu = 0;
@@ -247,7 +246,7 @@ namespace TelsaFen.ZNXC
             // subi stays 0.
             foreach (DataRow r in bsxdt.Rows)
             {
-                if (dangweo == int.Parse(r["dangwei"].ToString()))
+                if (dangwei == int.Parse(r["dangwei"].ToString()))
                 {
                     subi = double.Parse(r["subi"].ToString());
                     break;
@@ -271,14 +270,14 @@ namespace TelsaFen.ZNXC
        public bool IsNum(string strNumber)
         {
             Regex notNumberReg = new Regex("[^0-9.-]");
-            Regex num18Reg = new Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
-            Regex maohaoReg = new Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
+            Regex twoDotsReg = new Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
+            Regex twoDashesReg = new Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
             string pointVailDate = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";
             string intVailDate = @"^([-]|[0-9])[0-9]*$";
             Regex numberReg = new Regex("(" + pointVailDate + ")|(" + intVailDate + ")");
             return !notNumberReg.IsMatch(strNumber) &&
-                !num18Reg.IsMatch(strNumber) &&
-                !maohaoReg.IsMatch(strNumber) &&
+                !twoDotsReg.IsMatch(strNumber) &&
+                !twoDashesReg.IsMatch(strNumber) &&
                 numberReg.IsMatch(strNumber);
         }
         /// <summary>
@@ -374,14 +373,10 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    decimal ls;
-                    ls = 0;
-                    int w=0;
 
                     ClearNullRows(Data,WTX);
-                    w = pb.Width;
                     Bitmap img =
-                    new Bitmap(w, pb.Height);
+                    new Bitmap(pb.Width, pb.Height);
 
                     int tw = img.Width;
                     int th = img.Height;
@@ -390,8 +385,7 @@ namespace TelsaFen.ZNXC
                     Brush brs = new SolidBrush(Color.FromArgb(80,255,80));
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
-                    Pen p = new Pen(Color.Green, 2);
-                    Pen LearPan = new Pen(Color.Blue, 1);
+                    Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
                     Pen JGPMoCa = new Pen(Color.Blue, 1);
@@ -400,22 +394,22 @@ namespace TelsaFen.ZNXC
                     JGP.DashPattern = dashValues; 
 
                     // Yi is the margin. The usable width is split into Columns.Count - 1 slots of
-                    // width ziti and the height into Rows.Count slots of height ziti1, each
-                    // rounded to whole pixels. Column i starts at Yi + i * ziti, so slot 0 lies
+                    // width cellWidth and the height into Rows.Count slots of height cellHeight, each
+                    // rounded to whole pixels. Column i starts at Yi + i * cellWidth, so slot 0 lies
                     // left of the grid and holds the row labels. Example: width 840 with 21
                     // columns gives (840 - 80) / 20 = 38 px.
-                    decimal mlx = (decimal)(tw - Yi * 2) / (Data.Columns.Count - 1);
+                    decimal exactCellWidth = (decimal)(tw - Yi * 2) / (Data.Columns.Count - 1);
 
-                    decimal mlx1;
-                    mlx1 = 0;
+                    decimal exactCellHeight;
+                    exactCellHeight = 0;
                     if (Data.Rows.Count > 0)
                     {
-                        mlx1 = (decimal)(th - Yi * 2) / Data.Rows.Count;
+                        exactCellHeight = (decimal)(th - Yi * 2) / Data.Rows.Count;
                     }
                     else
                         return;
-                    int ziti1 = (int)Math.Round(mlx1, 0);
-                    int ziti = (int)Math.Round(mlx, 0);
+                    int cellHeight = (int)Math.Round(exactCellHeight, 0);
+                    int cellWidth = (int)Math.Round(exactCellWidth, 0);
                     int max = 0;
                     
                     // The totals are kept out of the body scale. max covers only body cells, while
@@ -465,15 +459,15 @@ namespace TelsaFen.ZNXC
                             if (Data.Rows[j][i].ToString() != "")
                             {
                                 brs = new SolidBrush(GetColorRed(int.Parse(Data.Rows[j][i].ToString()),max));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
 
-                                Rectangle Tsnt1 = new Rectangle(Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                Rectangle cellRect = new Rectangle(Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                                 // Zero counts are left blank. Empty cells are neither filled nor
                                 // labelled.
                                 if (ShowNum)
                                 {
                                     if (Data.Rows[j][i].ToString() != "0")
-                                        gra.DrawString(Data.Rows[j][i].ToString(), font, tb, Tsnt1, formatTop1);
+                                        gra.DrawString(Data.Rows[j][i].ToString(), font, tb, cellRect, formatTop1);
                                 }
                             }
                             // formatTop1 is shared and reassigned throughout the loop. Each string
@@ -482,7 +476,7 @@ namespace TelsaFen.ZNXC
                             formatTop1.Alignment = StringAlignment.Near;
 
                             brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[Data.Rows.Count - 1][i].ToString()), maxh));
-                            Rectangle R1 = new Rectangle(Yi + i * ziti, Yi + (Data.Rows.Count - 1) * ziti1, ziti, ziti1);
+                            Rectangle R1 = new Rectangle(Yi + i * cellWidth, Yi + (Data.Rows.Count - 1) * cellHeight, cellWidth, cellHeight);
                             gra.FillRectangle(brsxy, R1);
                             gra.DrawString(Data.Rows[Data.Rows.Count - 1][i].ToString(), font, tb, R1, formatTop1);
                         }
@@ -490,7 +484,7 @@ namespace TelsaFen.ZNXC
                         brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[j][Data.Columns.Count -1].ToString()), maxv));
 
                         formatTop1.Alignment = StringAlignment.Far;
-                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * ziti, Yi + j * ziti1, ziti, ziti1);
+                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                         gra.FillRectangle(brsxy, R2);
                         gra.DrawString(Data.Rows[j][Data.Columns.Count - 1].ToString(), font, tb, R2, formatTop1);
                     }
@@ -512,19 +506,19 @@ namespace TelsaFen.ZNXC
                             {
                                 if (dangwei > 5)
                                 {
-                                    Rectangle Ray = new Rectangle(Yi + 7 * ziti, Yi + i * ziti1, ziti, (int)(ziti1 * 1.5));
+                                    Rectangle Ray = new Rectangle(Yi + 7 * cellWidth, Yi + i * cellHeight, cellWidth, (int)(cellHeight * 1.5));
                                     gra.DrawEllipse(JGPHong, Ray);
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
-                                    int moneisuxu = 0;
+                                    int lineEndRow = 0;
                                     for (int d = 0; d < Data.Rows.Count - 1; d++)
                                     {
                                         if (chesu == int.Parse(Data.Rows[d][0].ToString()))
                                         {
-                                            moneisuxu = d;
+                                            lineEndRow = d;
                                             break;
                                         }
                                     }
-                                    if (moneisuxu == 0)
+                                    if (lineEndRow == 0)
                                     {
                                         // If there is no exact match, or the match is row 0, the
                                         // row index is computed on the assumption that row values
@@ -532,11 +526,11 @@ namespace TelsaFen.ZNXC
                                         // first row of 100 and chesu 60 give (100 - 60) / 2 = 20.
                                         // A chesu above the first row gives a negative index,
                                         // which ends the line above the grid.
-                                        moneisuxu = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
+                                        lineEndRow = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + ziti1, Yi + (Data.Columns.Count - 2) * ziti, Yi + moneisuxu * ziti1);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + lineEndRow * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -560,13 +554,13 @@ namespace TelsaFen.ZNXC
 
                     for (int h = 0; h < Data.Rows.Count + 1; h++)
                     {
-                        gra.DrawLine(JGP, Yi + ziti, Yi + ziti1 * h, Yi + ziti * (Data.Columns.Count), Yi + ziti1 * h);
+                        gra.DrawLine(JGP, Yi + cellWidth, Yi + cellHeight * h, Yi + cellWidth * (Data.Columns.Count), Yi + cellHeight * h);
                     }
 
                     
                     // This red line runs along the bottom of the totals row. Its partner at the
                     // left edge of column 1 is drawn after the headers.
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi + ziti1 * Data.Rows.Count, Yi + ziti * (Data.Columns.Count + 1), Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count, Yi + cellWidth * (Data.Columns.Count + 1), Yi + cellHeight * Data.Rows.Count);
 
 
                     formatTop1.Alignment = StringAlignment.Center;
@@ -574,7 +568,7 @@ namespace TelsaFen.ZNXC
                     for (int h = 1; h < Data.Columns.Count + 2; h++)
                     {
                         // The vertical line at h == Columns.Count is skipped.
-                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + ziti * h, Yi, Yi + ziti * h, Yi + ziti1 * Data.Rows.Count);
+                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + cellWidth * h, Yi, Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count);
                        
                         // Only headers that pass IsNum are labelled, once above the grid and once
                         // under it. A header that passes IsNum but is not an integer, such as
@@ -588,17 +582,17 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                             }
                            
@@ -611,7 +605,7 @@ namespace TelsaFen.ZNXC
                     }
                     formatTop1.Alignment = StringAlignment.Near;
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi, Yi + ziti, Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count);
 
 
                   
@@ -628,17 +622,17 @@ namespace TelsaFen.ZNXC
                         if (t % 2 == 0)
                         {
 
-                            Rectangle Tsnt1X = new Rectangle(Yi - 5 , Yi + h * ziti1, ziti*2, ziti1);
-                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
+                            Rectangle labelRect = new Rectangle(Yi - 5 , Yi + h * cellHeight, cellWidth*2, cellHeight);
+                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, labelRect, formatTop1);
                         }
                         t++;
                     }
                     formatTop1.Alignment = StringAlignment.Near;
-                    Rectangle R = new Rectangle(0, Yi, Yi, ziti1 * Data.Rows.Count);
+                    Rectangle R = new Rectangle(0, Yi, Yi, cellHeight * Data.Rows.Count);
                     gra.DrawString(YTitle, Tfont, tb, R, formatTop1);
 
                     formatTop1.Alignment = StringAlignment.Near;
-                    R = new Rectangle(Yi, pb.Height - 25, ziti * Data.Columns.Count, 25);
+                    R = new Rectangle(Yi, pb.Height - 25, cellWidth * Data.Columns.Count, 25);
                     gra.DrawString(XTitle, Tfont, tb, R, formatTop1);
 
                     
@@ -687,26 +681,24 @@ namespace TelsaFen.ZNXC
                                 int tejZD = 500;
                                 int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                                 //计算最上面速度和 最下面管位区域，
-                                double tly = (double)((ziti1 * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                                // mbjzz is the number of pixels per unit of zhuansu. It maps tejZD
+                                double tly = cellHeight * (Data.Rows.Count - 1) / (double)CanKaoNiuju;
+                                // pxPerRpm is the number of pixels per unit of zhuansu. It maps tejZD
                                 // (500) to the left edge of column 1, and mss, the header of the
-                                // second-to-last column, to the left edge of that column, mlx *
-                                // (Columns.Count - 3) pixels further right. Example: mlx 40, 21
+                                // second-to-last column, to the left edge of that column, exactCellWidth *
+                                // (Columns.Count - 3) pixels further right. Example: exactCellWidth 40, 21
                                 // columns and mss 2100 give 720 / 1600 = 0.45 px, so zhuansu 1300
                                 // lands 360 px right of column 1.
-                                double mbjzz = (double)mlx * (Data.Columns.Count - 3) / ((double)mss - tejZD);
+                                double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count - 3) / (mss - tejZD);
 
                                 Point Tlsd = new Point(0, 0);//循环点，
                                 Point Tlsd1 = new Point();
                                 double jinzhi = 0;//先计算出来的近似值。
                                 double jinzhi1 = 0;
                                 double jinzhi2 = 0;
-                                int ppa = 0;
                                 List<DataTable> DTL = new List<DataTable>();
                                 foreach (int youliang in ycsz)
                                 {
                                     Tlsd = new Point(0, 0);
-                                    ppa = 0;
                                     DataTable dt = new DataTable();
                                     DataColumn column = new DataColumn("zhuansu");
                                     dt.Columns.Add(column);
@@ -748,12 +740,12 @@ namespace TelsaFen.ZNXC
                                     // level is written at that point. Rows[0] exists because every
                                     // level was taken from a row of the same table.
                                     jinzhi = Convert.ToDouble(dtips.Rows[0]["niuju"].ToString())+ dlz;
-                                    // Y is measured upward from th - Yi - ziti1, and MoCaNiuJu
+                                    // Y is measured upward from th - Yi - cellHeight, and MoCaNiuJu
                                     // (dlz) is added to every niuju before scaling. Example: th
                                     // 700, tly 0.3 and niuju + dlz = 1000 give 700 - 300 - 20 - 40
                                     // = 340.
-                                    jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                    jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                    jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                    jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
                                     gra.DrawString(dtips.TableName, new Font("宋体", 11, FontStyle.Bold), tb, Tlsd1);
@@ -762,8 +754,8 @@ namespace TelsaFen.ZNXC
                                     {
 
                                         jinzhi = Convert.ToDouble(dr["niuju"].ToString())+ dlz;
-                                        jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                        jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                        jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                        jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                         Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                         Tlst.Add(Tlsd1);
 
@@ -775,7 +767,7 @@ namespace TelsaFen.ZNXC
                                         }
                                     }
 
-                                    gra.DrawCurve(LearPan, Tlst.ToArray());
+                                    gra.DrawCurve(curvePen, Tlst.ToArray());
                                 }
                             }
                         }
@@ -783,10 +775,6 @@ namespace TelsaFen.ZNXC
                     }
                     pb.Image = img;
                     pb.OnloadImage();
-                }
-                else
-                {
-                    Bitmap b = new Bitmap(20, 20);
                 }
            
             
@@ -825,17 +813,13 @@ namespace TelsaFen.ZNXC
                 int t = 0;
                 if (Data.Rows.Count > 0)
                 {
-                    decimal ls;
-                    ls = 0;
-                    int w = 0;
                     ClearNullRows(Data, WTX);
                     // Data2 is totalled too. It must share Data's layout, because its cells are
                     // placed by the same row and column indexes. A null Data2 throws, and the
                     // outer catch leaves pb unchanged.
                     ClearNullRows(Data2, WTX);
-                    w = pb.Width;
                     Bitmap img =
-                    new Bitmap(w, pb.Height);
+                    new Bitmap(pb.Width, pb.Height);
 
                     int tw = img.Width;
                     int th = img.Height;
@@ -845,8 +829,7 @@ namespace TelsaFen.ZNXC
                     Brush brs = new SolidBrush(Color.FromArgb(80, 255, 80));
                     Brush brsxy = new SolidBrush(Color.FromArgb(220, 230, 240));
                     Brush tb = new SolidBrush(Color.Black);
-                    Pen p = new Pen(Color.Green, 2);
-                    Pen LearPan = new Pen(Color.Blue, 1);
+                    Pen curvePen = new Pen(Color.Blue, 1);
                     Pen JGP = new Pen(Color.Silver, 1);//除基线以外的线
                     Pen JGPHong = new Pen(Color.Red, 2);//基线
                     Pen JGPMoCa = new Pen(Color.Blue, 1);
@@ -856,20 +839,20 @@ namespace TelsaFen.ZNXC
 
 
                     // This divides the width by Columns.Count instead of Columns.Count - 1, so the
-                    // slots are narrower than in DrawAllChart. mbjzz below spreads over
+                    // slots are narrower than in DrawAllChart. pxPerRpm below spreads over
                     // Columns.Count - 3 slots to match.
-                    decimal mlx = (decimal)(tw - Yi * 2) / (Data.Columns.Count);
+                    decimal exactCellWidth = (decimal)(tw - Yi * 2) / (Data.Columns.Count);
 
-                    decimal mlx1;
-                    mlx1 = 0;
+                    decimal exactCellHeight;
+                    exactCellHeight = 0;
                     if (Data.Rows.Count > 0)
                     {
-                        mlx1 = (decimal)(th - Yi * 2) / Data.Rows.Count;
+                        exactCellHeight = (decimal)(th - Yi * 2) / Data.Rows.Count;
                     }
                     else
                         return;
-                    int ziti1 = (int)Math.Round(mlx1, 0);
-                    int ziti = (int)Math.Round(mlx, 0);
+                    int cellHeight = (int)Math.Round(exactCellHeight, 0);
+                    int cellWidth = (int)Math.Round(exactCellWidth, 0);
                     int max = 0;
 
                     for (int i = 0; i < Data.Rows.Count - 1; i++)
@@ -939,14 +922,14 @@ namespace TelsaFen.ZNXC
                             if (Data.Rows[j][i].ToString() != "")
                             {
                                 brs = new SolidBrush(GetColorRed(int.Parse(Data.Rows[j][i].ToString()), max));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                             }
 
                             formatTop1.Alignment = StringAlignment.Near;
 
 
                             brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[Data.Rows.Count - 1][i].ToString()), maxh));
-                            Rectangle R1 = new Rectangle(Yi + i * ziti, Yi + (Data.Rows.Count - 1) * ziti1, ziti, ziti1);
+                            Rectangle R1 = new Rectangle(Yi + i * cellWidth, Yi + (Data.Rows.Count - 1) * cellHeight, cellWidth, cellHeight);
                             gra.FillRectangle(brsxy, R1);
                             gra.DrawString(Data.Rows[Data.Rows.Count - 1][i].ToString(), font, tb, R1, formatTop1);
                         }
@@ -954,7 +937,7 @@ namespace TelsaFen.ZNXC
                         brsxy = new SolidBrush(GetColorXY(int.Parse(Data.Rows[j][Data.Columns.Count - 1].ToString()), maxv));
 
                         formatTop1.Alignment = StringAlignment.Far;
-                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * ziti, Yi + j * ziti1, ziti, ziti1);
+                        Rectangle R2 = new Rectangle(Yi + (Data.Columns.Count - 1) * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                         gra.FillRectangle(brsxy, R2);
                         gra.DrawString(Data.Rows[j][Data.Columns.Count - 1].ToString(), font, tb, R2, formatTop1);
                     }
@@ -969,7 +952,7 @@ namespace TelsaFen.ZNXC
                             if (Data2.Rows[j][i].ToString() != "")
                             { 
                                 brs = new SolidBrush(GetColorblue(int.Parse(Data2.Rows[j][i].ToString()), maxd));
-                                gra.FillRectangle(brs, Yi + i * ziti, Yi + j * ziti1, ziti, ziti1);
+                                gra.FillRectangle(brs, Yi + i * cellWidth, Yi + j * cellHeight, cellWidth, cellHeight);
                             }
                         }
                     }
@@ -986,26 +969,26 @@ namespace TelsaFen.ZNXC
                             {
                                 if (dangwei > 5)
                                 {
-                                    Rectangle Ray = new Rectangle(Yi + 5 * ziti, Yi + i * ziti1, ziti, (int)(ziti1 * 1.5));
+                                    Rectangle Ray = new Rectangle(Yi + 5 * cellWidth, Yi + i * cellHeight, cellWidth, (int)(cellHeight * 1.5));
                                     gra.DrawEllipse(JGPHong, Ray);
 
                                     int chesu = getdangweiSuBi(int.Parse(Data.Columns[Data.Columns.Count - 2].ColumnName), dangwei);
-                                    int moneisuxu = 0;
+                                    int lineEndRow = 0;
                                     for (int d = 0; d < Data.Rows.Count - 1; d++)
                                     {
                                         if (chesu == int.Parse(Data.Rows[d][0].ToString()))
                                         {
-                                            moneisuxu = d;
+                                            lineEndRow = d;
                                             break;
                                         }
                                     }
-                                    if (moneisuxu == 0)
+                                    if (lineEndRow == 0)
                                     {
-                                        moneisuxu = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
+                                        lineEndRow = (0 - (chesu - int.Parse(Data.Rows[0][0].ToString()))) / y;
 
                                     }
 
-                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + ziti1, Yi + (Data.Columns.Count - 2) * ziti, Yi + moneisuxu * ziti1);
+                                    gra.DrawLine(JGPMoCa, Ray.X, Ray.Y + cellHeight, Yi + (Data.Columns.Count - 2) * cellWidth, Yi + lineEndRow * cellHeight);
                                     formatTop1.Alignment = StringAlignment.Center;
                                     formatTop1.LineAlignment = StringAlignment.Center;
                                     gra.DrawString(dangwei.ToString(), fontDW, tb, Ray, formatTop1);
@@ -1026,18 +1009,18 @@ namespace TelsaFen.ZNXC
 
                     for (int h = 0; h < Data.Rows.Count + 1; h++)
                     {
-                        gra.DrawLine(JGP, Yi + ziti, Yi + ziti1 * h, Yi + ziti * (Data.Columns.Count), Yi + ziti1 * h);
+                        gra.DrawLine(JGP, Yi + cellWidth, Yi + cellHeight * h, Yi + cellWidth * (Data.Columns.Count), Yi + cellHeight * h);
                     }
 
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi + ziti1 * Data.Rows.Count, Yi + ziti * (Data.Columns.Count + 1), Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count, Yi + cellWidth * (Data.Columns.Count + 1), Yi + cellHeight * Data.Rows.Count);
 
 
                     formatTop1.Alignment = StringAlignment.Center;
 
                     for (int h = 1; h < Data.Columns.Count + 2; h++)
                     {
-                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + ziti * h, Yi, Yi + ziti * h, Yi + ziti1 * Data.Rows.Count);
+                        if (h != Data.Columns.Count) gra.DrawLine(JGP, Yi + cellWidth * h, Yi, Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count);
 
                         if (h < Data.Columns.Count)
                         {
@@ -1047,17 +1030,17 @@ namespace TelsaFen.ZNXC
                                 int nz = int.Parse(Data.Columns[h].ColumnName);
                                 if (nz > 100 || nz == 0)
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                                 else
                                 {
-                                    Rectangle Tsnt1X = new Rectangle(Yi + ziti * h, Yi + ziti1 * Data.Rows.Count, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
-                                    Tsnt1X = new Rectangle(Yi + ziti * h, 5, ziti, ziti1);
-                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, Tsnt1X, formatTop1);
+                                    Rectangle labelRect = new Rectangle(Yi + cellWidth * h, Yi + cellHeight * Data.Rows.Count, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
+                                    labelRect = new Rectangle(Yi + cellWidth * h, 5, cellWidth, cellHeight);
+                                    gra.DrawString(Data.Columns[h].ColumnName.Trim(), GPfont, tb, labelRect, formatTop1);
                                 }
                             }
 
@@ -1070,7 +1053,7 @@ namespace TelsaFen.ZNXC
                     }
                     formatTop1.Alignment = StringAlignment.Near;
 
-                    gra.DrawLine(JGPHong, Yi + ziti, Yi, Yi + ziti, Yi + ziti1 * Data.Rows.Count);
+                    gra.DrawLine(JGPHong, Yi + cellWidth, Yi, Yi + cellWidth, Yi + cellHeight * Data.Rows.Count);
 
 
 
@@ -1085,17 +1068,17 @@ namespace TelsaFen.ZNXC
                         {
 
                             // Row labels here are two rows high and shifted 10 px left.
-                            Rectangle Tsnt1X = new Rectangle(Yi - 10, Yi + h * ziti1, ziti * 2, ziti1 * 2);
-                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, Tsnt1X, formatTop1);
+                            Rectangle labelRect = new Rectangle(Yi - 10, Yi + h * cellHeight, cellWidth * 2, cellHeight * 2);
+                            gra.DrawString(Data.Rows[h][0].ToString(), GPfont, tb, labelRect, formatTop1);
                         }
                         t++;
                     }
                     formatTop1.Alignment = StringAlignment.Near;
-                    Rectangle R = new Rectangle(0, Yi, Yi, ziti1 * Data.Rows.Count);
+                    Rectangle R = new Rectangle(0, Yi, Yi, cellHeight * Data.Rows.Count);
                     gra.DrawString(YTitle, Tfont, tb, R, formatTop1);
 
                     formatTop1.Alignment = StringAlignment.Near;
-                    R = new Rectangle(Yi, pb.Height - 25, ziti * Data.Columns.Count, 25);
+                    R = new Rectangle(Yi, pb.Height - 25, cellWidth * Data.Columns.Count, 25);
                     gra.DrawString(XTitle, Tfont, tb, R, formatTop1);
 
 
@@ -1139,20 +1122,18 @@ namespace TelsaFen.ZNXC
                             int tejZD = 500;
                             int mss = int.Parse(Data.Columns[Data.Columns.Count - 2].ToString());
                             //计算最上面速度和 最下面管位区域，
-                            double tly = (double)((ziti1 * (Data.Rows.Count - 1)) / (double)CanKaoNiuju);
-                            double mbjzz = (double)mlx * (Data.Columns.Count-3) / ((double)mss - tejZD);
+                            double tly = cellHeight * (Data.Rows.Count - 1) / (double)CanKaoNiuju;
+                            double pxPerRpm = (double)exactCellWidth * (Data.Columns.Count-3) / (mss - tejZD);
 
                             Point Tlsd = new Point(0, 0);//循环点，
                             Point Tlsd1 = new Point();
                             double jinzhi = 0;//先计算出来的近似值。
                             double jinzhi1 = 0;
                             double jinzhi2 = 0;
-                            int ppa = 0;
                             List<DataTable> DTL = new List<DataTable>();
                             foreach (int youliang in ycsz)
                             {
                                 Tlsd = new Point(0, 0);
-                                ppa = 0;
                                 DataTable dt = new DataTable();
                                 DataColumn column = new DataColumn("zhuansu");
                                 dt.Columns.Add(column);
@@ -1187,8 +1168,8 @@ namespace TelsaFen.ZNXC
                                 Tlsd = new Point(0, 0);
                                 List<Point> Tlst = new List<Point>();
                                 jinzhi = Convert.ToDouble(dtips.Rows[0]["niuju"].ToString()) + dlz;
-                                jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
+                                jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dtips.Rows[0]["zhuansu"].ToString()) - tejZD);
                                 Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                 Tlst.Add(Tlsd1);
                                 gra.DrawString(dtips.TableName, new Font("宋体",11,FontStyle.Bold), tb, Tlsd1);
@@ -1197,8 +1178,8 @@ namespace TelsaFen.ZNXC
                                 {
 
                                     jinzhi = Convert.ToDouble(dr["niuju"].ToString()) + dlz;
-                                    jinzhi1 = th - jinzhi * tly - ziti1 - Yi;
-                                    jinzhi2 = ziti + Yi + mbjzz * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
+                                    jinzhi1 = th - jinzhi * tly - cellHeight - Yi;
+                                    jinzhi2 = cellWidth + Yi + pxPerRpm * (Convert.ToDouble(dr["zhuansu"].ToString()) - tejZD);
                                     Tlsd1.X = (int)jinzhi2; Tlsd1.Y = (int)jinzhi1;
                                     Tlst.Add(Tlsd1);
 
@@ -1210,7 +1191,7 @@ namespace TelsaFen.ZNXC
                                     }
                                 }
 
-                                gra.DrawCurve(LearPan, Tlst.ToArray());
+                                gra.DrawCurve(curvePen, Tlst.ToArray());
                             }
 
 
@@ -1221,10 +1202,6 @@ namespace TelsaFen.ZNXC
                     }
                     pb.Image = img;
                     pb.OnloadImage();
-                }
-                else
-                {
-                    Bitmap b = new Bitmap(20, 20);
                 }
 
 
