@@ -204,7 +204,7 @@ namespace IxlaZo.Class
         /// Same keying as the single-argument overload, except that drive roots get a separate key
         /// for each drive type, so each drive type keeps its own icon.
         /// </summary>
-        public int GetIconIndex(string FileName, System.IO.DriveType DriverType)
+        public int GetIconIndex(string FileName, System.IO.DriveType driveType)
         {
             SHFILEINFO _SHFILEINFO = new SHFILEINFO();
             FileInfo _FileInfo;
@@ -221,14 +221,14 @@ namespace IxlaZo.Class
                         DirectoryInfo _DirInfo = new DirectoryInfo(FileName);
                         if (_DirInfo.Parent != null)
                             _FileExt = "5EEB255733234c4dBECF9A128E896A1E";
-                        else if (DriverType == System.IO.DriveType.Fixed)
+                        else if (driveType == System.IO.DriveType.Fixed)
                             _FileExt = "45EB255733234c4dBECF9A128E896A1E";
-                        else if (DriverType == System.IO.DriveType.Removable)
+                        else if (driveType == System.IO.DriveType.Removable)
                             _FileExt = "46EB255733234c4dBECF9A128E896A1E";
-                        else if (DriverType == System.IO.DriveType.CDRom)
+                        else if (driveType == System.IO.DriveType.CDRom)
                             _FileExt = "47EB255733234c4dBECF9A128E896A1E";
                         else
-                            _FileExt = DriverType + "EB255733234c4dBECF9A128E896A1E";
+                            _FileExt = driveType + "EB255733234c4dBECF9A128E896A1E";
                     }
                     else
                         _FileExt = "F9EB930C78D2477c80A51945D505E9C4";
