@@ -194,9 +194,9 @@ namespace IxlaZo.Class
                 //----
                 return (_smallImageList.Images.Count - 1);
             }
-            catch (StackOverflowException sex)
+            catch (StackOverflowException ex)
             {
-                System.Windows.Forms.MessageBox.Show(sex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
                 throw;
             }
         }
