@@ -311,12 +311,12 @@ namespace CAN_Center
         string ls_SignalID = "";
 
         /// <summary>
-        /// This is loaded from Canxinhao_CAN.dat. dt_validSigleList holds the checked subset and is
+        /// This is loaded from Canxinhao_CAN.dat. dt_validSignalList holds the checked subset and is
         /// rebuilt on every redraw.
         /// </summary>
-        DataTable dt_SigleList = new DataTable(); //显示通道名称
-        DataTable dt_validSigleList = new DataTable(); //有效显示通道名称
-        DataTable dt_SelectSingleData = new DataTable(); //显示数据，与通道名称相关
+        DataTable dt_SignalList = new DataTable(); //显示通道名称
+        DataTable dt_validSignalList = new DataTable(); //有效显示通道名称
+        DataTable dt_SelectSignalData = new DataTable(); //显示数据，与通道名称相关
 
         #endregion
 
@@ -332,20 +332,20 @@ namespace CAN_Center
             // The columns must exist before dr_NewJiexiHou is created from this table and before
             // the chart is bound to it.
             lbtable = CreateOldData_CANSCAN(lbtable);
-            dt_SelectSingleData = lbtable;
+            dt_SelectSignalData = lbtable;
 
             #region 初始化右侧折线显示
-            chart.Data = dt_SelectSingleData;
+            chart.Data = dt_SelectSignalData;
 
             //右侧折线最大最小值
-            dt_SigleList = Comm.GetSingleFromFile(Application.StartupPath + "\\Canxinhao_CAN.dat");
+            dt_SignalList = Comm.GetSignalsFromFile(Application.StartupPath + "\\Canxinhao_CAN.dat");
 
-            chart.Data_MaxMin = dt_SigleList;
+            chart.Data_MaxMin = dt_SignalList;
             #endregion
 
             #region 初始化左侧列表
 
-            AddSingleIntoListView();
+            AddSignalIntoListView();
 
             #endregion
 
@@ -411,16 +411,16 @@ namespace CAN_Center
         /// <summary>
         /// 将通道名称添加到左侧表
         /// </summary>
-        private void AddSingleIntoListView()
+        private void AddSignalIntoListView()
         {
             // Each item's sub-item 0 Name is the SignalID. UpdataRowData matches it to a column
             // name of lbtable, and DrawCharts receives it.
             listView1.Items.Clear();
             int i = 0;
 
-            if (dt_SigleList.Rows.Count > 0)
+            if (dt_SignalList.Rows.Count > 0)
             {
-                foreach (DataRow dr in dt_SigleList.Rows)
+                foreach (DataRow dr in dt_SignalList.Rows)
                 {
                     ListViewItem item = new ListViewItem(dr["Signal"].ToString(), 0);
                     item.SubItems[0].Name = dr["SignalID"].ToString();
@@ -449,7 +449,7 @@ namespace CAN_Center
                     }
                 }
                 // The chart starts on the first signal until the user selects another.
-                ls_SignalID = dt_SigleList.Rows[0]["SignalID"].ToString();
+                ls_SignalID = dt_SignalList.Rows[0]["SignalID"].ToString();
             }
         }
 
@@ -874,8 +874,8 @@ namespace CAN_Center
                 }
             }
 
-            GetValidSingle();
-            chart.Data_MaxMin = dt_validSigleList;
+            GetValidSignal();
+            chart.Data_MaxMin = dt_validSignalList;
         }
 
         /// <summary>
@@ -902,40 +902,40 @@ namespace CAN_Center
         }
         #region 读取文件配置信息
         /// <summary>
-        /// This must run once before GetValidSingle, which fills these columns by name.
+        /// This must run once before GetValidSignal, which fills these columns by name.
         /// </summary>
         private void CreateViewMaxDataTables()
         {
             DataColumn dc = new DataColumn("Signal");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("signalID");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("Max");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("Min");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("unit");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("style");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("type");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("color");            
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
         }
 
-        private void GetValidSingle()
+        private void GetValidSignal()
         {
             // This is rebuilt from scratch on each redraw and follows list order. Unchecked items
             // are skipped, and "type" is never filled.
-            dt_validSigleList.Rows.Clear();
+            dt_validSignalList.Rows.Clear();
             foreach (ListViewItem lvItem in listView1.Items)
             {
                 if (lvItem == null)
@@ -943,11 +943,11 @@ namespace CAN_Center
                 if (!lvItem.Checked)
                     continue;
 
-                foreach (DataRow dr1 in dt_SigleList.Rows)
+                foreach (DataRow dr1 in dt_SignalList.Rows)
                 {
                     if (dr1["SignalID"].ToString().Trim() == lvItem.SubItems[0].Name.Trim())
                     {
-                        DataRow nr = dt_validSigleList.NewRow();
+                        DataRow nr = dt_validSignalList.NewRow();
                         nr["Signal"] = dr1["Signal"];
                         nr["signalID"] = dr1["signalID"];
                         nr["Max"] = dr1["Max"];
@@ -955,7 +955,7 @@ namespace CAN_Center
                         nr["unit"] = dr1["unit"];
                         nr["style"] = dr1["style"];
                         nr["color"] = dr1["color"];
-                        dt_validSigleList.Rows.Add(nr);
+                        dt_validSignalList.Rows.Add(nr);
                         break;
                     }
                 }

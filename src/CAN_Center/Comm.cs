@@ -103,7 +103,7 @@ namespace CAN_Center
         /// <summary>
         /// Reads a signal list (.dat) written as a DataSet in XML; its first table.
         /// </summary>
-        public static DataTable GetSingleFromFile(string path)
+        public static DataTable GetSignalsFromFile(string path)
         {
             DataSet ds = new DataSet();
             ds.ReadXml(path);

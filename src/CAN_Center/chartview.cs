@@ -31,9 +31,9 @@ namespace CAN_Center
         private Pen RGpen=new Pen(Color.Yellow,2);   //数据线画笔
         private float[] dashValues = { 4, 4, 4, 4 };    //网格线格式
         private Pen Apen = new Pen(Color.Red, 2);         //轴线画笔
-        private DataTable SingleDt = new DataTable();   //单值信号数据表
+        private DataTable SignalDt = new DataTable();   //单值信号数据表
         /// <summary>
-        /// Also loads SingleDt from Canxinhao.dat in the startup folder.
+        /// Also loads SignalDt from Canxinhao.dat in the startup folder.
         /// </summary>
         public chartview()
         {
@@ -49,7 +49,7 @@ namespace CAN_Center
             能够显示的点数 = 50;
             X轴网格数 = 5;
             Y轴网格数 = 10;
-            SingleDt = Comm.GetSingleFromFile(Application.StartupPath + "\\Canxinhao.dat");
+            SignalDt = Comm.GetSignalsFromFile(Application.StartupPath + "\\Canxinhao.dat");
         }
         /// <summary>
         /// This constructor leaves Data_MaxMin unset, so it must be assigned before any draw call.
@@ -66,17 +66,17 @@ namespace CAN_Center
             能够显示的点数 = 50;
             X轴网格数 = 5;
             Y轴网格数 = 10;
-            SingleDt = Comm.GetSingleFromFile(filename);
+            SignalDt = Comm.GetSignalsFromFile(filename);
         }
         /// <summary>
         /// 通过查询信号列表，返回信号代码
         /// </summary>
         /// <param name="lsstr"></param>
         /// <returns></returns>
-        private string GetSingleNames(string lsstr)
+        private string GetSignalNames(string lsstr)
         {
             string signal = "";
-            foreach (DataRow dr in SingleDt.Rows)
+            foreach (DataRow dr in SignalDt.Rows)
             {
                 if (dr["SignalID"].ToString() == lsstr.Trim() | dr["Signal"].ToString().Trim() == lsstr.Trim())
                 {
@@ -923,9 +923,9 @@ namespace CAN_Center
         /// <summary>
         /// 创建限值表结构
         /// </summary>
-        /// <param name="dt_validSigleList"></param>
+        /// <param name="dt_validSignalList"></param>
         /// <returns></returns>
-        private DataTable CreateViewMaxDataTables(DataTable dt_validSigleList)
+        private DataTable CreateViewMaxDataTables(DataTable dt_validSignalList)
         {
 
             DataColumn dc;
@@ -933,31 +933,31 @@ namespace CAN_Center
 
             //信号
             dc = new DataColumn("Signal");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             //说明
             dc = new DataColumn("signalID");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("Max");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("Min");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("unit");
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("style");               //样式：0是不显示，1显示
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("type");               //类型：0是开关量，1是模拟量
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
             dc = new DataColumn("color");               //色值
-            dt_validSigleList.Columns.Add(dc);
+            dt_validSignalList.Columns.Add(dc);
 
-            return dt_validSigleList;
+            return dt_validSignalList;
         }
         #endregion
         #region 随机生成信号色

@@ -76,7 +76,7 @@ namespace CAN_Center.ZNXC
         private List<DBC_V2> ReadMap(string path)
         {
             List<DBC_V2> map = new List<DBC_V2>();
-            foreach (DataRow r in Comm.GetSingleFromFile(path).Rows)
+            foreach (DataRow r in Comm.GetSignalsFromFile(path).Rows)
             {
                 map.Add(new DBC_V2
                 {
